@@ -1,0 +1,12 @@
+public class RepairBridgeHint : SelectableHint
+{
+    protected override UIButton GetButton()
+    {
+        return Gui.instance.doSomeUI.doSome;
+    }
+
+    protected override bool CheckType(SelectableEntity entity)
+    {
+        return entity is Bridge && entity.ExistWay;
+    }
+}

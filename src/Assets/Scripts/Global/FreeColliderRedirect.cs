@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class FreeColliderRedirect : MonoBehaviour
+{
+    void Start ()
+    {
+    }
+
+    void Update ()
+    {
+    }
+}

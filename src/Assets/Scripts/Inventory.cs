@@ -1,0 +1,100 @@
+using UnityEngine;
+
+/// <summary>
+/// Инвентарь агента
+/// </summary>
+public class Inventory
+{
+    public ConstructTool construct;
+    public Animator flyingRobot;
+
+    public AgentTool hammer;
+    public AgentTool boer;
+    public AgentTool weldingTool;
+    public AgentTool trashBox;
+    public AgentTool pick;
+    public AgentTool baggage;
+    public AgentTool vacuum;
+    public AgentTool tablet;
+    public AgentTool fishingRod;
+
+    public AgentTool[] all = new AgentTool[18];
+
+    public void SetupAllArray()
+    {
+        all[(int)Agent.Tool.none] = null;
+        all[(int)Agent.Tool.construct] = construct;
+        all[(int)Agent.Tool.digHole] = hammer;
+        all[(int)Agent.Tool.supply] = boer;
+        all[(int)Agent.Tool.deconstruct] = weldingTool;
+        all[(int)Agent.Tool.collectTrash] = trashBox;
+        all[(int)Agent.Tool.demine] = pick;
+        all[(int)Agent.Tool.clearBridge] = vacuum;
+
+        all[(int)Agent.Tool.moveBuilding] = hammer;
+        all[(int)Agent.Tool.removeTrash] = trashBox;
+        all[(int)Agent.Tool.suckInBitch] = vacuum;
+
+        all[(int)Agent.Tool.invent] = null;
+        all[(int)Agent.Tool.mtv] = null;
+        all[(int)Agent.Tool.stargate] = null;
+        all[(int)Agent.Tool.rescueGirl] = null;
+
+        all[(int)Agent.Tool.cuteTablet] = tablet;
+        all[(int)Agent.Tool.findBook] = fishingRod;
+
+    }
+
+    public void SetBaggageTool(AgentTool baggage)
+    {
+        this.baggage = baggage;
+        all[(int)Agent.Tool.loadBaggage] = baggage;
+    }
+
+    /// <summary>
+    /// Отобразить модель инструмента tool
+    /// </summary>
+    public void ShowTool(Agent.Tool tool)
+    {
+        if (Agent.EmptyTool(tool))
+        {
+            HideAll();
+            return;
+        }
+
+        all[(int)tool].Show();
+    }
+
+    /// <summary>
+    /// Установить масштаб в соответствии с переданым значением, если tool валидный
+    /// </summary>
+    public void SetScale(Agent.Tool tool, float scale)
+    {
+        if (Agent.WithTool(tool))
+            all[(int)tool].SetScale(scale);
+    }
+
+    public void OpenConstruction()
+    {
+        construct.Open();
+
+        flyingRobot.transform.position = construct.transform.position;
+        flyingRobot.gameObject.SetActive(true);
+        flyingRobot.SetBool("Complete", false);
+        flyingRobot.Play("start");
+    }
+
+    public void CloseConstruction()
+    {
+        construct.Close();
+        flyingRobot.SetBool("Complete", true);
+    }
+
+    public void HideAll()
+    {
+        foreach(var t in all)
+            t?.Hide();
+        
+        flyingRobot.gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ToggleText : MonoBehaviour
+{
+    public GameObject CheckBG;
+    public GameObject Ok;
+}

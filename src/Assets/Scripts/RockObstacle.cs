@@ -1,0 +1,7 @@
+public class RockObstacle : DoSomething
+{
+	protected override void SetYourUI()
+	{
+		ui = Gui.instance.doSomeUI;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MinePolicy : ScriptableObject
+{
+    public string buildHint;
+    public Sprite buildIcon;
+    public BuildInfo info;
+}

@@ -1,0 +1,6 @@
+public enum Language
+{
+    Rus = 0,
+    Eng = 1,
+    JP = 2,
+}

@@ -1,0 +1,6 @@
+public enum Ring
+{
+    wrongRing = 0,
+    wayRing = 1,
+    selectRing = 2,
+}

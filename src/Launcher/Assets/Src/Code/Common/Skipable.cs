@@ -1,0 +1,4 @@
+public interface Skipable
+{
+    void Skip();
+}

@@ -1,0 +1,5 @@
+public enum TypeAsteroid
+{
+    Big = 0,
+    Normal = 1,
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LinkNodes : MonoBehaviour {
+    public RoadLink link;
+    public int[] nodesId;
+}

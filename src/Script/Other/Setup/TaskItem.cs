@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class TaskItem
+{
+    public Task type;
+    public int need;
+    [LocKey]
+    public string overrideTextId;
+}
