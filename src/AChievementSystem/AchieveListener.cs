@@ -24,7 +24,7 @@ public class AchieveListener : MonoBehaviour
     {
         switch (ResType)
         {
-           case Res.coin:
+           case Res.credits:
                 AddAchieveAmount(AchievementList.Types.gold, count);
                 break;
             case Res.quartz:   
@@ -33,7 +33,7 @@ public class AchieveListener : MonoBehaviour
             case Res.metal:
                 AddAchieveAmount(AchievementList.Types.metal, count);
                 break;
-            case Res.cristal:
+            case Res.crystal:
                 AddAchieveAmount(AchievementList.Types.crystals, count);
                 break;
         }
@@ -42,7 +42,7 @@ public class AchieveListener : MonoBehaviour
     {
         switch (ResType)
         {
-            case Res.coin:
+            case Res.credits:
                 AddAchieveAmount(AchievementList.Types.spendGold, count);
                 break;
             case Res.quartz:   
@@ -62,11 +62,11 @@ public class AchieveListener : MonoBehaviour
             case Task.fullWorkers:
                 AddAchieveAmount(AchievementList.Types.worker);
                 break;
-            case Task.addWorker:
+            case Task.workers:
                 hireWorkers = true;
                 AddAchieveAmount(AchievementList.Types.worker);
                 break;
-            case Task.killN:
+            case Task.killNenuphar:
                 AddAchieveAmount(AchievementList.Types.killNenuphar);
                 break;
         }
@@ -155,14 +155,14 @@ public class AchieveListener : MonoBehaviour
 
     void MoreThan()
     {
-        if (Res.instance.Amount(Res.coin) >= Persistent.activeProfile.achieve.GetAchieve(AchievementList.Types.maxGold).requiredAmount)
-            AddAchieveAmount(AchievementList.Types.maxGold, Res.instance.Amount(Res.coin));
+        if (Res.instance.Amount(Res.credits) >= Persistent.activeProfile.achieve.GetAchieve(AchievementList.Types.maxGold).requiredAmount)
+            AddAchieveAmount(AchievementList.Types.maxGold, Res.instance.Amount(Res.credits));
         if(Res.instance.Amount(Res.quartz) >= Persistent.activeProfile.achieve.GetAchieve(AchievementList.Types.maxQuartz).requiredAmount)
             AddAchieveAmount(AchievementList.Types.maxQuartz, Res.instance.Amount(Res.quartz));
         if(Res.instance.Amount(Res.metal) >= Persistent.activeProfile.achieve.GetAchieve(AchievementList.Types.maxMetal).requiredAmount)
             AddAchieveAmount(AchievementList.Types.maxMetal, Res.instance.Amount(Res.metal));
-        if(Res.instance.Amount(Res.cristal) >= Persistent.activeProfile.achieve.GetAchieve(AchievementList.Types.maxCrystals).requiredAmount)
-            AddAchieveAmount(AchievementList.Types.maxCrystals, Res.instance.Amount(Res.cristal));
+        if(Res.instance.Amount(Res.crystal) >= Persistent.activeProfile.achieve.GetAchieve(AchievementList.Types.maxCrystals).requiredAmount)
+            AddAchieveAmount(AchievementList.Types.maxCrystals, Res.instance.Amount(Res.crystal));
     }
 
     private void OnFail()
@@ -184,29 +184,29 @@ public class AchieveListener : MonoBehaviour
     {
         switch (task)
         {
-            case Task.h1BuildDone:
+            case Task.house1:
                 AddAchieveAmount(AchievementList.Types.houses);
                 break;
-            case Task.h2BuildDone:
+            case Task.house2:
                 AddAchieveAmount(AchievementList.Types.houses);
                 break;
-            case Task.h3BuildDone:
+            case Task.house3:
                 AddAchieveAmount(AchievementList.Types.houses);
                 break;
-            case Task.h4BuildDone:
+            case Task.house4:
                 AddAchieveAmount(AchievementList.Types.houses);
                 break;
-            case Task.storeMetalBuildDone:
+            case Task.metalStore:
                 buildMetalStore = true;
                 AddAchieveAmount(AchievementList.Types.metalStore);
                 AddAchieveAmount(AchievementList.Types.buildings);
                 break;    
-            case Task.storeQuartzBuildDone:
+            case Task.quartzStore:
                 buildQuartzStore = true;
                 AddAchieveAmount(AchievementList.Types.quartzStore);
                 AddAchieveAmount(AchievementList.Types.buildings);
                 break;
-            case Task.universityBuildDone:
+            case Task.university:
                 AddAchieveAmount(AchievementList.Types.university);
                 AddAchieveAmount(AchievementList.Types.buildings);
                 break;

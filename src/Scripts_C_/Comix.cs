@@ -78,7 +78,7 @@ public abstract class Comix : MonoBehaviour
         skipButtonText.text = Loc.GetText("SKIP_COMIX");
     }
 
-    protected void PlayDefaultFrame(int nFrame, string textID, bool hidePrevCloud, bool hidePrevFrame)
+    protected void PlayDefaultFrame(int nFrame, string textID, bool hidePrevCloud = false, bool hidePrevFrame = false)
     {
         if (hidePrevFrame)
             comixFrames[nFrame - 1].HideEndFrame();

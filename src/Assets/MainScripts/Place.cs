@@ -467,11 +467,11 @@ public class Place : SelectableEntity
     {
         if ((int)currentBuild >= 1 && (int)currentBuild <= 4)
         {
-            TaskService.Add(Task.buildHouse1 + ((int)currentBuild - 1), v);
+            TaskService.Add(Task.house1 + ((int)currentBuild - 1), v);
         }
         else if ((int)currentBuild >= 5 && (int)currentBuild <= 7)
         {
-            TaskService.Add(Task.buildStoreMetal + ((int)currentBuild - 5), v);
+            TaskService.Add(Task.metalStore + ((int)currentBuild - 5), v);
         }
     }
 
@@ -480,11 +480,11 @@ public class Place : SelectableEntity
         var task = Task.none;
         if ((int)currentBuild >= 1 && (int)currentBuild <= 4)
         {
-            task = Task.buildHouse1 + ((int)currentBuild - 1);
+            task = Task.house1 + ((int)currentBuild - 1);
         }
         else if ((int)currentBuild >= 5 && (int)currentBuild <= 7)
         {
-            task = Task.buildStoreMetal + ((int)currentBuild - 5);
+            task = Task.metalStore + ((int)currentBuild - 5);
         }
         AchieveListener.instance.OnBuildPlace(task);
     }
@@ -506,11 +506,11 @@ public class Place : SelectableEntity
 
     void UpdateUpTask(int v)
     {
-        TaskService.Add(Task.upgradeHouse1 + ((int)currentBuild - 1), v);
+        TaskService.Add(Task.house1Up + ((int)currentBuild - 1), v);
     }
     void UpdateDefTask(int v)
     {
-        TaskService.Add(Task.defenceHouse1 + ((int)currentBuild - 1), v);
+        TaskService.Add(Task.house1Def + ((int)currentBuild - 1), v);
     }
 
     public override void WayIsClear()

@@ -25,7 +25,7 @@ public class BrokenDecor
 		{
 			if (broken)
 			{
-				if (location == LevelsOrder.Location.bois)
+				if (location == LevelsOrder.Location.earth)
 				{
 					if (green != null)
 						green.SetActive(true);

@@ -55,7 +55,7 @@ public class DropService : MonoBehaviour
 				posList.Add(pos);
 				itemList.Add(res);
 
-				if (dropRes[i].type < (int)ResType.special)
+				if (dropRes[i].type < Res.startSpecId)
 				{
 					res.targetPos = GetTargetPosition(dropRes[i].type);
 				}

@@ -24,31 +24,31 @@ public class Inventory
     {
         all[(int)Agent.Tool.none] = null;
         all[(int)Agent.Tool.construct] = construct;
-        all[(int)Agent.Tool.digHole] = hammer;
-        all[(int)Agent.Tool.supply] = boer;
-        all[(int)Agent.Tool.deconstruct] = weldingTool;
-        all[(int)Agent.Tool.collectTrash] = trashBox;
-        all[(int)Agent.Tool.demine] = pick;
-        all[(int)Agent.Tool.clearBridge] = vacuum;
+        all[(int)Agent.Tool.hammer] = hammer;
+        all[(int)Agent.Tool.boer] = boer;
+        all[(int)Agent.Tool.weldingTool] = weldingTool;
+        all[(int)Agent.Tool.trashBox] = trashBox;
+        all[(int)Agent.Tool.pick] = pick;
+        all[(int)Agent.Tool.vacuum] = vacuum;
 
-        all[(int)Agent.Tool.moveBuilding] = hammer;
-        all[(int)Agent.Tool.removeTrash] = trashBox;
-        all[(int)Agent.Tool.suckInBitch] = vacuum;
+        all[(int)Agent.Tool.hammerUp] = hammer;
+        all[(int)Agent.Tool.trashBox2] = trashBox;
+        all[(int)Agent.Tool.vacuumUp] = vacuum;
 
-        all[(int)Agent.Tool.invent] = null;
-        all[(int)Agent.Tool.mtv] = null;
-        all[(int)Agent.Tool.stargate] = null;
-        all[(int)Agent.Tool.rescueGirl] = null;
+        all[(int)Agent.Tool.order] = null;
+        all[(int)Agent.Tool.talk] = null;
+        all[(int)Agent.Tool.openBox] = null;
+        all[(int)Agent.Tool.pushButton] = null;
 
-        all[(int)Agent.Tool.cuteTablet] = tablet;
-        all[(int)Agent.Tool.findBook] = fishingRod;
+        all[(int)Agent.Tool.tablet] = tablet;
+        all[(int)Agent.Tool.fishingRod] = fishingRod;
 
     }
 
     public void SetBaggageTool(AgentTool baggage)
     {
         this.baggage = baggage;
-        all[(int)Agent.Tool.loadBaggage] = baggage;
+        all[(int)Agent.Tool.baggage] = baggage;
     }
 
     /// <summary>

@@ -50,9 +50,9 @@ public class Store : PlaceBuild
 
 	private GameEvent OrderingEvent()
 	{
-		if (exchangeResult[0].res[0].type == ResType.METAL)
+		if (exchangeResult[0].res[0].type == Res.metal)
 			return GameEvent.sendToOrderMetal;
-		else if (exchangeResult[0].res[0].type == ResType.SAND)
+		else if (exchangeResult[0].res[0].type == Res.quartz)
 			return GameEvent.sendToOrderQuartz;
 
 		return GameEvent.none;

@@ -141,7 +141,7 @@ public abstract class Agent : MonoBehaviour
     /// Give agent any work
     /// </summary>
     /// <param name="OnAgentCome">The callback get called whe you come to target</param>
-    public void DoWork(AgentCome OnAgentCome, Tool tool, GoalNode goal)
+    public void DoWork(AgentCome OnAgentCome, Tool tool, GoalNode goal = null)
     {
         DoWork(new Job { goal = goal, OnAgentCome = OnAgentCome, tool = tool, state = State.goingToWork });
     }

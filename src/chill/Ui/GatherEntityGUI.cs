@@ -41,7 +41,7 @@ public class GatherEntityGUI : GatherGUI
         progressBarMesh.material.SetFloat("_Progress", fillAmount);
     }
 
-	public void SetDoIcon(Sprite sprite)
+	public override void SetDoIcon(Sprite sprite)
 	{
         progressBarMesh.material.SetTexture("_FG", sprite.texture);
     }

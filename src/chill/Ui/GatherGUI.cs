@@ -11,6 +11,7 @@ public abstract class GatherGUI : MonoBehaviour
 
     public abstract void HideProgressBar();
     public abstract void SetFillAmount(float fillAmount);
+    public abstract void SetDoIcon(Sprite sprite);
     
 
 

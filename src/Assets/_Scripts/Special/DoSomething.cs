@@ -215,19 +215,19 @@ public class ObsSprite
 
     public Sprite GetNecessarySprite(DoSomething ds)
     {
-        if (ds.neededRes.res[0].type == ResType.gold)
+        if (ds.neededRes.res[0].type == Res.credits)
         {
             return gold;
         }
-        else if (ds.neededRes.res[0].type == ResType.quartz)
+        else if (ds.neededRes.res[0].type == Res.quartz)
         {
             return quartz;
         }
-        else if (ds.neededRes.res[0].type == ResType._scientsPoints)
+        else if (ds.neededRes.res[0].type == Res.crystal)
         {
             return scientsPoint;
         }
-        else if (ds.neededRes.res[0].type == ResType.metall)
+        else if (ds.neededRes.res[0].type == Res.metal)
         {
             return metal;
         }

@@ -119,13 +119,13 @@ public class PlaceBuild : MonoBehaviour
 		int toolSign = UnityEngine.Random.value > 0.5f ? 1 : -1;
 		for (int i = 0; i < agents.Length; i++)
 		{
-			agents[i].DoWork(place.OnAgentCome, toolSign == 1 ? Agent.Tool.hammer : Agent.Tool.shovel);
+			agents[i].DoWork(place.OnAgentCome, toolSign == 1 ? Agent.Tool.hammer : Agent.Tool.pick);
 			toolSign = -toolSign;
 		}
 
 		OnStartBuild();
 
-		place.DoSome((GameEvent)((int)GameEvent.sendToBuildPlace0 + (int)buildType - 1));
+		place.DoSome((GameEvent)((int)GameEvent.sendToBuildHouse1 + (int)buildType - 1));
 	}
 
 	public void StartDestroy()
@@ -133,7 +133,7 @@ public class PlaceBuild : MonoBehaviour
 		place.action = Place.Action.destroy;
 		construction.PrepareToDestroy(buildDuration);
 		int toolSign = UnityEngine.Random.value > 0.5f ? 1 : -1;
-		StartSomething(destroyRes, GameEvent.sendToDestroyPlace, buildDuration, toolSign == 1 ? Agent.Tool.hammer : Agent.Tool.shovel);
+		StartSomething(destroyRes, GameEvent.sendToDestroyPlace, buildDuration, toolSign == 1 ? Agent.Tool.hammer : Agent.Tool.pick);
 
 		OnStartDestroy();
 	}

@@ -14,12 +14,12 @@ public class TaskService : MonoBehaviour
     public Action OnMissionIsAccomplished = () => { };
 
     // Task times increased methods
-    public static void Set(Task type, int count)
+    public static void Set(Task type, int count = 1)
     {
         Set((int)type, count);
     }
 
-    public static void Add(Task type, int count)
+    public static void Add(Task type, int count = 1)
     {
         Add((int)type, count);
     }

@@ -49,7 +49,7 @@ public class GeneratorBlast : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
 
-        if( place.action != Place.Action.build && place.action != Place.Action.defence && place.currentBuild != Place.Build.none)
+        if( place.action != Place.Action.build && place.action != Place.Action.defence && place.currentBuild != Place.Type.free)
         {
 
             if (!place.IsHouse || (place.IsHouse && !place.currentHouse.defence) )

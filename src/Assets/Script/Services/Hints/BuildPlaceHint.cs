@@ -76,7 +76,7 @@ public class BuildPlaceHint : Hint
             Vector2 pos = Gui.instance.WorldToUIPoint(emptyPlace.transform.position, new Vector2(2f, 35f));
             Gui.instance.arrows[0].SetAnchoredPos(pos);
         }
-        StateIsChanged((buildType >= Place.Type.house1 && buildType <= Place.Type.house4 && state == 2) || (buildType >= Place.Type.storeMetal && buildType <= Place.Type.house7 && state == 3));
+        StateIsChanged((buildType >= Place.Type.house1 && buildType <= Place.Type.house4 && state == 2) || (buildType >= Place.Type.storeMetal && buildType <= Place.Type.university && state == 3));
     }
 
     protected override bool Validate()

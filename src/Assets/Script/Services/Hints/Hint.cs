@@ -97,7 +97,7 @@ public abstract class Hint : MonoBehaviour, Skipable
         }
         else
         if (activeHint == null)
-            if (startEvent == GameEvent.null_ || EventManager.Occur(startEvent))
+            if (startEvent == GameEvent.none || EventManager.Occur(startEvent))
                 if (Validate() && CanStart())
                     StartHint();
     }

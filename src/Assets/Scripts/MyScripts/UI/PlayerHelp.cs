@@ -69,7 +69,7 @@ public class PlayerHelp : AnimatedWindow
 
         if (Gui.instance.dialogues != null)
         {
-            if (Persistent.activeProfile.mode == GameMode.easy)
+            if (Persistent.activeProfile.mode == GameMode.relax)
             {
                 Gui.instance.dialogues.OnChangeDialog = OnChangeDialog;
             }
@@ -77,7 +77,7 @@ public class PlayerHelp : AnimatedWindow
         }
         else
         {
-            if (Persistent.activeProfile.mode != GameMode.easy)
+            if (Persistent.activeProfile.mode != GameMode.relax)
             {
                 helpButton.transform.localPosition = hidePosButton;
             }

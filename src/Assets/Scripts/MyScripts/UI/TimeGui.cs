@@ -22,7 +22,7 @@ public class TimeGui : MovePlate
     {
         this.timer = timer;
 
-        if (Persistent.activeProfile.mode != GameMode.easy)
+        if (Persistent.activeProfile.mode != GameMode.relax)
         {
             if (Persistent.activeProfile.mode == GameMode.normal)
             {
@@ -43,7 +43,7 @@ public class TimeGui : MovePlate
                 flask.gameObject.SetActive(false);
             }
         }
-        else if (Persistent.activeProfile.mode == GameMode.easy)
+        else if (Persistent.activeProfile.mode == GameMode.relax)
         {
             gameObject.SetActive(false);
             flask.gameObject.SetActive(false);
@@ -59,7 +59,7 @@ public class TimeGui : MovePlate
 
         this.timer = timer;
 
-        if (Persistent.activeProfile.mode != GameMode.easy)
+        if (Persistent.activeProfile.mode != GameMode.relax)
         {
             if (Persistent.activeProfile.mode == GameMode.normal)
             {
@@ -78,7 +78,7 @@ public class TimeGui : MovePlate
                 flask.gameObject.SetActive(false);
             }
         }
-        else if (Persistent.activeProfile.mode == GameMode.easy)
+        else if (Persistent.activeProfile.mode == GameMode.relax)
         {
             gameObject.SetActive(false);
             flask.gameObject.SetActive(false);
@@ -122,7 +122,7 @@ public class TimeGui : MovePlate
 
         System.Action afterHideAction = () =>
         {
-            if (Persistent.activeProfile.mode != GameMode.easy)
+            if (Persistent.activeProfile.mode != GameMode.relax)
             {
                 ReInitialize(newTimer);
                 progressBar.SetFillAmount(1f - timer.timer / timer.overall);
@@ -142,7 +142,7 @@ public class TimeGui : MovePlate
 
     void Update()
     {
-        if (Persistent.activeProfile.mode != GameMode.easy)
+        if (Persistent.activeProfile.mode != GameMode.relax)
         {
             progressBar.SetFillAmount(1f - timer.timer / timer.overall);
         }

@@ -13,5 +13,7 @@ public class NullGatherGUI : GatherGUI {
 
     public override void SetFillAmount (float fillAmount) { }
 
+    public override void SetDoIcon (Sprite sprite) { }
+
     public override void ShowAngentIncoming (bool show, Vector3 iconPos) { }
 }

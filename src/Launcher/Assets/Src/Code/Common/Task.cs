@@ -93,4 +93,5 @@ public enum Task
     loadRobots = 106,
     setupFireworks = 107,
     feedLazy = 108,
+    fullWorkers = 109,
 }

@@ -1,0 +1,7 @@
+public class Player
+{
+    public enum LoadTypesForShip
+    {
+        Fuel = 0,
+    }
+}

@@ -1,0 +1,5 @@
+public enum AsteroidMove
+{
+    Line = 0,
+    Circle = 1,
+}

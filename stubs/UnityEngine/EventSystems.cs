@@ -1,0 +1,79 @@
+// Stand-in for the Unity engine (not Unity's code): the event system's pointer data and handler interfaces,
+// written from the callers in src. The host calls the handlers of the object under the pointer.
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour
+    {
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; private set; }
+
+        // The object under the pointer, as the host last moved it.
+        public GameObject hovered;
+
+        private void OnEnable()
+        {
+            current = this;
+        }
+
+        public bool IsPointerOverGameObject()
+        {
+            return hovered != null && hovered.transform is RectTransform;
+        }
+    }
+
+    public class BaseEventData
+    {
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton
+        {
+            Left,
+            Right,
+            Middle
+        }
+
+        public PointerEventData(EventSystem eventSystem)
+        {
+        }
+
+        public InputButton button { get; set; }
+
+        public Vector2 position { get; set; }
+
+        public GameObject pointerEnter { get; set; }
+    }
+
+    public interface IEventSystemHandler
+    {
+    }
+
+    public interface IPointerEnterHandler : IEventSystemHandler
+    {
+        void OnPointerEnter(PointerEventData eventData);
+    }
+
+    public interface IPointerExitHandler : IEventSystemHandler
+    {
+        void OnPointerExit(PointerEventData eventData);
+    }
+
+    public interface IPointerDownHandler : IEventSystemHandler
+    {
+        void OnPointerDown(PointerEventData eventData);
+    }
+
+    public interface IPointerUpHandler : IEventSystemHandler
+    {
+        void OnPointerUp(PointerEventData eventData);
+    }
+
+    public interface IPointerClickHandler : IEventSystemHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+}

@@ -1,0 +1,111 @@
+// Stand-in for the Unity engine (not Unity's code): UnityEvent with runtime listeners and the persistent calls that
+// the editor would hold (a target and a method name), written from the callers in src.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+        public object argument;
+    }
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        public List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
+        // What the editor links: a public method of target, called by name, with argument if it takes one.
+        public void AddPersistentListener(Object target, string methodName, object argument = null)
+        {
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
+        }
+
+        protected void InvokePersistent(object dynamicArgument)
+        {
+            foreach (PersistentCall call in persistentCalls.ToArray())
+            {
+                if (call.target is Component c && c)
+                {
+                    if (call.argument == null && dynamicArgument == null)
+                    {
+                        Engine.Send(c, call.methodName);
+                    }
+                    else
+                    {
+                        Engine.Send(c, call.methodName, call.argument ?? dynamicArgument);
+                    }
+                }
+                else if (call.target is GameObject go && go && call.methodName == "SetActive")
+                {
+                    go.SetActive((bool)(call.argument ?? dynamicArgument));
+                }
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        [NonSerialized]
+        private List<UnityAction> listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call)
+        {
+            (listeners = listeners ?? new List<UnityAction>()).Add(call);
+        }
+
+        public void RemoveAllListeners()
+        {
+            listeners = new List<UnityAction>();
+        }
+
+        public void Invoke()
+        {
+            InvokePersistent(null);
+            if (listeners != null)
+            {
+                foreach (UnityAction call in listeners.ToArray())
+                {
+                    call();
+                }
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        [NonSerialized]
+        private List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            (listeners = listeners ?? new List<UnityAction<T0>>()).Add(call);
+        }
+
+        public void RemoveAllListeners()
+        {
+            listeners = new List<UnityAction<T0>>();
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            InvokePersistent(arg0);
+            if (listeners != null)
+            {
+                foreach (UnityAction<T0> call in listeners.ToArray())
+                {
+                    call(arg0);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,136 @@
+// Stand-in for the Unity engine (not Unity's code): colliders as boxes and Physics.Raycast against them with layer
+// masks, written from the callers in src.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            float distance;
+            bool hit = bounds.IntersectRay(ray, out distance) && distance <= maxDistance;
+            hitInfo = hit ? new RaycastHit { point = ray.GetPoint(distance), distance = distance, collider = this } : new RaycastHit();
+            return hit;
+        }
+
+        // The box in world space.
+        public virtual Bounds bounds
+        {
+            get { return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, Vector3.one)); }
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+
+        public override Bounds bounds
+        {
+            get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size)); }
+        }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+        public float height = 2f;
+
+        public override Bounds bounds
+        {
+            get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, new Vector3(radius * 2f, height, radius * 2f))); }
+        }
+    }
+
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Bounds local = sharedMesh == null ? new Bounds(Vector3.zero, Vector3.zero) : sharedMesh.bounds;
+                return new Bounds(transform.TransformPoint(local.center), Vector3.Scale(transform.lossyScale, local.size));
+            }
+        }
+    }
+
+    // A box of the RectTransform's size, in its plane.
+    public class Collider2D : Behaviour
+    {
+        public bool OverlapPoint(Vector2 point)
+        {
+            RectTransform rect = transform as RectTransform;
+            Vector3 local = transform.InverseTransformPoint(point);
+            return rect == null || rect.rect.Contains(local);
+        }
+    }
+
+    public struct ContactPoint
+    {
+        public Vector3 point { get; internal set; }
+    }
+
+    public class Collision
+    {
+        public GameObject gameObject { get; internal set; }
+
+        internal ContactPoint[] contacts = new ContactPoint[0];
+
+        public ContactPoint GetContact(int index)
+        {
+            return contacts[index];
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; internal set; }
+
+        public float distance { get; internal set; }
+
+        public Collider collider { get; internal set; }
+
+        public Transform transform
+        {
+            get { return collider == null ? null : collider.transform; }
+        }
+    }
+
+    public static class Physics
+    {
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = new RaycastHit();
+            bool found = false;
+            foreach (Object o in Engine.FindAll(typeof(Collider)))
+            {
+                Collider c = (Collider)o;
+                float distance;
+                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.IntersectRay(ray, out distance)
+                    && distance <= maxDistance && (!found || distance < hitInfo.distance))
+                {
+                    found = true;
+                    hitInfo = new RaycastHit { point = ray.GetPoint(distance), distance = distance, collider = c };
+                }
+            }
+            return found;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+        {
+            return Raycast(ray, out hitInfo, Mathf.Infinity, ~(1 << 2));
+        }
+    }
+}

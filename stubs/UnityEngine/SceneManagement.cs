@@ -1,0 +1,182 @@
+// Stand-in for the Unity engine (not Unity's code): scenes and SceneManager, written from the callers in src.
+// A scene is built by the builder that the host registered for its name and build index.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single,
+        Additive
+    }
+
+    public struct Scene
+    {
+        internal readonly LoadedScene data;
+
+        internal Scene(LoadedScene data)
+        {
+            this.data = data;
+        }
+
+        public string name
+        {
+            get { return data == null ? null : data.name; }
+        }
+
+        public int buildIndex
+        {
+            get { return data == null ? -1 : data.buildIndex; }
+        }
+
+        public static bool operator ==(Scene a, Scene b)
+        {
+            return a.data == b.data;
+        }
+
+        public static bool operator !=(Scene a, Scene b)
+        {
+            return a.data != b.data;
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Scene s && s == this;
+        }
+
+        public override int GetHashCode()
+        {
+            return data == null ? 0 : data.GetHashCode();
+        }
+    }
+
+    internal sealed class LoadedScene
+    {
+        internal string name;
+        internal int buildIndex;
+    }
+
+    public static class SceneManager
+    {
+        private static readonly List<KeyValuePair<string, Action>> builders = new List<KeyValuePair<string, Action>>();
+        private static readonly List<KeyValuePair<LoadedScene, AsyncOperation>> pending = new List<KeyValuePair<LoadedScene, AsyncOperation>>();
+        private static readonly List<LoadSceneMode> pendingModes = new List<LoadSceneMode>();
+        private static LoadedScene active = new LoadedScene { name = "", buildIndex = -1 };
+        internal static LoadedScene buildingScene;
+        internal static readonly LoadedScene dontDestroyScene = new LoadedScene { name = "DontDestroyOnLoad", buildIndex = -1 };
+
+        // The host registers a scene: its build index is the order of registration.
+        public static void Register(string name, Action build)
+        {
+            builders.Add(new KeyValuePair<string, Action>(name, build));
+        }
+
+        public static int sceneCountInBuildSettings
+        {
+            get { return builders.Count; }
+        }
+
+        public static Scene GetActiveScene()
+        {
+            return new Scene(active);
+        }
+
+        public static void LoadScene(string sceneName)
+        {
+            LoadSceneAsync(sceneName);
+        }
+
+        public static void LoadScene(int sceneBuildIndex)
+        {
+            LoadSceneAsync(sceneBuildIndex);
+        }
+
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
+        {
+            if (sceneBuildIndex < 0 || sceneBuildIndex >= builders.Count)
+            {
+                Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings");
+                return null;
+            }
+            return Queue(sceneBuildIndex, LoadSceneMode.Single);
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            int index = builders.FindIndex(b => b.Key == sceneName);
+            if (index < 0)
+            {
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+                return null;
+            }
+            return Queue(index, mode);
+        }
+
+        private static AsyncOperation Queue(int index, LoadSceneMode mode)
+        {
+            AsyncOperation op = new AsyncOperation();
+            pending.Add(new KeyValuePair<LoadedScene, AsyncOperation>(new LoadedScene { name = builders[index].Key, buildIndex = index }, op));
+            pendingModes.Add(mode);
+            return op;
+        }
+
+        // Loads the scenes asked for, at the end of the frame.
+        internal static void LoadPending()
+        {
+            while (pending.Count > 0)
+            {
+                LoadedScene scene = pending[0].Key;
+                AsyncOperation op = pending[0].Value;
+                LoadSceneMode mode = pendingModes[0];
+                pending.RemoveAt(0);
+                pendingModes.RemoveAt(0);
+                if (mode == LoadSceneMode.Single)
+                {
+                    foreach (GameObject go in Engine.objects.ToArray())
+                    {
+                        if (go.ownScene != dontDestroyScene && go.transform.parent == null)
+                        {
+                            Engine.DestroyNow(go);
+                        }
+                    }
+                    active = scene;
+                }
+                Engine.suspended++;
+                buildingScene = scene;
+                try
+                {
+                    builders[scene.buildIndex].Value();
+                }
+                finally
+                {
+                    buildingScene = null;
+                    Engine.suspended--;
+                }
+                foreach (GameObject go in Engine.objects.ToArray())
+                {
+                    if (go.ownScene == scene && go.transform.parent == null)
+                    {
+                        Engine.WakeTree(go, new List<Behaviour>());
+                    }
+                }
+                op.isDone = true;
+            }
+        }
+
+        internal static void Reset()
+        {
+            pending.Clear();
+            pendingModes.Clear();
+            active = new LoadedScene { name = "", buildIndex = -1 };
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+    }
+}
