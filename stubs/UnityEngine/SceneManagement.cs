@@ -40,6 +40,19 @@ namespace UnityEngine.SceneManagement
             return a.data != b.data;
         }
 
+        public GameObject[] GetRootGameObjects()
+        {
+            List<GameObject> roots = new List<GameObject>();
+            foreach (GameObject go in Engine.objects)
+            {
+                if (go.ownScene == data && go.transform.parent == null)
+                {
+                    roots.Add(go);
+                }
+            }
+            return roots.ToArray();
+        }
+
         public override bool Equals(object other)
         {
             return other is Scene s && s == this;
@@ -59,22 +72,28 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        private static readonly List<KeyValuePair<string, Action>> builders = new List<KeyValuePair<string, Action>>();
+        private static readonly SortedDictionary<int, KeyValuePair<string, Action>> builders = new SortedDictionary<int, KeyValuePair<string, Action>>();
+        private static readonly List<LoadedScene> loaded = new List<LoadedScene>();
         private static readonly List<KeyValuePair<LoadedScene, AsyncOperation>> pending = new List<KeyValuePair<LoadedScene, AsyncOperation>>();
         private static readonly List<LoadSceneMode> pendingModes = new List<LoadSceneMode>();
         private static LoadedScene active = new LoadedScene { name = "", buildIndex = -1 };
         internal static LoadedScene buildingScene;
         internal static readonly LoadedScene dontDestroyScene = new LoadedScene { name = "DontDestroyOnLoad", buildIndex = -1 };
 
-        // The host registers a scene: its build index is the order of registration.
-        public static void Register(string name, Action build)
+        // The host registers the builder of a scene under its build index and name.
+        public static void Register(int buildIndex, string name, Action build)
         {
-            builders.Add(new KeyValuePair<string, Action>(name, build));
+            builders[buildIndex] = new KeyValuePair<string, Action>(name, build);
         }
 
         public static int sceneCountInBuildSettings
         {
             get { return builders.Count; }
+        }
+
+        public static Scene GetSceneByName(string name)
+        {
+            return new Scene(loaded.Find(s => s.name == name));
         }
 
         public static Scene GetActiveScene()
@@ -94,7 +113,7 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
-            if (sceneBuildIndex < 0 || sceneBuildIndex >= builders.Count)
+            if (!builders.ContainsKey(sceneBuildIndex))
             {
                 Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings");
                 return null;
@@ -104,7 +123,14 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            int index = builders.FindIndex(b => b.Key == sceneName);
+            int index = -1;
+            foreach (KeyValuePair<int, KeyValuePair<string, Action>> b in builders)
+            {
+                if (b.Value.Key == sceneName)
+                {
+                    index = b.Key;
+                }
+            }
             if (index < 0)
             {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
@@ -141,12 +167,14 @@ namespace UnityEngine.SceneManagement
                         }
                     }
                     active = scene;
+                    loaded.Clear();
                 }
+                loaded.Add(scene);
                 Engine.suspended++;
                 buildingScene = scene;
                 try
                 {
-                    builders[scene.buildIndex].Value();
+                    builders[scene.buildIndex].Value.Invoke();
                 }
                 finally
                 {
@@ -168,6 +196,7 @@ namespace UnityEngine.SceneManagement
         {
             pending.Clear();
             pendingModes.Clear();
+            loaded.Clear();
             active = new LoadedScene { name = "", buildIndex = -1 };
         }
     }

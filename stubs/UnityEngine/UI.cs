@@ -83,8 +83,16 @@ namespace UnityEngine.UI
         public static Material defaultGraphicMaterial { get; } = new Material();
 
         public Color color = Color.white;
-        public Material material;
         public bool raycastTarget = true;
+        [SerializeField]
+        private Material m_Material;
+
+        // The graphic's own material, else the default one.
+        public Material material
+        {
+            get { return m_Material ?? defaultGraphicMaterial; }
+            set { m_Material = value; }
+        }
 
         public RectTransform rectTransform
         {

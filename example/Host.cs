@@ -1,0 +1,195 @@
+// The host's commands (wait, click, hover, key, type, set, look) on the stand-in engine.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Host
+{
+    private static bool registered;
+    private static GameObject hovered;
+
+    // Forgets every object, registers the scenes and prefabs, and loads the scene with that build index.
+    public static void Start(int buildIndex)
+    {
+        Engine.Reset();
+        if (!registered)
+        {
+            registered = true;
+            Scenes.Register();
+        }
+        hovered = null;
+        SceneManager.LoadScene(buildIndex);
+        Engine.Frame();
+    }
+
+    public static void Execute(string line, TextWriter output)
+    {
+        string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0)
+        {
+            return;
+        }
+        string arg = parts.Length > 1 ? parts[1] : null;
+        switch (parts[0])
+        {
+            case "wait":
+                Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+                return;
+            case "key":
+                Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
+                break;
+            case "click":
+                Click(Find(arg, output));
+                break;
+            case "hover":
+                Hover(Find(arg, output));
+                break;
+            case "type":
+                GameObject field = Find(arg, output);
+                if (field != null)
+                {
+                    field.GetComponent<InputField>().text = parts.Length > 2 ? parts[2] : "";
+                }
+                break;
+            case "set":
+                Set(Find(arg, output), parts[2]);
+                break;
+            case "look":
+                Look(output);
+                return;
+            default:
+                output.WriteLine("Unknown command: " + parts[0]);
+                return;
+        }
+        Engine.Frame();
+    }
+
+    // The active object named name, or whose path ends with name.
+    public static GameObject Find(string name, TextWriter output = null)
+    {
+        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+        {
+            if (go.name == name || Path(go).EndsWith("/" + name))
+            {
+                return go;
+            }
+        }
+        output?.WriteLine("No active object " + name);
+        return null;
+    }
+
+    public static string Path(GameObject go)
+    {
+        return go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
+    }
+
+    private static void Click(GameObject go)
+    {
+        if (go == null)
+        {
+            return;
+        }
+        Input.ClickButton(0);
+        Message(go, "OnMouseDown");
+        PointerEventData data = new PointerEventData(EventSystem.current);
+        Handler<IPointerDownHandler>(go)?.OnPointerDown(data);
+        Handler<IPointerUpHandler>(go)?.OnPointerUp(data);
+        Selectable control = go.GetComponentInParent<Selectable>();
+        if (control is Button button)
+        {
+            button.Press();
+        }
+        else if (control is Toggle toggle)
+        {
+            toggle.Press();
+        }
+        Message(go, "OnMouseUp");
+        Message(go, "OnMouseUpAsButton");
+    }
+
+    private static void Hover(GameObject go)
+    {
+        PointerEventData data = new PointerEventData(EventSystem.current);
+        if (hovered != null)
+        {
+            Message(hovered, "OnMouseExit");
+            Handler<IPointerExitHandler>(hovered)?.OnPointerExit(data);
+        }
+        hovered = go;
+        if (go != null)
+        {
+            Message(go, "OnMouseEnter");
+            Handler<IPointerEnterHandler>(go)?.OnPointerEnter(data);
+        }
+    }
+
+    private static void Set(GameObject go, string value)
+    {
+        if (go == null)
+        {
+            return;
+        }
+        Slider slider = go.GetComponent<Slider>();
+        if (slider != null)
+        {
+            slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+        }
+        else
+        {
+            go.GetComponent<Toggle>().isOn = bool.Parse(value);
+        }
+    }
+
+    // Unity's mouse messages go to every script on the object under the pointer.
+    private static void Message(GameObject go, string message)
+    {
+        foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+        {
+            if (b.isActiveAndEnabled)
+            {
+                Engine.Send(b, message);
+            }
+        }
+    }
+
+    // The event system gives a pointer event to the nearest handler up the hierarchy.
+    private static T Handler<T>(GameObject go) where T : class
+    {
+        for (Transform t = go.transform; t != null; t = t.parent)
+        {
+            foreach (MonoBehaviour b in t.GetComponents<MonoBehaviour>())
+            {
+                if (b is T handler && b.isActiveAndEnabled)
+                {
+                    return handler;
+                }
+            }
+        }
+        return null;
+    }
+
+    // The active scene, then every active text on screen with its object's path.
+    public static void Look(TextWriter output)
+    {
+        output.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
+        foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
+        {
+            if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text))
+            {
+                output.WriteLine(Path(text.gameObject) + ": " + text.text);
+            }
+        }
+        foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
+        {
+            if (!string.IsNullOrEmpty(text.text))
+            {
+                output.WriteLine(Path(text.gameObject) + ": " + text.text);
+            }
+        }
+    }
+}

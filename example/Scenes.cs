@@ -1,0 +1,197 @@
+// The scenes, built in code as the editor holds them: the objects each scene's scripts need, with the field
+// values and links they read. Build index 0 is the splash screen, 1-66 the levels, then the menus.
+using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using static Build;
+
+public static class Scenes
+{
+    public const int MainMenuIndex = 67;
+
+    public static void Register()
+    {
+        Scene(0, "SplashScreen", SplashScene);
+        Scene(MainMenuIndex, "MainMenu", MainMenuScene);
+        Scene(MainMenuIndex + 1, "ExtraMenu", ExtraMenuScene);
+        Resources.Register("LoadScreen", LoadScreenPrefab().gameObject);
+        Resources.Register("Blackout", BlackoutPrefab().gameObject);
+    }
+
+    private static void Scene(int index, string name, System.Action build)
+    {
+        SceneManager.Register(index, name, () =>
+        {
+            build();
+            WireScene(SceneManager.GetSceneByName(name));
+        });
+    }
+
+    private static LoadScreen LoadScreenPrefab()
+    {
+        LoadScreen loadScreen = Prefab<LoadScreen>("LoadScreen");
+        Wire(loadScreen);
+        return loadScreen;
+    }
+
+    private static Blackout BlackoutPrefab()
+    {
+        Blackout blackout = Prefab<Blackout>("Blackout");
+        Engine.BuildAssets(() =>
+        {
+            blackout.blackImage = Ui("BlackImage", blackout.transform).AddComponent<Image>();
+            blackout.blackImage.gameObject.AddComponent<CanvasGroup>();
+        });
+        return blackout;
+    }
+
+    private static void SplashScene()
+    {
+        GameObject canvas = Ui("Canvas");
+        canvas.AddComponent<Canvas>();
+        SplashScreen splash = Add<SplashScreen>("SplashScreen", canvas.transform);
+        LoadScreen loadScreen = Object.Instantiate(Resources.Load<LoadScreen>("LoadScreen"));
+        loadScreen.name = "LoadScreen";
+        loadScreen.gameObject.SetActive(false);
+        splash.loadScreen = loadScreen;
+    }
+
+    private static void MainMenuScene()
+    {
+        GameObject root = Obj("MainMenu");
+        MainMenu menu = root.AddComponent<MainMenu>();
+        root.AddComponent<CursorSetting>();
+
+        GameObject cameraObject = Obj("Main Camera");
+        cameraObject.tag = "MainCamera";
+        CameraPosition cameraPosition = cameraObject.AddComponent<CameraPosition>();
+        cameraPosition.mainCamera = cameraObject.AddComponent<Camera>();
+        cameraObject.AddComponent<PostProcessVolume>();
+        cameraObject.AddComponent<PostProcessLayer>();
+        AnimationClip[] moves = new AnimationClip[System.Enum.GetValues(typeof(CameraPosition.AnimationList)).Length];
+        for (int i = 0; i < moves.Length; i++)
+        {
+            moves[i] = Anim(((CameraPosition.AnimationList)i).ToString(), 1f);
+        }
+        cameraPosition.animator = Animator(cameraObject, moves);
+        cameraPosition.UpPosition = new CameraPosition.PositionRotation { position = new Vector3(0f, 40f, -10f) };
+        cameraPosition.MapPosition = new CameraPosition.PositionRotation { position = new Vector3(0f, 2f, 6f) };
+        menu.cameraPosition = cameraPosition;
+
+        PlanetsHologram hologram = Add<PlanetsHologram>("PlanetsHologram");
+        hologram.planet = new PlanetsHologram.PlanetConformity[LevelsOrder.MaxLocation + 1];
+        for (int i = 0; i < hologram.planet.Length; i++)
+        {
+            LevelsOrder.Location location = (LevelsOrder.Location)i;
+            PlanetCtrl planet = Add<PlanetCtrl>(location.ToString(), hologram.transform);
+            planet.gameObject.AddComponent<BoxCollider>();
+            planet.planetComponent = new[] { Obj("Surface", planet.transform) };
+            hologram.planet[i] = new PlanetsHologram.PlanetConformity { loaction = location, planet = planet.gameObject, planetLigth = Obj("Light", planet.transform) };
+        }
+        menu.planetsHologram = hologram;
+
+        menu.shipSituation = Add<ShipSituation>("ShipSituation");
+        CharactersAnimation characters = Add<CharactersAnimation>("Characters");
+        characters.Pratt = Character("Pratt", characters.transform, "Idle_pratt");
+        characters.Evans = Character("Evans", characters.transform, "Idle_choise_command", "Idle_choise_stay");
+        characters.Henson = Character("Henson", characters.transform, "Idle_henson");
+        menu.charactersAnimation = characters;
+        menu.samplePlayer = Add<SamplePlayer>("SamplePlayer");
+
+        GameObject canvas = Ui("Canvas");
+        canvas.AddComponent<Canvas>();
+        Transform ui = canvas.transform;
+        menu.BGRender = Ui("BGRender", ui).AddComponent<RawImage>();
+        menu.clickToStart = Window<ClickToStart>("ClickToStart", ui);
+        menu.clickToStart.textID = "CLICK_TO_START";
+        menu.menuButtons = Ui("MenuButtons", ui).AddComponent<MenuButtons>();
+
+        Map map = Ui("Map", ui).AddComponent<Map>();
+        map.showTime = 0.5f;
+        map.tokenConteiner = Ui("Tokens", map.transform).AddComponent<TokenConteiner>();
+        map.tokenConteiner.tokenPrefub = Prefab<Token>("Token");
+        Wire(map.tokenConteiner.tokenPrefub);
+        menu.map = map;
+
+        menu.enterUserName = Window<EnterUserName>("EnterUserName", ui);
+        menu.options = Window<Options>("Options", ui);
+        menu.options.audioControler = Add<AudioControler>("AudioControler", root.transform);
+        menu.questionPanel = Window<QuestionPanel>("QuestionPanel", ui);
+        menu.difficultyChoice = Window<DifficultyChoice>("DifficultyChoice", ui);
+        menu.authors = Window<AuthorsPlate>("AuthorsPlate", ui);
+        menu.achievement = Window<AchievementPlate>("AchievementPlate", ui);
+        menu.achievement.AchieveItemPrefab = Prefab<AchieveItem>("AchieveItem");
+        Wire(menu.achievement.AchieveItemPrefab);
+
+        ChangePlayer changePlayer = Window<ChangePlayer>("ChangePlayer", ui);
+        changePlayer.deleteQuestionID = "DELETE_PLAYER";
+        changePlayer.playerList = new System.Collections.Generic.List<PlayerItem>();
+        for (int i = 0; i < 5; i++)
+        {
+            PlayerItem item = Ui("Player" + (i + 1), changePlayer.transform).AddComponent<PlayerItem>();
+            item.playerPanel = changePlayer;
+            item.nPlayer = i;
+            Link(item.gameObject.AddComponent<Button>().onClick, item, "SetActivePlayer");
+            changePlayer.playerList.Add(item);
+        }
+        menu.changePlayer = changePlayer;
+    }
+
+    private static CharactersAnimation.AnimationSetup Character(string name, Transform parent, params string[] states)
+    {
+        CharactersAnimation.AnimationSetup setup = new CharactersAnimation.AnimationSetup();
+        setup.character = Obj(name, parent);
+        AnimationClip[] clips = new AnimationClip[states.Length];
+        setup.animationStates = new CharactersAnimation.AnimationSetup.AnimState[states.Length];
+        for (int i = 0; i < states.Length; i++)
+        {
+            clips[i] = Anim(states[i], 2f);
+            setup.animationStates[i] = new CharactersAnimation.AnimationSetup.AnimState { animationName = states[i], charPosition = new Vector3(i, 0f, 0f) };
+        }
+        setup.animator = Animator(setup.character, clips);
+        return setup;
+    }
+
+    private static void ExtraMenuScene()
+    {
+        GameObject canvas = Ui("ExtraCanvas");
+        canvas.AddComponent<Canvas>();
+        Transform ui = canvas.transform;
+        ExtraMenu extra = Ui("ExtraMenu", ui).AddComponent<ExtraMenu>();
+        extra.extraButtons = Ui("ExtraButtons", ui).AddComponent<ExtraButtons>();
+
+        MusicPlayerPlate musicPlate = Window<MusicPlayerPlate>("MusicPlayerPlate", ui);
+        musicPlate.musicItemPrefab = Prefab<MusicItem>("MusicItem");
+        Wire(musicPlate.musicItemPrefab);
+        musicPlate.musics = new[] { Clip("Faraway Planets", 3f), Clip("Space Walk", 4f) };
+        extra.musicPlayerPlate = musicPlate;
+
+        WallpaperPlate wallpaperPlate = Window<WallpaperPlate>("WallpaperPlate", ui);
+        wallpaperPlate.WallpaperItemPrefab = Prefab<WallpaperItem>("WallpaperItem");
+        Wire(wallpaperPlate.WallpaperItemPrefab);
+        wallpaperPlate.wallpapers = new[] { Sprite("Wallpaper1"), Sprite("Wallpaper2") };
+        extra.wallpaperPlate = wallpaperPlate;
+
+        LogbookPlate logbook = Window<LogbookPlate>("LogbookPlate", ui);
+        logbook.logbookItemPrefab = Prefab<LogbookItem>("LogbookItem");
+        Wire(logbook.logbookItemPrefab);
+        logbook.logbookPref = new[]
+        {
+            new LogbookPlate.LogbookPref { sprite = Sprite("01_Ship"), nameId = "LOG_SHIP" },
+            new LogbookPlate.LogbookPref { sprite = Sprite("08_Robot"), nameId = "LOG_ROBOT" }
+        };
+        extra.logbookPlate = logbook;
+        extra.wallpaperViewer = Ui("WallpaperViewer", ui, false).AddComponent<WallpaperViewer>();
+
+        MusicPlayer music = Add<MusicPlayer>("MusicPlayer");
+        music.manualStart = true;
+        music.music = new AudioFile[3];
+        for (int i = 0; i < music.music.Length; i++)
+        {
+            music.music[i] = ScriptableObject.CreateInstance<AudioFile>();
+            music.music[i].clip = Clip("Track" + (i + 1), 3f + i);
+            music.music[i].maxVolume = 0.8f;
+        }
+    }
+}
