@@ -69,6 +69,20 @@ public static class Build
         e.AddPersistentListener(target, method, argument);
     }
 
+    // An array field of the editor's: count children named after the field, each with the element's component.
+    public static void Fill(Component owner, string field, int count)
+    {
+        FieldInfo f = owner.GetType().GetField(field);
+        Type type = f.FieldType.GetElementType();
+        Array items = Array.CreateInstance(type, count);
+        for (int i = 0; i < count; i++)
+        {
+            GameObject go = Obj(field + i, owner.transform);
+            items.SetValue(type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : (object)go.AddComponent(type), i);
+        }
+        f.SetValue(owner, items);
+    }
+
     public static AudioClip Clip(string name, float seconds = 2f)
     {
         AudioClip clip = new AudioClip { name = name, frequency = 8000, channels = 1 };
@@ -108,22 +122,24 @@ public static class Build
         }
     }
 
-    public static void WireTree(GameObject go)
+    // Deep: a script the inspector links and the tree lacks is made as a child too (a panel of the Gui), or is
+    // the ancestor that has it.
+    public static void WireTree(GameObject go, bool deep = false)
     {
         foreach (Component c in go.GetComponents<Component>())
         {
             if (c.GetType().Assembly != typeof(Component).Assembly)
             {
-                WireObject(c, go.transform, 0);
+                WireObject(c, go.transform, 0, deep);
             }
         }
         foreach (Transform child in go.transform)
         {
-            WireTree(child.gameObject);
+            WireTree(child.gameObject, deep);
         }
     }
 
-    private static void WireObject(object target, Transform owner, int depth)
+    private static void WireObject(object target, Transform owner, int depth, bool deep = false)
     {
         if (depth > 7)
         {
@@ -141,7 +157,7 @@ public static class Build
                 bool visible = !f.IsDefined(typeof(HideInInspector), true);
                 if (value == null || value is UnityEngine.Object o && !o)
                 {
-                    value = Default(f.FieldType, f.Name, owner, visible, depth);
+                    value = Default(f.FieldType, f.Name, owner, visible, depth, deep);
                     if (value != null)
                     {
                         f.SetValue(target, value);
@@ -149,13 +165,13 @@ public static class Build
                 }
                 else if (!(value is UnityEngine.Object) && !(value is string) && !(value is IList) && f.FieldType.IsClass && f.FieldType.IsSerializable)
                 {
-                    WireObject(value, owner, depth + 1);
+                    WireObject(value, owner, depth + 1, deep);
                 }
             }
         }
     }
 
-    private static object Default(Type type, string name, Transform owner, bool visible, int depth)
+    private static object Default(Type type, string name, Transform owner, bool visible, int depth, bool deep)
     {
         if (type == typeof(string))
         {
@@ -176,7 +192,7 @@ public static class Build
                 return null;
             }
             object instance = Activator.CreateInstance(type);
-            WireObject(instance, owner, depth + 1);
+            WireObject(instance, owner, depth + 1, deep);
             return instance;
         }
         if (!visible)
@@ -195,7 +211,18 @@ public static class Build
         {
             if (type.Assembly != typeof(Component).Assembly)
             {
-                return null;
+                if (!deep || type.IsAbstract)
+                {
+                    return null;
+                }
+                for (Transform t = owner; t != null; t = t.parent)
+                {
+                    if (t.GetComponent(type) != null)
+                    {
+                        return t.GetComponent(type);
+                    }
+                }
+                return Obj(name, owner).AddComponent(type);
             }
             Type concrete = type == typeof(Collider) ? typeof(BoxCollider) : type == typeof(Renderer) ? typeof(MeshRenderer) : type == typeof(Graphic) ? typeof(Image) : type;
             return Obj(name, owner).AddComponent(concrete);

@@ -145,9 +145,14 @@ public static class Host
         }
     }
 
-    // Unity's mouse messages go to every script on the object under the pointer.
+    // Unity's mouse messages go to every script on the object under the pointer, if its collider is on.
     private static void Message(GameObject go, string message)
     {
+        Collider collider = go.GetComponent<Collider>();
+        if (collider == null || !collider.enabled)
+        {
+            return;
+        }
         foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
         {
             if (b.isActiveAndEnabled)

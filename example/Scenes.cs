@@ -12,11 +12,21 @@ public static class Scenes
 
     public static void Register()
     {
+        LayerMask.AddLayer(Level.GroundLayer, "Ground");
         Scene(0, "SplashScreen", SplashScene);
+        for (int level = 1; level <= LevelsOrder.MaxLevel; level++)
+        {
+            int number = level;
+            Scene(level, "Level" + level, () => Level.Build(number));
+        }
         Scene(MainMenuIndex, "MainMenu", MainMenuScene);
         Scene(MainMenuIndex + 1, "ExtraMenu", ExtraMenuScene);
         Resources.Register("LoadScreen", LoadScreenPrefab().gameObject);
         Resources.Register("Blackout", BlackoutPrefab().gameObject);
+        PathHighlighter highlighter = Prefab<PathHighlighter>("PathHighligter", false);
+        highlighter.step = 0.5f;
+        Wire(highlighter);
+        Resources.Register("PathHighligter", highlighter.gameObject);
     }
 
     private static void Scene(int index, string name, System.Action build)

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not Unity's code): an Animator that keeps its state, parameters and state time
 // and calls the events of the state's clip by method name, written from the callers in src. A state plays the
-// controller's clip of the same name (else it lasts 1 s); the host gives a controller its clips and events.
+// controller's clip of the same name (else it lasts 1 s); when a clip that does not loop ends, the state moves
+// on to the one the controller's exits name. The host gives a controller its clips, events and exits.
 using System;
 using System.Collections.Generic;
 
@@ -23,6 +24,7 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips = new AnimationClip[0];
+        public Dictionary<string, string> exits = new Dictionary<string, string>();
     }
 
     public struct AnimatorStateInfo
@@ -211,6 +213,13 @@ namespace UnityEngine
             if (clip == null)
             {
                 return;
+            }
+            string exit;
+            if (!clip.loop && stateTime >= length && runtimeAnimatorController.exits.TryGetValue(state, out exit))
+            {
+                float rest = stateTime - length;
+                Play(exit);
+                stateTime = rest;
             }
             foreach (AnimationEvent e in clip.events)
             {

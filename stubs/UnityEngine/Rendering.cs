@@ -193,6 +193,8 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material[] sharedMaterials = new Material[] { new Material() };
+        [NonSerialized]
+        private bool instanced;
 
         public Material sharedMaterial
         {
@@ -200,16 +202,25 @@ namespace UnityEngine
             set { sharedMaterials = new[] { value }; }
         }
 
+        // The renderer's own copy of its materials, made on first use.
         public Material material
         {
-            get { return sharedMaterial; }
-            set { sharedMaterial = value; }
+            get { return materials.Length > 0 ? materials[0] : null; }
+            set { sharedMaterial = value; instanced = true; }
         }
 
         public Material[] materials
         {
-            get { return sharedMaterials; }
-            set { sharedMaterials = value; }
+            get
+            {
+                if (!instanced)
+                {
+                    instanced = true;
+                    sharedMaterials = Array.ConvertAll(sharedMaterials, m => m == null ? null : new Material(m));
+                }
+                return sharedMaterials;
+            }
+            set { sharedMaterials = value; instanced = true; }
         }
 
         public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
