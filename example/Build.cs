@@ -225,7 +225,12 @@ public static class Build
                 return Obj(name, owner).AddComponent(type);
             }
             Type concrete = type == typeof(Collider) ? typeof(BoxCollider) : type == typeof(Renderer) ? typeof(MeshRenderer) : type == typeof(Graphic) ? typeof(Image) : type;
-            return Obj(name, owner).AddComponent(concrete);
+            Component made = Obj(name, owner).AddComponent(concrete);
+            if (made is MeshFilter)
+            {
+                made.gameObject.AddComponent<MeshRenderer>();
+            }
+            return made;
         }
         if (type == typeof(AudioClip))
         {

@@ -35,7 +35,15 @@ public static class Level
         entry.AddComponent<AgentHome>();
         AgentService agents = entry.AddComponent<AgentService>();
         agents.creator = entry.AddComponent<AgentCreator>();
-        entry.AddComponent<DropService>();
+        DropService drops = entry.AddComponent<DropService>();
+        drops.waitTime = 3f;
+        drops.prefabs = new DropResource[8];
+        for (int i = 0; i < drops.prefabs.Length; i++)
+        {
+            drops.prefabs[i] = Prefab<DropResource>("Drop" + i, false);
+            drops.prefabs[i].gameObject.AddComponent<BoxCollider>();
+            Wire(drops.prefabs[i]);
+        }
         entry.AddComponent<Res>();
         entryPoint.cursorSetting = entry.AddComponent<CursorSetting>();
         entryPoint.samplePlayer = Add<SamplePlayer>("SamplePlayer", entry.transform);
@@ -50,7 +58,7 @@ public static class Level
         setup.task = new[]
         {
             new TaskItem { type = Task.credits, need = 400 },
-            new TaskItem { type = Task.house1, need = 1 }
+            new TaskItem { type = Task.house2, need = 1 }
         };
         setup.credits = 200;
         setup.quartz = 50;
@@ -64,7 +72,14 @@ public static class Level
         setup.buildLocks = new bool[7];
         setup.marketPolicy = 1 + level % 2;
 
+        Dialogues dialogues = Add<Dialogues>("Dialogues");
+        dialogues.dialogues = new List<DialoguesSetup>
+        {
+            new DialoguesSetup { side = DialoguesSetup.Side.left, textKey = "D_INTRO_1", characterIndx = 0 },
+            new DialoguesSetup { side = DialoguesSetup.Side.right, textKey = "D_INTRO_2", characterIndx = 1 }
+        };
         Gui gui = Ui("Gui").AddComponent<Gui>();
+        gui.dialogues = dialogues;
         gui.canvas = gui.gameObject.AddComponent<Canvas>();
         ((RectTransform)gui.transform).sizeDelta = new Vector2(1920f, 1080f);
         foreach (DialogGui dialog in new[] { gui.leftDialog = Ui("leftDialog", gui.transform).AddComponent<DialogGui>(), gui.rightDialog = Ui("rightDialog", gui.transform).AddComponent<DialogGui>() })
@@ -100,6 +115,104 @@ public static class Level
         house.gameObject.AddComponent<BoxCollider>();
         house.duration = 3f;
         house.workerCost = new List<ResItem> { new ResItem(Res.credits, 50) };
+
+        Place("FreePlace", new Vector3(-6f, 0f, 7f), global::Place.Type.free);
+        Place("HousePlace", new Vector3(-2f, 0f, 7f), global::Place.Type.house1);
+        Place("StorePlace", new Vector3(2f, 0f, 7f), global::Place.Type.storeMetal);
+
+        Mine mine = Add<Mine>("GoldMine");
+        mine.transform.position = new Vector3(6f, 0f, 7f);
+        mine.gameObject.AddComponent<BoxCollider>();
+        Link(mine.gameObject, "Mine", "W1", "W2");
+        mine.parts = Add<GoldMineParts>("Parts", mine.transform);
+        mine.construction = new Construction { states = new[] { new Mesh(), new Mesh() } };
+        mine.maxWorkers = 2;
+        mine.capacity = 200;
+        mine.miningTime = 5f;
+        mine.miningAmountPerWorker = 10;
+        mine.miningResource = Res.credits;
+        mine.duration = 5f;
+        mine.repairRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 30) } };
+
+        GatherEntity crystals = Add<GatherEntity>("Crystals");
+        crystals.transform.position = new Vector3(-8f, 0f, 1f);
+        crystals.gameObject.AddComponent<BoxCollider>();
+        Link(crystals.gameObject, "W1");
+        crystals.givesRes = new List<ResItem> { new ResItem(Res.crystal, 20) };
+        crystals.sendRes = new CallRes { workers = 1 };
+        crystals.duration = 3f;
+        crystals.tool = Agent.Tool.pick;
+
+        Special special = Add<Special>("Factory");
+        special.transform.position = new Vector3(-4f, 0f, 1f);
+        special.gameObject.AddComponent<BoxCollider>();
+        Link(special.gameObject, "W1", "W2");
+        special.maxWorkers = 2;
+        special.maxCycles = 3;
+        special.durationForMaxWorkersIn = 4f;
+        special.duration = 4f;
+        special.resPerCycle = new List<ResItem> { new ResItem(Res.metal, 10) };
+        special.gives = new List<ResItem> { new ResItem(Res.credits, 30) };
+        special.tool = Agent.Tool.weldingTool;
+
+        DoSomething rocks = Add<DoSomething>("Rocks");
+        rocks.transform.position = new Vector3(9f, 0f, 2f);
+        rocks.gameObject.AddComponent<BoxCollider>();
+        Link(rocks.gameObject, "W1").obstacle = true;
+        rocks.oneOff = true;
+        rocks.duration = 3f;
+        rocks.neededRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 20) } };
+        rocks.tool = Agent.Tool.pick;
+
+
+        SimpleHint hint = Add<SimpleHint>("Hint");
+        hint.startEvent = GameEvent.onStart;
+        hint.terminationEvent = GameEvent.selectEntity;
+        hint.dialogs = new[] { new DialoguesSetup { side = DialoguesSetup.Side.left, textKey = "H_SELECT", characterIndx = 0 } };
+    }
+
+    // A place with every building it can hold; built holds that one.
+    public static Place Place(string name, Vector3 position, Place.Type built)
+    {
+        Place place = Add<Place>(name);
+        place.transform.position = position;
+        place.gameObject.AddComponent<BoxCollider>();
+        Link(place.gameObject, "W1", "W2", "W3");
+        place.duration = 4f;
+        place.freePlace = Add<FreePlace>("FreePlace", place.transform);
+        place.freePlace.place = place;
+        place.list = new PlaceBuild[8];
+        for (Place.Type type = global::Place.Type.house1; type <= global::Place.Type.university; type++)
+        {
+            int n = (int)type;
+            PlaceBuild build = type <= global::Place.Type.house4 ? (PlaceBuild)Add<House>(type.ToString(), place.transform, type == built) : Add<Store>(type.ToString(), place.transform, type == built);
+            build.place = place;
+            build.route = "route1";
+            build.buildDuration = 3f + n;
+            build.buildRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 40 * n) } };
+            build.repairRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 20 * n) } };
+            build.destroyRes = new CallRes { workers = 1 };
+            build.returnRes = new List<ResItem> { new ResItem(Res.credits, 10 * n) };
+            build.construction = new Construction { states = new[] { new Mesh(), new Mesh(), new Mesh() } };
+            if (build is House home)
+            {
+                home.rentaDuration = 10f;
+                home.rentaRes = new List<ResItem> { new ResItem(Res.credits, 10 * n) };
+                home.upgradeRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.metal, 10 * n) } };
+                home.defenceRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.quartz, 10 * n) } };
+            }
+            else
+            {
+                Store store = (Store)build;
+                store.exchangeDuration = 3f;
+                store.parts = type == global::Place.Type.university ? (FactoryParts)Add<UniversityParts>("Parts", store.transform) : Add<StoreParts>("Parts", store.transform);
+            }
+            WireTree(build.gameObject, true);
+            place.list[n] = build;
+        }
+        place.currentBuild = built;
+        place.active = place.list[(int)built];
+        return place;
     }
 
     // A RoadLink whose route joins the road at its first node; goals with the tags given stand one unit apart.

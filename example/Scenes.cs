@@ -119,6 +119,8 @@ public static class Scenes
 
         Map map = Ui("Map", ui).AddComponent<Map>();
         map.showTime = 0.5f;
+        map.NextLocationButton = SideButton("NextLocationButton", map.transform);
+        map.PrevLocationButton = SideButton("PrevLocationButton", map.transform);
         map.tokenConteiner = Ui("Tokens", map.transform).AddComponent<TokenConteiner>();
         map.tokenConteiner.tokenPrefub = Prefab<Token>("Token");
         Wire(map.tokenConteiner.tokenPrefub);
@@ -146,6 +148,14 @@ public static class Scenes
             changePlayer.playerList.Add(item);
         }
         menu.changePlayer = changePlayer;
+    }
+
+    private static Button SideButton(string name, Transform parent)
+    {
+        GameObject go = Ui(name, parent);
+        go.AddComponent<Image>();
+        go.AddComponent<ButtonAnnex>();
+        return go.AddComponent<Button>();
     }
 
     private static CharactersAnimation.AnimationSetup Character(string name, Transform parent, params string[] states)

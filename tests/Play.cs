@@ -27,6 +27,18 @@ public sealed class Play : IDisposable
         get { return Path.Combine(folder, "Faraway Planets", "Profiles.xml"); }
     }
 
+    // A first start that creates a player through the main menu's windows, as a player does.
+    public void CreatePlayer(string name)
+    {
+        Do("wait 3", "click ClickToStart", "wait 1", "type inputName " + name, "click EnterUserName/okButton", "wait 1", "click DifficultyChoice/okButton", "wait 2");
+    }
+
+    // The game started again, as a player starts it the next time.
+    public void Restart(int buildIndex = 0)
+    {
+        Host.Start(buildIndex);
+    }
+
     public string Do(params string[] commands)
     {
         StringWriter output = new StringWriter();

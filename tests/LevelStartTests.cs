@@ -1,0 +1,40 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class LevelStartTests
+{
+    [Fact]
+    public void PlayOnTheMapStartsTheLevelScene()
+    {
+        using (Play play = new Play())
+        {
+            play.CreatePlayer("Вася");
+            foreach (ProfileProgressItem item in Persistent.activeProfile.progress.items.Take(2))
+            {
+                item.bestTime = 100f;
+                item.stars = 3;
+            }
+            Persistent.Instance.SaveProfile();
+
+            play.Restart();
+            play.Do("wait 3", "click ClickToStart", "wait 2", "click storyButton", "wait 2");
+            Assert.True(Map.instance.onMap);
+            Assert.Equal(3, Map.instance.tokenConteiner.selectedToken.lvl);
+            play.Do("click PlayButton", "wait 1");
+            string look = play.Do("look");
+
+            Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+            Assert.Equal(3, SceneSetup.instance.level);
+            Assert.Contains("Gui/resGui/credits: 200", look);
+            Assert.Contains("Gui/resGui/workers: 3/3", look);
+            Assert.Contains("text: Собрать 400 кредитов", look);
+            Assert.Contains("text: Построить 1 домиков", look);
+            Assert.Equal(3, AgentService.instance.allWorkersNum);
+            Assert.False(Game.Started);
+            Assert.False(LoadScreen.Instance.gameObject.activeSelf);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+}
