@@ -80,6 +80,7 @@ public static class Level
         };
         Gui gui = Ui("Gui").AddComponent<Gui>();
         gui.dialogues = dialogues;
+        gui.difficultyChoice = Scenes.Difficulty(gui.transform);
         gui.canvas = gui.gameObject.AddComponent<Canvas>();
         ((RectTransform)gui.transform).sizeDelta = new Vector2(1920f, 1080f);
         foreach (DialogGui dialog in new[] { gui.leftDialog = Ui("leftDialog", gui.transform).AddComponent<DialogGui>(), gui.rightDialog = Ui("rightDialog", gui.transform).AddComponent<DialogGui>() })

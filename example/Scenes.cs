@@ -130,7 +130,7 @@ public static class Scenes
         menu.options = Window<Options>("Options", ui);
         menu.options.audioControler = Add<AudioControler>("AudioControler", root.transform);
         menu.questionPanel = Window<QuestionPanel>("QuestionPanel", ui);
-        menu.difficultyChoice = Window<DifficultyChoice>("DifficultyChoice", ui);
+        menu.difficultyChoice = Difficulty(ui);
         menu.authors = Window<AuthorsPlate>("AuthorsPlate", ui);
         menu.achievement = Window<AchievementPlate>("AchievementPlate", ui);
         menu.achievement.AchieveItemPrefab = Prefab<AchieveItem>("AchieveItem");
@@ -148,6 +148,18 @@ public static class Scenes
             changePlayer.playerList.Add(item);
         }
         menu.changePlayer = changePlayer;
+    }
+
+    // The difficulty window, its three toggles in one group.
+    public static DifficultyChoice Difficulty(Transform parent)
+    {
+        DifficultyChoice choice = Window<DifficultyChoice>("DifficultyChoice", parent);
+        ToggleGroup group = choice.gameObject.AddComponent<ToggleGroup>();
+        choice.relaxToggle = Ui("relaxToggle", choice.transform).AddComponent<Toggle>();
+        choice.normalToggle = Ui("normalToggle", choice.transform).AddComponent<Toggle>();
+        choice.expertToggle = Ui("expertToggle", choice.transform).AddComponent<Toggle>();
+        choice.relaxToggle.group = choice.normalToggle.group = choice.expertToggle.group = group;
+        return choice;
     }
 
     private static Button SideButton(string name, Transform parent)

@@ -197,25 +197,38 @@ namespace UnityEngine.UI
         }
 
         public ToggleEvent onValueChanged = new ToggleEvent();
+        public ToggleGroup group;
         [SerializeField]
         private bool m_IsOn;
 
+        // Turning on a toggle of a group turns the others of the group off.
         public bool isOn
         {
             get { return m_IsOn; }
             set
             {
-                if (m_IsOn != value)
+                if (m_IsOn == value)
                 {
-                    m_IsOn = value;
-                    onValueChanged.Invoke(value);
+                    return;
                 }
+                m_IsOn = value;
+                if (value && group != null)
+                {
+                    foreach (Toggle other in group.GetComponentsInChildren<Toggle>(true))
+                    {
+                        if (other != this && other.group == group)
+                        {
+                            other.isOn = false;
+                        }
+                    }
+                }
+                onValueChanged.Invoke(value);
             }
         }
 
         public void Press()
         {
-            if (Usable())
+            if (Usable() && !(isOn && group != null && !group.allowSwitchOff))
             {
                 isOn = !isOn;
             }
@@ -290,6 +303,11 @@ namespace UnityEngine.UI
                 }
             }
         }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        public bool allowSwitchOff;
     }
 
     // Nothing is drawn, so nothing is laid out.
