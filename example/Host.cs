@@ -23,6 +23,7 @@ public static class Host
             Scenes.Register();
         }
         hovered = null;
+        Scenes.NewAssets();
         SceneManager.LoadScene(buildIndex);
         Engine.Frame();
     }

@@ -81,6 +81,9 @@ public static class Level
         Gui gui = Ui("Gui").AddComponent<Gui>();
         gui.dialogues = dialogues;
         gui.difficultyChoice = Scenes.Difficulty(gui.transform);
+        gui.options = Window<Options>("options", gui.transform);
+        gui.options.audioControler = Scenes.Audio(entry.transform);
+        Scenes.Music(false);
         gui.canvas = gui.gameObject.AddComponent<Canvas>();
         ((RectTransform)gui.transform).sizeDelta = new Vector2(1920f, 1080f);
         foreach (DialogGui dialog in new[] { gui.leftDialog = Ui("leftDialog", gui.transform).AddComponent<DialogGui>(), gui.rightDialog = Ui("rightDialog", gui.transform).AddComponent<DialogGui>() })
@@ -91,21 +94,32 @@ public static class Level
                 typeof(DialogGui).GetField(field).SetValue(dialog, Ui(field, dialog.root.transform).AddComponent<UnityEngine.UI.Text>());
             }
         }
+        gui.saveScreen = Ui("saveScreen", gui.transform, false).AddComponent<UnityEngine.UI.Image>();
+        gui.saveScreen.gameObject.AddComponent<BoxCollider>().enabled = false;
         WireTree(gui.gameObject, true);
+        foreach (AnimatedWindow window in gui.GetComponentsInChildren<AnimatedWindow>(true))
+        {
+            if (window.GetComponent<CanvasGroup>() == null)
+            {
+                window.gameObject.AddComponent<CanvasGroup>();
+            }
+            window.gameObject.SetActive(false);
+        }
         foreach (string field in new[] { "medals", "medalsTextile", "medalsPart", "medalsConteiner" })
         {
             Fill(gui.victoryWindow, field, 3);
         }
-        foreach (Component panel in new Component[] { gui.placeUI, gui.mainHouseUI, gui.mineUI, gui.specialUI, gui.doSomeUI, gui.shipUI, gui.animalSorterUI, gui.scroll, gui.options, gui.questionPanel, gui.difficultyChoice, gui.victoryWindow, gui.loseWindow })
+        foreach (Component panel in new Component[] { gui.placeUI, gui.mainHouseUI, gui.mineUI, gui.specialUI, gui.doSomeUI, gui.shipUI, gui.animalSorterUI, gui.scroll, gui.questionPanel, gui.difficultyChoice, gui.victoryWindow, gui.loseWindow })
         {
             panel.gameObject.SetActive(false);
         }
 
         Road road = Add<Road>("Road");
-        for (int i = 0; i <= 10; i++)
+        // Two stretches of road, x -10..4 and 10..14; only the rocks' route joins them.
+        for (int i = 0; i < 11; i++)
         {
-            road.nodes.Add(new Node(new Vector3(-10f + 2f * i, 0f, 4f)));
-            if (i > 0)
+            road.nodes.Add(new Node(new Vector3(i < 8 ? -10f + 2f * i : 10f + 2f * (i - 8), 0f, 4f)));
+            if (i > 0 && i != 8)
             {
                 road.edges.Add(new Edge(i - 1, i));
             }
@@ -122,7 +136,7 @@ public static class Level
         Place("StorePlace", new Vector3(2f, 0f, 7f), global::Place.Type.storeMetal);
 
         Mine mine = Add<Mine>("GoldMine");
-        mine.transform.position = new Vector3(6f, 0f, 7f);
+        mine.transform.position = new Vector3(12f, 0f, 7f);
         mine.gameObject.AddComponent<BoxCollider>();
         Link(mine.gameObject, "Mine", "W1", "W2");
         mine.parts = Add<GoldMineParts>("Parts", mine.transform);
@@ -157,9 +171,18 @@ public static class Level
         special.tool = Agent.Tool.weldingTool;
 
         DoSomething rocks = Add<DoSomething>("Rocks");
-        rocks.transform.position = new Vector3(9f, 0f, 2f);
+        rocks.transform.position = new Vector3(7f, 0f, 4f);
         rocks.gameObject.AddComponent<BoxCollider>();
-        Link(rocks.gameObject, "W1").obstacle = true;
+        RoadLink rocksLink = rocks.gameObject.AddComponent<RoadLink>();
+        rocksLink.obstacle = true;
+        ExtraRoute pass = rocksLink.routes[0];
+        pass.nodes.Add(new ExtraNode(new Vector3(-2f, 0f, 0f)));
+        pass.nodes.Add(new ExtraNode(new Vector3(2f, 0f, 0f)));
+        pass.edges.Add(new Edge(0, 1));
+        pass.edges.Add(new Edge(0, 2));
+        pass.receivers.Add(new Receiver(1));
+        pass.receivers.Add(new Receiver(2));
+        pass.goals.Add(new GoalNode(1) { tag = "W1" });
         rocks.oneOff = true;
         rocks.duration = 3f;
         rocks.neededRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 20) } };

@@ -1,6 +1,7 @@
 // The scenes, built in code as the editor holds them: the objects each scene's scripts need, with the field
 // values and links they read. Build index 0 is the splash screen, 1-66 the levels, then the menus.
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -9,6 +10,46 @@ using static Build;
 public static class Scenes
 {
     public const int MainMenuIndex = 67;
+
+    // The mixer assets that every scene's sounds go through, new at each start of the program.
+    private static AudioMixer musicMixer, sfxMixer;
+    private static AudioMixerGroup musicGroup, sfxGroup;
+
+    public static void NewAssets()
+    {
+        musicMixer = new AudioMixer { name = "Music" };
+        sfxMixer = new AudioMixer { name = "SFX" };
+        musicGroup = new AudioMixerGroup { name = "Music", audioMixer = musicMixer };
+        sfxGroup = new AudioMixerGroup { name = "SFX", audioMixer = sfxMixer };
+    }
+
+    public static AudioControler Audio(Transform parent)
+    {
+        AudioControler audio = Add<AudioControler>("AudioControler", parent);
+        audio.music = musicMixer;
+        audio.SVX = sfxMixer;
+        audio.musicGroup = musicGroup;
+        audio.SFXGroup = sfxGroup;
+        return audio;
+    }
+
+    // The music player with its playlist of three tracks.
+    public static MusicPlayer Music(bool manualStart)
+    {
+        MusicPlayer music = Add<MusicPlayer>("MusicPlayer");
+        music.manualStart = manualStart;
+        music.aSource = music.gameObject.AddComponent<AudioSource>();
+        music.aSource.outputAudioMixerGroup = musicGroup;
+        music.music = new AudioFile[3];
+        for (int i = 0; i < music.music.Length; i++)
+        {
+            music.music[i] = ScriptableObject.CreateInstance<AudioFile>();
+            music.music[i].name = "Track" + (i + 1);
+            music.music[i].clip = Clip("Track" + (i + 1), 3f + i);
+            music.music[i].maxVolume = 0.8f;
+        }
+        return music;
+    }
 
     public static void Register()
     {
@@ -128,7 +169,7 @@ public static class Scenes
 
         menu.enterUserName = Window<EnterUserName>("EnterUserName", ui);
         menu.options = Window<Options>("Options", ui);
-        menu.options.audioControler = Add<AudioControler>("AudioControler", root.transform);
+        menu.options.audioControler = Audio(root.transform);
         menu.questionPanel = Window<QuestionPanel>("QuestionPanel", ui);
         menu.difficultyChoice = Difficulty(ui);
         menu.authors = Window<AuthorsPlate>("AuthorsPlate", ui);
@@ -216,14 +257,6 @@ public static class Scenes
         extra.logbookPlate = logbook;
         extra.wallpaperViewer = Ui("WallpaperViewer", ui, false).AddComponent<WallpaperViewer>();
 
-        MusicPlayer music = Add<MusicPlayer>("MusicPlayer");
-        music.manualStart = true;
-        music.music = new AudioFile[3];
-        for (int i = 0; i < music.music.Length; i++)
-        {
-            music.music[i] = ScriptableObject.CreateInstance<AudioFile>();
-            music.music[i].clip = Clip("Track" + (i + 1), 3f + i);
-            music.music[i].maxVolume = 0.8f;
-        }
+        Music(true);
     }
 }
