@@ -95,6 +95,7 @@ public static class Host
         {
             return;
         }
+        Point(go);
         Input.ClickButton(0);
         Message(go, "OnMouseDown");
         PointerEventData data = new PointerEventData(EventSystem.current);
@@ -122,10 +123,20 @@ public static class Host
             Handler<IPointerExitHandler>(hovered)?.OnPointerExit(data);
         }
         hovered = go;
+        Point(go);
         if (go != null)
         {
             Message(go, "OnMouseEnter");
             Handler<IPointerEnterHandler>(go)?.OnPointerEnter(data);
+        }
+    }
+
+    // The event system knows the object under the pointer.
+    private static void Point(GameObject go)
+    {
+        if (EventSystem.current != null)
+        {
+            EventSystem.current.hovered = go;
         }
     }
 

@@ -62,6 +62,8 @@ public static class Scenes
         }
         Scene(MainMenuIndex, "MainMenu", MainMenuScene);
         Scene(MainMenuIndex + 1, "ExtraMenu", ExtraMenuScene);
+        Scene(MainMenuIndex + 2, "WelcomeComix", () => ComixScene(Obj("Comix").AddComponent<WelcomeComix>(), 12, 1));
+        Scene(MainMenuIndex + 3, "GoodbyeComix", () => ComixScene(Obj("Comix").AddComponent<GoodbyeComix>(), 8, 0));
         Resources.Register("LoadScreen", LoadScreenPrefab().gameObject);
         Resources.Register("Blackout", BlackoutPrefab().gameObject);
         PathHighlighter highlighter = Prefab<PathHighlighter>("PathHighligter", false);
@@ -189,6 +191,44 @@ public static class Scenes
             changePlayer.playerList.Add(item);
         }
         menu.changePlayer = changePlayer;
+    }
+
+    // A comic: its frames with three text clouds each, and the skip button the editor links.
+    private static void ComixScene(Comix comix, int frames, int loadLevel)
+    {
+        Obj("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+        comix.loadLevel = loadLevel;
+        comix.loadMainMenu = loadLevel == 0;
+        comix.comixFrames = new ComixFrame[frames];
+        for (int i = 0; i < frames; i++)
+        {
+            ComixFrame frame = comix.comixFrames[i] = Add<ComixFrame>("Frame" + (i + 1), comix.transform);
+            Animator(frame.gameObject, Anim("FrameAnim", 1f));
+            frame.cover = Add<MeshRenderer>("cover", frame.transform);
+            frame.hideEndFrame = new System.Collections.Generic.List<Renderer> { Add<MeshRenderer>("picture", frame.transform) };
+            frame.textClouds = new TextCloud[3];
+            for (int c = 0; c < 3; c++)
+            {
+                frame.textClouds[c] = Ui("Cloud" + (c + 1), frame.transform).AddComponent<TextCloud>();
+                frame.textClouds[c].canvasGroup = frame.textClouds[c].gameObject.AddComponent<CanvasGroup>();
+                frame.textClouds[c].cloud = Ui("cloud", frame.textClouds[c].transform);
+                frame.textClouds[c].text = Ui("text", frame.textClouds[c].cloud.transform).AddComponent<Text>();
+                frame.textClouds[c].cloud.AddComponent<VerticalLayoutGroup>();
+                frame.textClouds[c].cloud.AddComponent<ContentSizeFitter>();
+            }
+        }
+        GameObject canvas = Ui("Canvas");
+        canvas.AddComponent<Canvas>();
+        comix.skipButton = Ui("skipButton", canvas.transform).AddComponent<Button>();
+        Link(comix.skipButton.onClick, comix, "LoadScene");
+        UnityEngine.EventSystems.EventTrigger trigger = comix.skipButton.gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>();
+        foreach (UnityEngine.EventSystems.EventTriggerType type in new[] { UnityEngine.EventSystems.EventTriggerType.PointerEnter, UnityEngine.EventSystems.EventTriggerType.PointerExit })
+        {
+            UnityEngine.EventSystems.EventTrigger.Entry entry = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = type };
+            Link(entry.callback, comix, "OnSkipButton", type == UnityEngine.EventSystems.EventTriggerType.PointerEnter);
+            trigger.triggers.Add(entry);
+        }
+        comix.skipButtonText = Ui("skipButtonText", comix.skipButton.transform).AddComponent<Text>();
     }
 
     // The difficulty window, its three toggles in one group.

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -11,12 +10,7 @@ public class LevelStartTests
         using (Play play = new Play())
         {
             play.CreatePlayer("Вася");
-            foreach (ProfileProgressItem item in Persistent.activeProfile.progress.items.Take(2))
-            {
-                item.bestTime = 100f;
-                item.stars = 3;
-            }
-            Persistent.Instance.SaveProfile();
+            play.Finished(2, 3);
 
             play.Restart();
             play.Do("wait 3", "click ClickToStart", "wait 2", "click storyButton", "wait 2");

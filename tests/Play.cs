@@ -33,6 +33,19 @@ public sealed class Play : IDisposable
         Do("wait 3", "click ClickToStart", "wait 1", "type inputName " + name, "click EnterUserName/okButton", "wait 1", "click DifficultyChoice/okButton", "wait 2");
     }
 
+    // The active player has finished the first levels with the medals given, as a saved game holds it.
+    public void Finished(int levels, int stars)
+    {
+        for (int i = 0; i < levels; i++)
+        {
+            ProfileProgressItem item = Persistent.activeProfile.progress.items[i];
+            item.bestTime = 100f + i;
+            item.stars = stars;
+            item.normal = true;
+        }
+        Persistent.Instance.SaveProfile();
+    }
+
     // The game started again, as a player starts it the next time.
     public void Restart(int buildIndex = 0)
     {

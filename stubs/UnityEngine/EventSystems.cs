@@ -1,5 +1,9 @@
 // Stand-in for the Unity engine (not Unity's code): the event system's pointer data and handler interfaces,
 // written from the callers in src. The host calls the handlers of the object under the pointer.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
 namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour
@@ -48,6 +52,51 @@ namespace UnityEngine.EventSystems
         public GameObject pointerEnter { get; set; }
     }
 
+    public enum EventTriggerType
+    {
+        PointerEnter,
+        PointerExit
+    }
+
+    // The editor's links from pointer events to methods.
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+    {
+        [Serializable]
+        public class TriggerEvent : UnityEvent<BaseEventData>
+        {
+        }
+
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        private void Fire(EventTriggerType type, BaseEventData data)
+        {
+            foreach (Entry entry in triggers)
+            {
+                if (entry.eventID == type)
+                {
+                    entry.callback.Invoke(data);
+                }
+            }
+        }
+
+        public void OnPointerEnter(PointerEventData eventData)
+        {
+            Fire(EventTriggerType.PointerEnter, eventData);
+        }
+
+        public void OnPointerExit(PointerEventData eventData)
+        {
+            Fire(EventTriggerType.PointerExit, eventData);
+        }
+    }
+
     public interface IEventSystemHandler
     {
     }
@@ -70,10 +119,5 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler
     {
         void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
     }
 }
