@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Build
@@ -81,6 +82,19 @@ public static class Build
             items.SetValue(type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : (object)go.AddComponent(type), i);
         }
         f.SetValue(owner, items);
+    }
+
+    // An editor link of an EventTrigger: while the pointer enters and leaves (or presses and releases) the object,
+    // target's method is called with true and then false.
+    public static void Trigger(GameObject go, UnityEngine.Object target, string method, bool press = false)
+    {
+        EventTrigger trigger = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
+        foreach (EventTriggerType type in press ? new[] { EventTriggerType.PointerDown, EventTriggerType.PointerUp } : new[] { EventTriggerType.PointerEnter, EventTriggerType.PointerExit })
+        {
+            EventTrigger.Entry entry = new EventTrigger.Entry { eventID = type };
+            Link(entry.callback, target, method, type == EventTriggerType.PointerEnter || type == EventTriggerType.PointerDown);
+            trigger.triggers.Add(entry);
+        }
     }
 
     public static AudioClip Clip(string name, float seconds = 2f)

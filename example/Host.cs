@@ -45,20 +45,20 @@ public static class Host
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
                 break;
             case "click":
-                Click(Find(arg, output));
+                Safe(() => Click(Find(arg, output)));
                 break;
             case "hover":
-                Hover(Find(arg, output));
+                Safe(() => Hover(Find(arg, output)));
                 break;
             case "type":
                 GameObject field = Find(arg, output);
                 if (field != null)
                 {
-                    field.GetComponent<InputField>().text = parts.Length > 2 ? parts[2] : "";
+                    Safe(() => field.GetComponent<InputField>().text = parts.Length > 2 ? parts[2] : "");
                 }
                 break;
             case "set":
-                Set(Find(arg, output), parts[2]);
+                Safe(() => Set(Find(arg, output), parts[2]));
                 break;
             case "look":
                 Look(output);
@@ -68,6 +68,19 @@ public static class Host
                 return;
         }
         Engine.Frame();
+    }
+
+    // As the event system does, an exception of a handler is logged and the game goes on.
+    private static void Safe(Action action)
+    {
+        try
+        {
+            action();
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+        }
     }
 
     // The active object named name, or whose path ends with name.
@@ -149,7 +162,10 @@ public static class Host
         Slider slider = go.GetComponent<Slider>();
         if (slider != null)
         {
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            Handler<IPointerDownHandler>(go)?.OnPointerDown(data);
             slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+            Handler<IPointerUpHandler>(go)?.OnPointerUp(data);
         }
         else
         {

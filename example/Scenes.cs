@@ -221,13 +221,7 @@ public static class Scenes
         canvas.AddComponent<Canvas>();
         comix.skipButton = Ui("skipButton", canvas.transform).AddComponent<Button>();
         Link(comix.skipButton.onClick, comix, "LoadScene");
-        UnityEngine.EventSystems.EventTrigger trigger = comix.skipButton.gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>();
-        foreach (UnityEngine.EventSystems.EventTriggerType type in new[] { UnityEngine.EventSystems.EventTriggerType.PointerEnter, UnityEngine.EventSystems.EventTriggerType.PointerExit })
-        {
-            UnityEngine.EventSystems.EventTrigger.Entry entry = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = type };
-            Link(entry.callback, comix, "OnSkipButton", type == UnityEngine.EventSystems.EventTriggerType.PointerEnter);
-            trigger.triggers.Add(entry);
-        }
+        Trigger(comix.skipButton.gameObject, comix, "OnSkipButton");
         comix.skipButtonText = Ui("skipButtonText", comix.skipButton.transform).AddComponent<Text>();
     }
 
@@ -277,12 +271,20 @@ public static class Scenes
         MusicPlayerPlate musicPlate = Window<MusicPlayerPlate>("MusicPlayerPlate", ui);
         musicPlate.musicItemPrefab = Prefab<MusicItem>("MusicItem");
         Wire(musicPlate.musicItemPrefab);
+        Engine.BuildAssets(() => Trigger(musicPlate.musicItemPrefab.saveButton.gameObject, musicPlate.musicItemPrefab, "ShowDescText"));
+        musicPlate.openFolderButton = Ui("openFolderButton", musicPlate.transform).AddComponent<Button>();
+        Trigger(musicPlate.openFolderButton.gameObject, musicPlate, "ShowDescText");
+        musicPlate.musicShift = Ui("musicShift", musicPlate.transform).AddComponent<Slider>();
+        Trigger(musicPlate.musicShift.gameObject, musicPlate, "SetShift", true);
         musicPlate.musics = new[] { Clip("Faraway Planets", 3f), Clip("Space Walk", 4f) };
         extra.musicPlayerPlate = musicPlate;
 
         WallpaperPlate wallpaperPlate = Window<WallpaperPlate>("WallpaperPlate", ui);
         wallpaperPlate.WallpaperItemPrefab = Prefab<WallpaperItem>("WallpaperItem");
         Wire(wallpaperPlate.WallpaperItemPrefab);
+        Engine.BuildAssets(() => Trigger(wallpaperPlate.WallpaperItemPrefab.saveButton.gameObject, wallpaperPlate.WallpaperItemPrefab, "ShowDescText"));
+        wallpaperPlate.openFolderButton = Ui("openFolderButton", wallpaperPlate.transform).AddComponent<Button>();
+        Trigger(wallpaperPlate.openFolderButton.gameObject, wallpaperPlate, "ShowDescText");
         wallpaperPlate.wallpapers = new[] { Sprite("Wallpaper1"), Sprite("Wallpaper2") };
         extra.wallpaperPlate = wallpaperPlate;
 
@@ -295,7 +297,26 @@ public static class Scenes
             new LogbookPlate.LogbookPref { sprite = Sprite("08_Robot"), nameId = "LOG_ROBOT" }
         };
         extra.logbookPlate = logbook;
-        extra.wallpaperViewer = Ui("WallpaperViewer", ui, false).AddComponent<WallpaperViewer>();
+        logbook.sliderLeft = Ui("sliderLeft", logbook.transform).AddComponent<Slider>();
+        logbook.sliderRight = Ui("sliderRight", logbook.transform).AddComponent<Slider>();
+        Link(logbook.sliderLeft.onValueChanged, logbook, "OnSliderChange", false);
+        Link(logbook.sliderRight.onValueChanged, logbook, "OnSliderChange", true);
+
+        CharactersPlate characters = extra.charactersPlate = Window<CharactersPlate>("CharactersPlate", ui);
+        string[] names = { "FINN_HENSON", "VICTORIA_PRATT", "JHON_AVENS", "JIM_OLUM", "RAYAN_RID" };
+        int[] meeting = { 1, 1, 1, 20, 44 };
+        characters.descItem = new CharDescItem[names.Length];
+        for (int i = 0; i < names.Length; i++)
+        {
+            CharDescItem item = characters.descItem[i] = Ui(names[i], characters.transform).AddComponent<CharDescItem>();
+            item.nameID = names[i];
+            item.descID = names[i] + "_DESC";
+            item.meetingLVL = meeting[i];
+        }
+        Link(Ui("charactersButton", extra.extraButtons.transform).AddComponent<Button>().onClick, characters, "Show", true);
+        extra.wallpaperViewer = Ui("WallpaperViewer", ui).AddComponent<WallpaperViewer>();
+        extra.wallpaperViewer.buttonCloseWallpaper = Ui("buttonCloseWallpaper", extra.wallpaperViewer.transform).AddComponent<Button>();
+        extra.wallpaperViewer.buttonCloseWallpaper.gameObject.AddComponent<Image>();
 
         Music(true);
     }

@@ -55,11 +55,13 @@ namespace UnityEngine.EventSystems
     public enum EventTriggerType
     {
         PointerEnter,
-        PointerExit
+        PointerExit,
+        PointerDown,
+        PointerUp
     }
 
     // The editor's links from pointer events to methods.
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -94,6 +96,16 @@ namespace UnityEngine.EventSystems
         public void OnPointerExit(PointerEventData eventData)
         {
             Fire(EventTriggerType.PointerExit, eventData);
+        }
+
+        public void OnPointerDown(PointerEventData eventData)
+        {
+            Fire(EventTriggerType.PointerDown, eventData);
+        }
+
+        public void OnPointerUp(PointerEventData eventData)
+        {
+            Fire(EventTriggerType.PointerUp, eventData);
         }
     }
 

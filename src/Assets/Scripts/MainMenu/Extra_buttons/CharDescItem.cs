@@ -12,5 +12,16 @@ public class CharDescItem : MonoBehaviour
 
     public void Setup(int currentLevel)
     {
+        if (meetingLVL <= currentLevel)
+        {
+            nameChar.text = Loc.GetText(nameID);
+            desc.text = Loc.GetText(descID);
+        }
+        else
+        {
+            characters.gameObject.SetActive(false);
+            nameChar.text = Loc.GetText("UNKNOWN_NAME");
+            desc.text = Loc.GetTextFormat("UNKNOWN_DESC");
+        }
     }
 }

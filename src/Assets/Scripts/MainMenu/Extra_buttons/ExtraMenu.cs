@@ -9,6 +9,7 @@ public class ExtraMenu : MonoBehaviour
     public WallpaperPlate wallpaperPlate;
     public LogbookPlate logbookPlate;
     public WallpaperViewer wallpaperViewer;
+    public CharactersPlate charactersPlate;
 
     public void Initialize()
     {
@@ -19,5 +20,6 @@ public class ExtraMenu : MonoBehaviour
         wallpaperPlate.Initialize();
         logbookPlate.Initialize();
         wallpaperViewer.Initialize();
+        charactersPlate.Initialize();
     }
 }
