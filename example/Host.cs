@@ -108,7 +108,11 @@ public static class Host
         {
             return;
         }
-        Point(go);
+        if (hovered != go)
+        {
+            Hover(go);
+            Engine.Frame();
+        }
         Input.ClickButton(0);
         Message(go, "OnMouseDown");
         PointerEventData data = new PointerEventData(EventSystem.current);

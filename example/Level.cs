@@ -57,8 +57,8 @@ public static class Level
         setup.location = LevelsOrder.GetLocationByLevel(level);
         setup.task = new[]
         {
-            new TaskItem { type = Task.credits, need = 400 },
-            new TaskItem { type = Task.house2, need = 1 }
+            new TaskItem { type = Task.credits, need = 300 },
+            new TaskItem { type = Task.crystals, need = 20 }
         };
         setup.credits = 200;
         setup.quartz = 50;
@@ -78,6 +78,7 @@ public static class Level
             new DialoguesSetup { side = DialoguesSetup.Side.left, textKey = "D_INTRO_1", characterIndx = 0 },
             new DialoguesSetup { side = DialoguesSetup.Side.right, textKey = "D_INTRO_2", characterIndx = 1 }
         };
+        dialogues.completionDialogues = new List<DialoguesSetup> { new DialoguesSetup { side = DialoguesSetup.Side.left, textKey = "D_DONE_1", characterIndx = 0 } };
         Gui gui = Ui("Gui").AddComponent<Gui>();
         gui.dialogues = dialogues;
         gui.difficultyChoice = Scenes.Difficulty(gui.transform);
@@ -153,7 +154,7 @@ public static class Level
         crystals.transform.position = new Vector3(-8f, 0f, 1f);
         crystals.gameObject.AddComponent<BoxCollider>();
         Link(crystals.gameObject, "W1");
-        crystals.givesRes = new List<ResItem> { new ResItem(Res.crystal, 20) };
+        crystals.givesRes = new List<ResItem> { new ResItem(Res.credits, 150), new ResItem(Res.crystal, 20) };
         crystals.sendRes = new CallRes { workers = 1 };
         crystals.duration = 3f;
         crystals.tool = Agent.Tool.pick;

@@ -23,8 +23,8 @@ public class LevelStartTests
             Assert.Equal(3, SceneSetup.instance.level);
             Assert.Contains("Gui/resGui/credits: 200", look);
             Assert.Contains("Gui/resGui/workers: 3/3", look);
-            Assert.Contains("text: Собрать 400 кредитов", look);
-            Assert.Contains("text: Построить 1 домиков", look);
+            Assert.Contains("text: Собрать 300 кредитов", look);
+            Assert.Contains("text: Собрать 20 кристаллов", look);
             Assert.Equal(3, AgentService.instance.allWorkersNum);
             Assert.False(Game.Started);
             Assert.False(LoadScreen.Instance.gameObject.activeSelf);
