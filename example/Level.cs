@@ -95,6 +95,8 @@ public static class Level
                 typeof(DialogGui).GetField(field).SetValue(dialog, Ui(field, dialog.root.transform).AddComponent<UnityEngine.UI.Text>());
             }
         }
+        gui.playerHelp = Window<PlayerHelp>("playerHelp", gui.transform);
+        gui.playerHelp.helpButton = Ui("helpButton", gui.transform).AddComponent<UnityEngine.UI.Button>();
         gui.saveScreen = Ui("saveScreen", gui.transform, false).AddComponent<UnityEngine.UI.Image>();
         gui.saveScreen.gameObject.AddComponent<BoxCollider>().enabled = false;
         WireTree(gui.gameObject, true);
@@ -110,6 +112,28 @@ public static class Level
         {
             Fill(gui.victoryWindow, field, 3);
         }
+        PanelLinks(gui);
+        foreach (string field in new[] { "icons", "nums", "resSpriteBG" })
+        {
+            Fill(gui.scroll, field, 5);
+        }
+        gui.scroll.resSprite = new Sprite[21];
+        for (int i = 0; i < gui.scroll.resSprite.Length; i++)
+        {
+            gui.scroll.resSprite[i] = Sprite("Res" + i);
+        }
+        gui.scroll.curve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.25f, 1.2f), new Keyframe(0.5f, 1f));
+        EscMenu esc = gui.escMenu;
+        esc.leaveGame = "LEAVE_GAME";
+        esc.restartLevel = "RESTART_LEVEL";
+        esc.returnMainMenu = "RETURN_MAIN_MENU";
+        foreach (string field in new[] { "Menu", "Resume", "Restart", "Options", "MainMenu", "Exit" })
+        {
+            UnityEngine.UI.Text text = (UnityEngine.UI.Text)typeof(EscMenu).GetField(field + "Text").GetValue(esc);
+            text.gameObject.AddComponent<LocText>().id = field == "MainMenu" ? "MAIN_MENU" : field.ToUpper();
+        }
+        gui.playerHelp.creditsRange = new Vector2Int(50, 200);
+        gui.playerHelp.step = 50;
         foreach (Component panel in new Component[] { gui.placeUI, gui.mainHouseUI, gui.mineUI, gui.specialUI, gui.doSomeUI, gui.shipUI, gui.animalSorterUI, gui.scroll, gui.questionPanel, gui.difficultyChoice, gui.victoryWindow, gui.loseWindow })
         {
             panel.gameObject.SetActive(false);
@@ -127,7 +151,7 @@ public static class Level
         }
 
         MainHouse house = Add<MainHouse>("MainHouse");
-        Link(house.gameObject, "Exit");
+        Route(house.gameObject, "Exit");
         house.gameObject.AddComponent<BoxCollider>();
         house.duration = 3f;
         house.workerCost = new List<ResItem> { new ResItem(Res.credits, 50) };
@@ -139,7 +163,7 @@ public static class Level
         Mine mine = Add<Mine>("GoldMine");
         mine.transform.position = new Vector3(12f, 0f, 7f);
         mine.gameObject.AddComponent<BoxCollider>();
-        Link(mine.gameObject, "Mine", "W1", "W2");
+        Route(mine.gameObject, "Mine", "W1", "W2");
         mine.parts = Add<GoldMineParts>("Parts", mine.transform);
         mine.construction = new Construction { states = new[] { new Mesh(), new Mesh() } };
         mine.maxWorkers = 2;
@@ -153,7 +177,7 @@ public static class Level
         GatherEntity crystals = Add<GatherEntity>("Crystals");
         crystals.transform.position = new Vector3(-8f, 0f, 1f);
         crystals.gameObject.AddComponent<BoxCollider>();
-        Link(crystals.gameObject, "W1");
+        Route(crystals.gameObject, "W1");
         crystals.givesRes = new List<ResItem> { new ResItem(Res.credits, 150), new ResItem(Res.crystal, 20) };
         crystals.sendRes = new CallRes { workers = 1 };
         crystals.duration = 3f;
@@ -162,7 +186,7 @@ public static class Level
         Special special = Add<Special>("Factory");
         special.transform.position = new Vector3(-4f, 0f, 1f);
         special.gameObject.AddComponent<BoxCollider>();
-        Link(special.gameObject, "W1", "W2");
+        Route(special.gameObject, "W1", "W2");
         special.maxWorkers = 2;
         special.maxCycles = 3;
         special.durationForMaxWorkersIn = 4f;
@@ -202,7 +226,7 @@ public static class Level
         Place place = Add<Place>(name);
         place.transform.position = position;
         place.gameObject.AddComponent<BoxCollider>();
-        Link(place.gameObject, "W1", "W2", "W3");
+        Route(place.gameObject, "W1", "W2", "W3");
         place.duration = 4f;
         place.freePlace = Add<FreePlace>("FreePlace", place.transform);
         place.freePlace.place = place;
@@ -240,8 +264,65 @@ public static class Level
         return place;
     }
 
+    // The editor's links from the entity panels' buttons to the panels' methods.
+    private static void PanelLinks(Gui gui)
+    {
+        PlaceUI place = gui.placeUI;
+        string[] builds = { "researcherTent", "touristHouse", "planetaryHotel", "spaceMansion", "storeMetal", "storeQuartz", "university" };
+        string[] methods = { "BuildResearcherTent", "BuildTouristHouse", "BuildPlanetaryHotel", "BuildSpaceMansion", "BuildStoreMetal", "BuildStoreQuartz", "BuildUniversity" };
+        for (int i = 0; i < builds.Length; i++)
+        {
+            Press(place, builds[i], place, methods[i]);
+        }
+        Press(place, "destroy", place, "DestroyBuild");
+        Press(place, "repair", place, "Repair");
+        Press(place, "upgrade", place, "Upgrade");
+        Press(place, "defence", place, "Defence");
+        Press(place, "chooseHouse", place, "ShowHouseButtons");
+        Press(place, "chooseFactories", place, "ShowFactoriesButtons");
+        Press(place, "back", place, "ShowHouseFactoriesMenu");
+        foreach (string field in new[] { "metalButtons", "quartzButtons", "univerButtons" })
+        {
+            Fill(place, field, 4);
+            BuyButton[] buttons = (BuyButton[])typeof(PlaceUI).GetField(field).GetValue(place);
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                WireTree(buttons[i].gameObject, true);
+                Link(buttons[i].onClick, place, "Exchange" + (i + 1));
+            }
+        }
+        place.allInfo = new BuildInfo[8];
+        for (int i = 0; i < place.allInfo.Length; i++)
+        {
+            place.allInfo[i] = new BuildInfo { name = "BUILD_" + (Place.Type)i, description = "BUILD_" + (Place.Type)i + "_DESC" };
+        }
+        Press(gui.mainHouseUI, "hireWorker", gui.mainHouseUI, "HireWorker");
+        foreach (string field in new[] { "build", "repair" })
+        {
+            Press(gui.mineUI, field, gui.mineUI, field == "build" ? "Build" : "Repair");
+        }
+        foreach (EntityUI ui in new EntityUI[] { gui.mineUI, gui.specialUI })
+        {
+            Press(ui, "invite", ui, "InviteWorker");
+            Press(ui, "dismiss", ui, "DismissWorker");
+        }
+        Press(gui.doSomeUI, "doSome", gui.doSomeUI, "DoSome");
+        Press(gui.shipUI, "doSome", gui.shipUI, "DoSome");
+        for (int i = 1; i <= 3; i++)
+        {
+            Press(gui.animalSorterUI, "type" + i, gui.animalSorterUI, "SetType" + i);
+        }
+        Press(gui.process, "cancel", gui, "CancelAction");
+    }
+
+    private static void Press(Component panel, string button, Component target, string method)
+    {
+        UIButton b = (UIButton)panel.GetType().GetField(button).GetValue(panel);
+        Link(b.onClick, target, method);
+    }
+
     // A RoadLink whose route joins the road at its first node; goals with the tags given stand one unit apart.
-    public static RoadLink Link(GameObject entity, params string[] tags)
+    public static RoadLink Route(GameObject entity, params string[] tags)
     {
         RoadLink link = entity.AddComponent<RoadLink>();
         ExtraRoute route = link.routes[0];

@@ -28,9 +28,18 @@ public sealed class Play : IDisposable
     }
 
     // A first start that creates a player through the main menu's windows, as a player does.
-    public void CreatePlayer(string name)
+    public void CreatePlayer(string name, string mode = "normal")
     {
-        Do("wait 3", "click ClickToStart", "wait 1", "type inputName " + name, "click EnterUserName/okButton", "wait 1", "click DifficultyChoice/okButton", "wait 2");
+        Do("wait 3", "click ClickToStart", "wait 1", "type inputName " + name, "click EnterUserName/okButton", "wait 1", "click " + mode + "Toggle", "click DifficultyChoice/okButton", "wait 2");
+    }
+
+    // A player of that mode, who has finished levels 1 and 2, starts level 3 and reads its intro dialogues and first hint.
+    public void StartLevel(string mode = "normal")
+    {
+        CreatePlayer("Вася", mode);
+        Finished(2, 3);
+        Restart(3);
+        Do("wait 1", "click Gui", "wait 0.5", "click Gui", "wait 0.5", "click Gui", "wait 0.5");
     }
 
     // The active player has finished the first levels with the medals given, as a saved game holds it.
@@ -52,12 +61,17 @@ public sealed class Play : IDisposable
         Host.Start(buildIndex);
     }
 
+    // Runs the commands; a command the host cannot carry out fails the test.
     public string Do(params string[] commands)
     {
         StringWriter output = new StringWriter();
         foreach (string command in commands)
         {
             Host.Execute(command, output);
+            if (output.ToString().Contains("No active object") || output.ToString().Contains("Unknown command"))
+            {
+                throw new InvalidOperationException(command + ": " + output);
+            }
         }
         return output.ToString();
     }

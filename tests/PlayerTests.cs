@@ -54,7 +54,7 @@ public class PlayerTests
             Assert.Equal("Вася", MainMenu.instance.GetNameActive());
             Assert.Equal("0", XDocument.Load(play.ProfilesFile).Root.Element("active").Value);
 
-            play.Do("wait 1", "click ClickToStart", "wait 2", "click changePlayerButton", "wait 2", "click Player2/deleteButton", "wait 1");
+            play.Do("wait 1", "click changePlayerButton", "wait 2", "click Player2/deleteButton", "wait 1");
             Assert.Contains("QuestionPanel/QuestionText: Удалить игрока Петя?", play.Do("look"));
             play.Do("click QuestionPanel/okButton", "wait 1");
             Assert.Equal(new[] { "Вася" }, Profiles(play).Select(p => p.Element("name").Value));
