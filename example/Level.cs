@@ -23,6 +23,7 @@ public static class Level
         GameObject ground = Obj("Ground");
         ground.layer = GroundLayer;
         ground.AddComponent<BoxCollider>().size = new Vector3(100f, 0.1f, 100f);
+        ground.AddComponent<EmptyClickDetector>();
 
         GameObject entry = Obj("EntryPoint");
         EntryPoint entryPoint = entry.AddComponent<EntryPoint>();
@@ -69,7 +70,7 @@ public static class Level
         setup.goldTime = 120f;
         setup.silverTime = 180f;
         setup.bronzeTime = 240f;
-        setup.buildLocks = new bool[7];
+        setup.buildLocks = new[] { false, false, false, true, false, false, false };
         setup.marketPolicy = 1 + level % 2;
 
         Dialogues dialogues = Add<Dialogues>("Dialogues");
@@ -151,7 +152,10 @@ public static class Level
         }
 
         MainHouse house = Add<MainHouse>("MainHouse");
-        Route(house.gameObject, "Exit");
+        Route(house.gameObject, "Exit").routes[0].goals.Add(new GoalNode(1) { tag = "Doors" });
+        Doors doors = Add<Doors>("Doors", house.transform);
+        doors.link = house.GetComponent<RoadLink>();
+        doors.anim = Animator(doors.gameObject, Anim("Open", 0.5f));
         house.gameObject.AddComponent<BoxCollider>();
         house.duration = 3f;
         house.workerCost = new List<ResItem> { new ResItem(Res.credits, 50) };
@@ -159,6 +163,7 @@ public static class Level
         Place("FreePlace", new Vector3(-6f, 0f, 7f), global::Place.Type.free);
         Place("HousePlace", new Vector3(-2f, 0f, 7f), global::Place.Type.house1);
         Place("StorePlace", new Vector3(2f, 0f, 7f), global::Place.Type.storeMetal);
+        Place("BrokenPlace", new Vector3(-8f, 0f, 7f), global::Place.Type.house2).active.broken = true;
 
         Mine mine = Add<Mine>("GoldMine");
         mine.transform.position = new Vector3(12f, 0f, 7f);
@@ -212,6 +217,12 @@ public static class Level
         rocks.duration = 3f;
         rocks.neededRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 20) } };
         rocks.tool = Agent.Tool.pick;
+        Outlined(rocks.gameObject);
+        rocks.gameObject.AddComponent<Hologram>().showSpeed = 2f;
+        foreach (Component entity in new Component[] { house, mine, crystals, special })
+        {
+            Outlined(entity.gameObject);
+        }
 
 
         SimpleHint hint = Add<SimpleHint>("Hint");
@@ -226,7 +237,7 @@ public static class Level
         Place place = Add<Place>(name);
         place.transform.position = position;
         place.gameObject.AddComponent<BoxCollider>();
-        Route(place.gameObject, "W1", "W2", "W3");
+        Route(place.gameObject, "W1", "W2", "W3", "Exit");
         place.duration = 4f;
         place.freePlace = Add<FreePlace>("FreePlace", place.transform);
         place.freePlace.place = place;
@@ -238,7 +249,7 @@ public static class Level
             build.place = place;
             build.route = "route1";
             build.buildDuration = 3f + n;
-            build.buildRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 40 * n) } };
+            build.buildRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, new[] { 0, 40, 80, 250, 300, 0, 0, 0 }[n]) } };
             build.repairRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 20 * n) } };
             build.destroyRes = new CallRes { workers = 1 };
             build.returnRes = new List<ResItem> { new ResItem(Res.credits, 10 * n) };
@@ -259,15 +270,23 @@ public static class Level
             WireTree(build.gameObject, true);
             place.list[n] = build;
         }
+        Outlined(place.gameObject);
         place.currentBuild = built;
         place.active = place.list[(int)built];
         return place;
+    }
+
+    // The outline that shows while the pointer is over the entity or it is selected.
+    private static void Outlined(GameObject entity)
+    {
+        entity.AddComponent<OnOutLine>().selectObject = new[] { Add<cakeslice.Outline>("Model", entity.transform) };
     }
 
     // The editor's links from the entity panels' buttons to the panels' methods.
     private static void PanelLinks(Gui gui)
     {
         PlaceUI place = gui.placeUI;
+        Fill(place, "locks", 7);
         string[] builds = { "researcherTent", "touristHouse", "planetaryHotel", "spaceMansion", "storeMetal", "storeQuartz", "university" };
         string[] methods = { "BuildResearcherTent", "BuildTouristHouse", "BuildPlanetaryHotel", "BuildSpaceMansion", "BuildStoreMetal", "BuildStoreQuartz", "BuildUniversity" };
         for (int i = 0; i < builds.Length; i++)
