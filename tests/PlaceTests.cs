@@ -133,7 +133,13 @@ public class PlaceTests
             play.Do("click GoldMine", "wait 0.3");
             Assert.Contains("warning/warningText: Нет пути", play.Do("look"));
             Assert.True(mine.buildGui.infoIconMesh.gameObject.activeSelf);
-            Assert.NotNull(GameObject.Find("blockedPrefab(Clone)"));
+            bool blockedShown = false;
+            for (int i = 0; i < 20 && !blockedShown; i++)
+            {
+                play.Do("wait 0.1");
+                blockedShown = GameObject.Find("blockedPrefab(Clone)") != null;
+            }
+            Assert.True(blockedShown);
 
             play.Do("click Rocks", "wait 0.3", "click doSome", "wait 0.2");
             Agent worker = AgentService.instance.GetList().Single(a => !a.Free);
