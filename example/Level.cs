@@ -8,6 +8,9 @@ public static class Level
 {
     public const int GroundLayer = 8;
 
+    // The set pieces that belong to particular levels, added to the level scene by whoever plays them.
+    public static readonly List<System.Action<int>> SetPieces = new List<System.Action<int>>();
+
     private static readonly string[] tools = { "empty", "construct", "hammer", "boer", "wt", "tb", "pick", "baggage", "vacuum", "tablet", "fishingRod" };
     private static readonly string[] overrides = { "hammerUp", "tb2", "vacuumUp", "order", "talk", "openBox", "pushButton" };
 
@@ -229,6 +232,11 @@ public static class Level
         hint.startEvent = GameEvent.onStart;
         hint.terminationEvent = GameEvent.selectEntity;
         hint.dialogs = new[] { new DialoguesSetup { side = DialoguesSetup.Side.left, textKey = "H_SELECT", characterIndx = 0 } };
+
+        foreach (System.Action<int> piece in SetPieces)
+        {
+            piece(level);
+        }
     }
 
     // A place with every building it can hold; built holds that one.

@@ -33,6 +33,12 @@ public sealed class Play : IDisposable
         Do("wait 3", "click ClickToStart", "wait 1", "type inputName " + name, "click EnterUserName/okButton", "wait 1", "click " + mode + "Toggle", "click DifficultyChoice/okButton", "wait 2");
     }
 
+    // A set piece of a particular level, added to the level scene whenever it loads during this play.
+    public void Piece(Action<int> build)
+    {
+        Level.SetPieces.Add(build);
+    }
+
     // A player of that mode, who has finished levels 1 and 2, starts level 3 and reads its intro dialogues and first hint.
     public void StartLevel(string mode = "normal")
     {
@@ -79,6 +85,7 @@ public sealed class Play : IDisposable
     public void Dispose()
     {
         Console.SetOut(console);
+        Level.SetPieces.Clear();
         Engine.Reset();
         Directory.Delete(folder, true);
     }
