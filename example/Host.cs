@@ -148,12 +148,19 @@ public static class Host
         }
     }
 
-    // The event system knows the object under the pointer.
+    // The event system knows the object under the pointer; over a world object, the pointer is where the main
+    // camera sees it.
     private static void Point(GameObject go)
     {
         if (EventSystem.current != null)
         {
             EventSystem.current.hovered = go;
+        }
+        Camera camera = Camera.main;
+        if (go != null && camera != null && !(go.transform is RectTransform))
+        {
+            Vector3 view = camera.WorldToViewportPoint(go.transform.position);
+            Input.mousePosition = new Vector3(view.x * Screen.width, view.y * Screen.height, 0f);
         }
     }
 
