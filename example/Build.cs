@@ -104,6 +104,17 @@ public static class Build
         return clip;
     }
 
+    // A sound asset: its clip and the volume and looping it plays with.
+    public static AudioFile Sound(string name, float maxVolume, bool loop = false, float seconds = 1f)
+    {
+        AudioFile sound = ScriptableObject.CreateInstance<AudioFile>();
+        sound.name = name;
+        sound.clip = Clip(name, seconds);
+        sound.maxVolume = maxVolume;
+        sound.needLoop = loop;
+        return sound;
+    }
+
     public static Sprite Sprite(string name)
     {
         return new Sprite { name = name };

@@ -1,5 +1,6 @@
 // The level scene: one of each core kind of entity on one road graph, with SceneSetup.level = the build index.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using static Build;
@@ -51,6 +52,10 @@ public static class Level
         entry.AddComponent<Res>();
         entryPoint.cursorSetting = entry.AddComponent<CursorSetting>();
         entryPoint.samplePlayer = Add<SamplePlayer>("SamplePlayer", entry.transform);
+        foreach (string field in new[] { "pickupResSound", "onButtonEnterSound", "onButtonNoActive", "onButtonLock", "winSound", "loseSound" })
+        {
+            typeof(SamplePlayer).GetField(field).SetValue(entryPoint.samplePlayer, Sound(field, 0.7f));
+        }
         entryPoint.buildGuiPrefab = Prefab<BuildGui>("BuildGui", false);
         Wire(entryPoint.buildGuiPrefab);
         entryPoint.needResGuiPrefab = Prefab<NeedResGui>("NeedResGui", false);
@@ -94,11 +99,25 @@ public static class Level
         foreach (DialogGui dialog in new[] { gui.leftDialog = Ui("leftDialog", gui.transform).AddComponent<DialogGui>(), gui.rightDialog = Ui("rightDialog", gui.transform).AddComponent<DialogGui>() })
         {
             dialog.root = Ui("root", dialog.transform, false);
+            dialog.background = Ui("background", dialog.root.transform).AddComponent<UnityEngine.UI.Image>();
+            dialog.character = Ui("character", dialog.root.transform).AddComponent<UnityEngine.UI.Image>();
+            UnityEngine.UI.Button skip = Ui("skip", dialog.root.transform).AddComponent<UnityEngine.UI.Button>();
+            Link(skip.onClick, dialog, "Skip");
+            EventTrigger trigger = skip.gameObject.AddComponent<EventTrigger>();
+            foreach (EventTriggerType type in new[] { EventTriggerType.PointerEnter, EventTriggerType.PointerExit })
+            {
+                EventTrigger.Entry pointer = new EventTrigger.Entry { eventID = type };
+                Link(pointer.callback, dialog, type == EventTriggerType.PointerEnter ? "OnSkipEnter" : "OnSkipExit");
+                trigger.triggers.Add(pointer);
+            }
             foreach (string field in new[] { "content", "skipText", "charName" })
             {
-                typeof(DialogGui).GetField(field).SetValue(dialog, Ui(field, dialog.root.transform).AddComponent<UnityEngine.UI.Text>());
+                typeof(DialogGui).GetField(field).SetValue(dialog, Ui(field, field == "skipText" ? skip.transform : dialog.root.transform).AddComponent<UnityEngine.UI.Text>());
             }
         }
+        gui.achievePost = Ui("achievePost", gui.transform).AddComponent<AchievePost>();
+        gui.achievePost.achieveItemPrefab = Prefab<AchieveItem>("AchieveItem");
+        Wire(gui.achievePost.achieveItemPrefab);
         gui.playerHelp = Window<PlayerHelp>("playerHelp", gui.transform);
         gui.playerHelp.helpButton = Ui("helpButton", gui.transform).AddComponent<UnityEngine.UI.Button>();
         gui.saveScreen = Ui("saveScreen", gui.transform, false).AddComponent<UnityEngine.UI.Image>();
@@ -135,6 +154,7 @@ public static class Level
         {
             UnityEngine.UI.Text text = (UnityEngine.UI.Text)typeof(EscMenu).GetField(field + "Text").GetValue(esc);
             text.gameObject.AddComponent<LocText>().id = field == "MainMenu" ? "MAIN_MENU" : field.ToUpper();
+            ((Component)typeof(EscMenu).GetField(field + "Button").GetValue(esc)).gameObject.AddComponent<SoundPlayerButton>();
         }
         gui.playerHelp.creditsRange = new Vector2Int(50, 200);
         gui.playerHelp.step = 50;
@@ -226,6 +246,11 @@ public static class Level
         {
             Outlined(entity.gameObject);
         }
+        Sounds<SPMainHouse>(house);
+        Sounds<SPMine>(mine);
+        Sounds<SPGatherEntity>(crystals);
+        Sounds<SPSpecial>(special);
+        Sounds<SPDoSomething>(rocks);
 
 
         SimpleHint hint = Add<SimpleHint>("Hint");
@@ -279,9 +304,34 @@ public static class Level
             place.list[n] = build;
         }
         Outlined(place.gameObject);
+        Sounds<SPPlace>(place);
         place.currentBuild = built;
         place.active = place.list[(int)built];
         return place;
+    }
+
+    // A building's sound player: each audio source a child heard within 6 units, each sound at 0.8 of full
+    // volume, the sounds of work looping.
+    public static T Sounds<T>(Component entity) where T : SoundPlayerEntity
+    {
+        T player = entity.gameObject.AddComponent<T>();
+        for (System.Type t = typeof(T); t != typeof(SoundPlayerEntity); t = t.BaseType)
+        {
+            foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
+            {
+                if (f.FieldType == typeof(AudioSource))
+                {
+                    AudioSource source = Add<AudioSource>(f.Name, entity.transform);
+                    source.maxDistance = 6f;
+                    f.SetValue(player, source);
+                }
+                else if (f.FieldType == typeof(AudioFile))
+                {
+                    f.SetValue(player, Sound(f.Name, 0.8f, !new[] { "onMouseInfoSound", "hologramSound", "compliteSound", "onCloseSound" }.Contains(f.Name)));
+                }
+            }
+        }
+        return player;
     }
 
     // The outline that shows while the pointer is over the entity or it is selected.

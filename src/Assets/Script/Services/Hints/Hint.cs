@@ -96,7 +96,7 @@ public abstract class Hint : MonoBehaviour, Skipable
                 cdTimer -= Time.deltaTime;
         }
         else
-        if (activeHint == null)
+        if (activeHint == null && !Persistent.activeProfile.options.disableTips)
             if (startEvent == GameEvent.none || EventManager.Occur(startEvent))
                 if (Validate() && CanStart())
                     StartHint();

@@ -22,6 +22,7 @@ public class SPMainHouse : SoundPlayerEntity
         base.Awake();
         mainHouse = (MainHouse)entity;
         SimpleChangeClip(aSource, onActionSound);
+        maxVolume = onActionSound.maxVolume;
         mainHouse.onHireAction += () =>
         {
             onWork = true;
