@@ -321,6 +321,7 @@ namespace UnityEngine
             Scheduler.Clear();
             SceneManager.Reset();
             Time.Reset();
+            Input.Reset();
             quit = false;
         }
     }

@@ -111,6 +111,13 @@ namespace UnityEngine
             return buttonsUp.Contains(button);
         }
 
+        // A new start of the program: nothing pressed, the pointer at the screen's corner.
+        internal static void Reset()
+        {
+            EndFrame();
+            mousePosition = Vector3.zero;
+        }
+
         internal static void EndFrame()
         {
             keysDown.Clear();
