@@ -163,7 +163,7 @@ public class CheckPointCtrl : MonoBehaviour
 
         for (int i = 0; i < wayPointArrays[nWay].cheackPoints.Length; i++)
         {
-            wayPointArrays[nWay].cheackPoints[i].ShowRing(Ring.wayRing, i, wayPointArrays[0].cheackPoints.Length - 1);
+            wayPointArrays[nWay].cheackPoints[i].ShowRing(Ring.wayRing, i, wayPointArrays[nWay].cheackPoints.Length - 1);
 
             if (i == wayPointArrays[nWay].cheackPoints.Length - 1)
             {

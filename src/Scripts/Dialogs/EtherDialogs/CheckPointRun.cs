@@ -21,19 +21,19 @@ public class CheckPointRun : MonoBehaviour
                 GoalNode mainHouse = this.mainHouse.Link.FirstWithTag("Main");
                 GoalNode first = cheackPoint.cheackPoints[i].roadLink.FirstWithTag("Main");
                 List<int> l = Road.instance.FindPath(mainHouse.realNode, first.realNode);
-                l.Remove(l.Count - 1);
+                l.RemoveAt(l.Count - 1);
                 foreach (int j in l)
                 {
                     Path.Add(j);
                 }
             }
 
-            if (i > 0 && i < cheackPoint.cheackPoints.Length -1)
+            if (i > 0)
             {
                 GoalNode prev = cheackPoint.cheackPoints[i - 1].roadLink.FirstWithTag("Main");
                 GoalNode curr = cheackPoint.cheackPoints[i].roadLink.FirstWithTag("Main");
                 List<int> l = Road.instance.FindPath(prev.realNode,curr.realNode);
-                l.Remove(l.Count - 1);
+                l.RemoveAt(l.Count - 1);
                 foreach (int j in l)
                 {
                     Path.Add(j);
