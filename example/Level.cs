@@ -328,6 +328,7 @@ public static class Level
         {
             Press(gui.mineUI, field, gui.mineUI, field == "build" ? "Build" : "Repair");
         }
+        Fill(gui.specialUI, "slots", 4);
         foreach (EntityUI ui in new EntityUI[] { gui.mineUI, gui.specialUI })
         {
             Press(ui, "invite", ui, "InviteWorker");
