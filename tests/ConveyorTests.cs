@@ -109,4 +109,52 @@ public class ConveyorTests
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
+
+    // Rocks for three trolleys, which come by rails to the ends of the conveyor's ways: first one trolley, then two.
+    private static void TrolleyLevel(int level)
+    {
+        GameObject.Find("EntryPoint").GetComponent<SceneSetup>().task = new[] { new TaskItem { type = Task.loadTrolley, need = 1 } };
+        SpawnConveyor spawn = Add<SpawnConveyor>("Rocks conveyor");
+        Conveyor(spawn);
+        spawn.loadCount = 2;
+        spawn.spawnTime = 1f;
+        spawn.waves = new[] { new TrolleyWave { minWaitTime = 5f, available = new[] { true, false, false } }, new TrolleyWave { minWaitTime = 5f, available = new[] { false, true, true } } };
+        GameObject rails = Obj("Rails");
+        rails.transform.position = spawn.transform.position;
+        RoadLink link = Belt(rails, new[] { (-3f, -14f, "Start0"), (-3f, -11f, "Load0"), (-1f, -14f, "Start1"), (-1f, -11f, "Load1"), (2f, -14f, "Start2"), (2f, -9f, "Load2"), (0f, -20f, "End") }, 1, 2, 3, 4, 5, 6);
+        spawn.trolley = new Trolley[3];
+        for (int i = 0; i < 3; i++)
+        {
+            Trolley trolley = spawn.trolley[i] = Add<Trolley>("Trolley" + i);
+            trolley.id = i;
+            trolley.link = link;
+            trolley.gatherGui = Add<GatherEntityGUI>("gatherGui", trolley.transform);
+        }
+    }
+
+    [Fact]
+    public void RocksSwitchedIntoTheWaitingTrolleysLoadEveryWave()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(TrolleyLevel);
+            play.StartLevel();
+            SpawnConveyor spawn = GameObject.Find("Rocks conveyor").GetComponent<SpawnConveyor>();
+            play.Do("wait 3");
+            Assert.Equal(SpawnConveyor.State.none, spawn.state);
+
+            play.Do("click Crystals", "wait 8");
+            Assert.Equal(SpawnConveyor.State.moveOut, spawn.state);
+            Assert.Equal(Vector3.one, spawn.trolley[0].cargo.transform.localScale);
+            play.Do("wait 5");
+            Assert.Equal(SpawnConveyor.State.loading, spawn.state);
+            Assert.Equal(Vector3.zero, spawn.trolley[1].cargo.transform.localScale);
+            play.Do("click Switch2", "wait 0.3", "click doSome", "wait 8", "click Switch1", "wait 0.3", "click doSome", "wait 12");
+            Assert.True(spawn.Done);
+            Assert.Equal(1, TaskService.Count(Task.loadTrolley));
+            Assert.All(spawn.trolley, t => Assert.True(Vector3.Distance(Road.instance[t.link.FirstWithTag("End").realNode], t.transform.position) < 0.5f));
+            Assert.Contains("leftDialog/root/content: Отличная работа, колония растёт!", play.Do("look"));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
 }
