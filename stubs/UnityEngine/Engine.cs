@@ -62,6 +62,7 @@ namespace UnityEngine
             }
             List<Behaviour> active = Snapshot();
             Call(active, "FixedUpdate");
+            Physics.Step();
             Call(active, "Update");
             Scheduler.Tick();
             Call(Snapshot(), "LateUpdate");

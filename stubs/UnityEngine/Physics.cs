@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): colliders as boxes and Physics.Raycast against them with layer
-// masks, written from the callers in src.
+// masks, and OnCollisionEnter when the colliders of an object with a Rigidbody come to touch others (forces are not
+// simulated), written from the callers in src.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -77,6 +78,11 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
     }
 
+    // Gives its object's colliders collisions with the others.
+    public class Rigidbody : Component
+    {
+    }
+
     public class Collision
     {
         public GameObject gameObject { get; internal set; }
@@ -105,6 +111,82 @@ namespace UnityEngine
 
     public static class Physics
     {
+        private static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        // After FixedUpdate: each pair of solid colliders that has come to touch, one of them under a Rigidbody, gets
+        // OnCollisionEnter on both objects.
+        internal static void Step()
+        {
+            List<Object> bodies = new List<Object>(Engine.FindAll(typeof(Rigidbody)));
+            if (bodies.Count == 0)
+            {
+                touching.Clear();
+                return;
+            }
+            List<Collider> all = new List<Collider>();
+            foreach (Object o in Engine.FindAll(typeof(Collider)))
+            {
+                Collider c = (Collider)o;
+                if (c.enabled && !c.isTrigger)
+                {
+                    all.Add(c);
+                }
+            }
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            foreach (Object o in bodies)
+            {
+                Rigidbody body = (Rigidbody)o;
+                foreach (Collider own in all)
+                {
+                    if (!Under(own.transform, body.transform))
+                    {
+                        continue;
+                    }
+                    foreach (Collider other in all)
+                    {
+                        if (!Under(other.transform, body.transform) && Overlap(own.bounds, other.bounds) && now.Add((own, other)) && !touching.Contains((own, other)))
+                        {
+                            Bounds a = own.bounds, b = other.bounds;
+                            Vector3 point = new Vector3(Mathf.Max(a.min.x, b.min.x) + Mathf.Min(a.max.x, b.max.x), Mathf.Max(a.min.y, b.min.y) + Mathf.Min(a.max.y, b.max.y), Mathf.Max(a.min.z, b.min.z) + Mathf.Min(a.max.z, b.max.z)) * 0.5f;
+                            Enter(own.gameObject, other.gameObject, point);
+                            Enter(other.gameObject, own.gameObject, point);
+                        }
+                    }
+                }
+            }
+            touching.Clear();
+            touching.UnionWith(now);
+        }
+
+        private static bool Under(Transform t, Transform root)
+        {
+            for (; t != null; t = t.parent)
+            {
+                if (t == root)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static bool Overlap(Bounds a, Bounds b)
+        {
+            return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y && a.min.z <= b.max.z && b.min.z <= a.max.z;
+        }
+
+        private static void Enter(GameObject go, GameObject other, Vector3 point)
+        {
+            Collision collision = new Collision { gameObject = other, contacts = new[] { new ContactPoint { point = point } } };
+            foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+            {
+                if (!b.destroyed && go.activeInHierarchy)
+                {
+                    Engine.Send(b, "OnCollisionEnter", collision);
+                }
+            }
+        }
+
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = new RaycastHit();
