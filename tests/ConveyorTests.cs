@@ -32,7 +32,7 @@ public class ConveyorTests
 
     // The conveyor: two workers' spots and their inputs, a trunk that splits in two and then in four, to four gates;
     // three switchers pick the way.
-    public static MatOffset Conveyor(SpawnConveyor spawn = null)
+    private static MatOffset Conveyor(SpawnConveyor spawn = null)
     {
         GameObject go = spawn != null ? spawn.gameObject : Obj("Conveyor");
         go.transform.position = new Vector3(-6f, 0f, -4f);

@@ -75,4 +75,40 @@ public class ShipTests
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
+
+    // A part of the ship to put together by the road; the camera turns to the ship once every part is done.
+    private static void ShipParts(int level)
+    {
+        DoSomething part = Add<DoSomething>("ShipPart");
+        part.transform.position = new Vector3(-10f, 0f, 10f);
+        part.gameObject.AddComponent<BoxCollider>();
+        Level.Route(part.gameObject, "W1");
+        part.task = Task.shipPart;
+        part.duration = 2f;
+        part.neededRes = new CallRes { workers = 1 };
+        part.tool = Agent.Tool.hammer;
+        CameraTriger turn = GameObject.Find("Main Camera").AddComponent<CameraTriger>();
+        turn.shipPart = new[] { part };
+        turn.targetPoint = new Vector3(-10f, 30f, -4f);
+        turn.degree = 90f;
+        turn.speed = 45f;
+    }
+
+    [Fact]
+    public void TheCameraTurnsToTheShipWhenItsPartsAreDone()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(ShipParts);
+            play.StartLevel();
+            Transform view = GameObject.Find("Main Camera").transform;
+            Vector3 start = view.position;
+            play.Do("click ShipPart", "wait 0.3", "click doSome", "wait 1");
+            Assert.Equal(start, view.position);
+            play.Do("wait 10");
+            Assert.Equal(1, TaskService.Count(Task.shipPart));
+            Assert.Equal(new Vector3(-10f, 30f, -4f), view.position);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
 }
