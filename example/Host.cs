@@ -23,6 +23,7 @@ public static class Host
             Scenes.Register();
         }
         hovered = null;
+        Input.mousePosition = Vector3.zero;
         Scenes.NewAssets();
         SceneManager.LoadScene(buildIndex);
         Engine.Frame();
@@ -148,12 +149,18 @@ public static class Host
         }
     }
 
-    // The event system knows the object under the pointer.
+    // The event system knows the object under the pointer; over an object of the world, the mouse stands where
+    // the main camera shows it.
     private static void Point(GameObject go)
     {
         if (EventSystem.current != null)
         {
             EventSystem.current.hovered = go;
+        }
+        if (go != null && !(go.transform is RectTransform) && Camera.main != null)
+        {
+            Vector3 view = Camera.main.WorldToViewportPoint(go.transform.position);
+            Input.mousePosition = new Vector3(view.x * Screen.width, view.y * Screen.height, 0f);
         }
     }
 

@@ -75,6 +75,9 @@ public static class Level
         setup.bronzeTime = 240f;
         setup.buildLocks = new[] { false, false, false, true, false, false, false };
         setup.marketPolicy = 1 + level % 2;
+        setup.goldMineBuildCost = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 60) } };
+        setup.quartzMineBuildCost = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.quartz, 30) } };
+        setup.metalMineBuildCost = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.metal, 30) } };
 
         Dialogues dialogues = Add<Dialogues>("Dialogues");
         dialogues.dialogues = new List<DialoguesSetup>
@@ -168,19 +171,8 @@ public static class Level
         Place("StorePlace", new Vector3(2f, 0f, 7f), global::Place.Type.storeMetal);
         Place("BrokenPlace", new Vector3(-8f, 0f, 7f), global::Place.Type.house2).active.broken = true;
 
-        Mine mine = Add<Mine>("GoldMine");
-        mine.transform.position = new Vector3(12f, 0f, 7f);
-        mine.gameObject.AddComponent<BoxCollider>();
-        Route(mine.gameObject, "Mine", "W1", "W2");
-        mine.parts = Add<GoldMineParts>("Parts", mine.transform);
-        mine.construction = new Construction { states = new[] { new Mesh(), new Mesh() } };
-        mine.maxWorkers = 2;
-        mine.capacity = 200;
-        mine.miningTime = 5f;
-        mine.miningAmountPerWorker = 10;
-        mine.miningResource = Res.credits;
-        mine.duration = 5f;
-        mine.repairRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 30) } };
+        Mine mine = Mine<GoldMineParts>("GoldMine", new Vector3(12f, 0f, 7f), Res.credits);
+        mine.needToBuild = true;
 
         GatherEntity crystals = Add<GatherEntity>("Crystals");
         crystals.transform.position = new Vector3(-8f, 0f, 1f);
@@ -202,6 +194,8 @@ public static class Level
         special.resPerCycle = new List<ResItem> { new ResItem(Res.metal, 10) };
         special.gives = new List<ResItem> { new ResItem(Res.credits, 30) };
         special.tool = Agent.Tool.weldingTool;
+        special.task = Task.buildWindMill;
+        special.uiPolicy = Policy<SpecialPolicy>("FACTORY");
 
         DoSomething rocks = Add<DoSomething>("Rocks");
         rocks.transform.position = new Vector3(7f, 0f, 4f);
@@ -220,9 +214,18 @@ public static class Level
         rocks.duration = 3f;
         rocks.neededRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 20) } };
         rocks.tool = Agent.Tool.pick;
+        rocks.task = Task.releasePassege;
+        rocks.uiPolicy = Policy<DoSomethingPolicy>("ROCKS");
+        rocks.uiPolicy.hint = "CLEAR_ROCKS";
+        RockObs stages = rocks.gameObject.AddComponent<RockObs>();
+        stages.states = new List<GameObject>();
+        for (int i = 0; i < 4; i++)
+        {
+            stages.states.Add(Obj("Rock" + i, rocks.transform));
+        }
         Outlined(rocks.gameObject);
         rocks.gameObject.AddComponent<Hologram>().showSpeed = 2f;
-        foreach (Component entity in new Component[] { house, mine, crystals, special })
+        foreach (Component entity in new Component[] { house, crystals, special })
         {
             Outlined(entity.gameObject);
         }
@@ -237,6 +240,45 @@ public static class Level
         {
             piece(level);
         }
+    }
+
+    // A mine of that resource, in working order, on the road's far stretch; its parts are of type T.
+    public static Mine Mine<T>(string name, Vector3 position, int resource) where T : MineParts
+    {
+        Mine mine = Add<Mine>(name);
+        mine.transform.position = position;
+        mine.gameObject.AddComponent<BoxCollider>();
+        Route(mine.gameObject, "Mine", "W1", "W2");
+        mine.parts = mine.gameObject.AddComponent<T>();
+        mine.construction = new Construction { states = new[] { new Mesh(), new Mesh(), new Mesh() } };
+        mine.maxWorkers = 2;
+        mine.capacity = 40;
+        mine.miningTime = 5f;
+        mine.miningAmountPerWorker = 10;
+        mine.miningResource = resource;
+        mine.duration = 5f;
+        mine.repairRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 30) } };
+        mine.uiPolicy = Policy<MinePolicy>(name.ToUpper());
+        mine.uiPolicy.buildHint = "BUILD_MINE";
+        mine.closeBorder = Obj("closeBorder", mine.transform);
+        Animator(mine.closeBorder, Anim("Close", 1f)).enabled = false;
+        Outlined(mine.gameObject);
+        return mine;
+    }
+
+    // An entity's panel policy: its info texts are KEY and KEY_DESC, its icon the sprite KEY.
+    public static T Policy<T>(string key) where T : ScriptableObject
+    {
+        T policy = ScriptableObject.CreateInstance<T>();
+        typeof(T).GetField("info").SetValue(policy, new BuildInfo { name = key, description = key + "_DESC" });
+        foreach (System.Reflection.FieldInfo icon in typeof(T).GetFields())
+        {
+            if (icon.FieldType == typeof(Sprite))
+            {
+                icon.SetValue(policy, Sprite(key));
+            }
+        }
+        return policy;
     }
 
     // A place with every building it can hold; built holds that one.
@@ -328,6 +370,8 @@ public static class Level
         {
             Press(gui.mineUI, field, gui.mineUI, field == "build" ? "Build" : "Repair");
         }
+        Fill(gui.mineUI, "slots", 3);
+        Fill(gui.specialUI, "slots", 4);
         foreach (EntityUI ui in new EntityUI[] { gui.mineUI, gui.specialUI })
         {
             Press(ui, "invite", ui, "InviteWorker");
