@@ -46,6 +46,7 @@ public static class Level
         {
             drops.prefabs[i] = Prefab<DropResource>("Drop" + i, false);
             drops.prefabs[i].gameObject.AddComponent<BoxCollider>();
+            Engine.BuildAssets(() => drops.prefabs[i].icon = Obj("icon", drops.prefabs[i].transform).AddComponent<MeshRenderer>().transform);
             Wire(drops.prefabs[i]);
         }
         entry.AddComponent<Res>();
@@ -53,8 +54,10 @@ public static class Level
         entryPoint.samplePlayer = Add<SamplePlayer>("SamplePlayer", entry.transform);
         entryPoint.buildGuiPrefab = Prefab<BuildGui>("BuildGui", false);
         Wire(entryPoint.buildGuiPrefab);
-        entryPoint.needResGuiPrefab = Prefab<NeedResGui>("NeedResGui", false);
-        Wire(entryPoint.needResGuiPrefab);
+        NeedResGui cloud = entryPoint.needResGuiPrefab = Prefab<NeedResGui>("NeedResGui", false);
+        Engine.BuildAssets(() => cloud.needCloud = Obj("needCloud", cloud.transform).AddComponent<MeshRenderer>().gameObject);
+        cloud.resSprite = new[] { Sprite("Credits"), Sprite("Quartz"), Sprite("Metal"), Sprite("Crystal") };
+        Wire(cloud);
         Creator(agents.creator);
 
         setup.level = level;
@@ -191,7 +194,7 @@ public static class Level
         special.maxCycles = 3;
         special.durationForMaxWorkersIn = 4f;
         special.duration = 4f;
-        special.resPerCycle = new List<ResItem> { new ResItem(Res.metal, 10) };
+        special.resPerCycle = new List<ResItem> { new ResItem(Res.metal, 20) };
         special.gives = new List<ResItem> { new ResItem(Res.credits, 30) };
         special.tool = Agent.Tool.weldingTool;
         special.task = Task.buildWindMill;

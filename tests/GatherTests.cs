@@ -29,11 +29,7 @@ public class GatherTests
             Assert.Equal(0, AgentService.instance.freeWorkersNum);
             Agent worker = crystals.waitList[0];
             DropResource[] drops = { };
-            for (int i = 0; i < 100 && drops.Length < 2; i++)
-            {
-                play.Do("wait 0.1");
-                drops = Object.FindObjectsOfType<DropResource>().Where(d => Vector3.Distance(d.transform.position, crystals.transform.position) < 5f).OrderBy(d => d.type).ToArray();
-            }
+            Assert.True(play.Until(() => (drops = Object.FindObjectsOfType<DropResource>().Where(d => Vector3.Distance(d.transform.position, crystals.transform.position) < 5f).OrderBy(d => d.type).ToArray()).Length == 2, 10f));
             Assert.False(crystals.Doing);
             Assert.Equal(Agent.Tool.pick, worker.body.Tool);
             Assert.Equal(new[] { 150, 20 }, drops.Select(d => d.amount));

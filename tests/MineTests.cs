@@ -25,16 +25,10 @@ public class MineTests
             Assert.Contains("hint/text: Нельзя пригласить рабочего", play.Do("look"));
             play.Do("click dismiss", "wait 0.3");
             Assert.Equal(1, mine.waitList.count);
-            float start = -1f;
-            for (int i = 0; i < 400 && !mine.empty; i++)
-            {
-                play.Do("wait 0.1");
-                if (start < 0f && mine.capacity < 40)
-                {
-                    start = Time.time;
-                    Assert.Contains(Object.FindObjectsOfType<DropResource>(), d => d.amount == 10 && Vector3.Distance(d.transform.position, mine.transform.position) < 6f);
-                }
-            }
+            Assert.True(play.Until(() => mine.capacity < 40));
+            Assert.Contains(Object.FindObjectsOfType<DropResource>(), d => d.amount == 10 && Vector3.Distance(d.transform.position, mine.transform.position) < 6f);
+            float start = Time.time;
+            Assert.True(play.Until(() => mine.empty));
             Assert.InRange(Time.time - start, 14.9f, 15.2f);
             Assert.False(mine.GetComponent<Collider>().enabled);
             play.Do("wait 3");

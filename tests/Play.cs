@@ -82,6 +82,16 @@ public sealed class Play : IDisposable
         return output.ToString();
     }
 
+    // Runs frames until the condition holds, for at most the seconds given; false if it never did.
+    public bool Until(Func<bool> condition, float seconds = 30f)
+    {
+        for (float t = 0f; t < seconds && !condition(); t += 0.1f)
+        {
+            Do("wait 0.1");
+        }
+        return condition();
+    }
+
     public void Dispose()
     {
         Console.SetOut(console);
