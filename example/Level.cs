@@ -330,7 +330,7 @@ public static class Level
     }
 
     // The outline that shows while the pointer is over the entity or it is selected.
-    private static void Outlined(GameObject entity)
+    public static void Outlined(GameObject entity)
     {
         entity.AddComponent<OnOutLine>().selectObject = new[] { Add<cakeslice.Outline>("Model", entity.transform) };
     }
