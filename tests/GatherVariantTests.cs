@@ -92,4 +92,112 @@ public class GatherVariantTests
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
+
+    // A fuel can and a bag to carry to the ship, which flies once both are in.
+    private static void Ship(int level)
+    {
+        Ship ship = Add<Ship>("Ship");
+        ship.transform.position = new Vector3(2f, 0f, 1f);
+        ship.gameObject.AddComponent<BoxCollider>();
+        Level.Route(ship.gameObject, "W1", "Load");
+        Level.Outlined(ship.gameObject);
+        ship.neededRes = new CallRes { workers = 1 };
+        ship.duration = 2f;
+        ship.needFuel = 1;
+        ship.needBags = 1;
+        ship.uiPolicy = Level.Policy<DoSomethingPolicy>("LOG_SHIP");
+        ship.shipCtrl = ship.gameObject.AddComponent<ShipCtrl>();
+        ship.shipCtrl.shipAnimator = Animator(Obj("Model", ship.transform), Anim("ShipAnimation", 3f));
+        string[] loads = { "FuelCan", "Bag" };
+        for (int i = 0; i < loads.Length; i++)
+        {
+            ShipFuel load = Gather<ShipFuel>(loads[i], new Vector3(-2f + 2f * i, 0f, 7f), "W1");
+            load.loadType = i;
+            load.loadNode = "Load";
+            load.givesRes = new System.Collections.Generic.List<ResItem>();
+            Obj(loads[i] + "Model", load.transform);
+        }
+    }
+
+    [Fact]
+    public void FuelAndBaggageAreCarriedToTheShipWhichThenStarts()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(Ship);
+            play.StartLevel();
+            Ship ship = GameObject.Find("Ship").GetComponent<Ship>();
+            play.Do("click FuelCan", "click Ship", "wait 0.3", "hover doSome", "wait 0.3");
+            Assert.Contains("hint/text: Корабль не заправлен", play.Do("look"));
+            Assert.True(play.Until(() => ship.Fueled));
+            Assert.Equal(1, TaskService.Count(Task.loadFuel));
+            Assert.Null(GameObject.Find("FuelCan"));
+            Assert.Contains("hint/text: Корабль не загружен", play.Do("look"));
+
+            play.Do("click Bag");
+            Assert.True(play.Until(() => ship.AllLoaded));
+            play.Do("click Ship", "wait 0.3", "click doSome");
+            Assert.True(play.Until(() => ship.shipCtrl.shipMoving));
+            Assert.True(ship.shipCtrl.shipAnimator.GetCurrentAnimatorStateInfo(0).IsName("ShipAnimation"));
+            Assert.False(ship.GetComponent<Collider>().enabled);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    // Two bags of trash in a heap, carried to the recycling truck once it has driven in after the first intro line.
+    private static void Trash(int level)
+    {
+        WasteRecycling recycling = Add<WasteRecycling>("Recycling");
+        recycling.transform.position = new Vector3(2f, 0f, 1f);
+        recycling.gameObject.AddComponent<BoxCollider>();
+        Level.Route(recycling.gameObject, "Spot1", "Spot2", "Spot3", "Spot4", "TruckEnd");
+        recycling.neededRes = new CallRes();
+        recycling.gives = new System.Collections.Generic.List<ResItem> { new ResItem(Res.metal, 5) };
+        recycling.mover = Add<Mover>("Truck", recycling.transform);
+        recycling.truckAnim = Animator(recycling.mover.gameObject, Anim("Open", 1f));
+        recycling.dustbinAnim = new Animator[4];
+        for (int i = 0; i < 4; i++)
+        {
+            recycling.dustbinAnim[i] = Animator(Obj("Dustbin" + i, recycling.transform), Anim("Open", 1f), Anim("Take", 1f), Anim("TakeRev", 1f));
+        }
+        MoverLauncher launcher = recycling.gameObject.AddComponent<MoverLauncher>();
+        launcher.mover = recycling.mover;
+        launcher.link = recycling.GetComponent<RoadLink>();
+        launcher.startNode = "Spot1";
+        launcher.endNode = "TruckEnd";
+        TrashContainer heap = Add<TrashContainer>("TrashHeap");
+        heap.transform.position = new Vector3(-2f, 0f, 1f);
+        heap.gameObject.AddComponent<BoxCollider>();
+        heap.container = heap.gameObject.AddComponent<Container>();
+        heap.buildGui = Add<BuildGui>("buildGui", heap.transform);
+        for (int i = 0; i < 2; i++)
+        {
+            Trash bag = Gather<Trash>("Trash" + i, heap.transform.position, "W1");
+            bag.GetComponent<BoxCollider>().enabled = false;
+            bag.gameObject.AddComponent<MeshRenderer>();
+            bag.tool = Agent.Tool.trashBox;
+            bag.givesRes = new System.Collections.Generic.List<ResItem>();
+            heap.container.list.Add(bag.gameObject);
+        }
+    }
+
+    [Fact]
+    public void TrashFromTheHeapIsCarriedToTheRecyclingTruck()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(Trash);
+            play.StartLevel();
+            WasteRecycling recycling = GameObject.Find("Recycling").GetComponent<WasteRecycling>();
+            Assert.True(play.Until(() => recycling.done, 10f));
+            play.Do("click TrashHeap", "wait 0.1", "click TrashHeap");
+            Assert.Equal(1, AgentService.instance.freeWorkersNum);
+            Assert.True(play.Until(() => TaskService.Count(Task.clearAllTrash) == 2));
+            Assert.False(GameObject.Find("Trash1").GetComponent<MeshRenderer>().enabled);
+            play.Do("wait 4");
+            Assert.Equal(60, Res.instance.Amount(Res.metal));
+            Assert.False(GameObject.Find("TrashHeap").GetComponent<Collider>().enabled);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
 }
