@@ -184,11 +184,10 @@ public static class Host
         }
     }
 
-    // Unity's mouse messages go to every script on the object under the pointer, if its collider is on.
+    // Unity's mouse messages go to every script on the object under the pointer, if one of its colliders is on.
     private static void Message(GameObject go, string message)
     {
-        Collider collider = go.GetComponent<Collider>();
-        if (collider == null || !collider.enabled)
+        if (!System.Array.Exists(go.GetComponents<Collider>(), c => c.enabled))
         {
             return;
         }
