@@ -162,4 +162,177 @@ public class ReactionTests
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
+
+    // A wreck whose clearing hides it, drops its salvage, drops a crate from the sky, topples broken robots, sends a
+    // mole below and fades the roots around it.
+    private static void Wreck(int level)
+    {
+        DoSomething wreck = Action<DoSomething>("Wreck", new Vector3(0f, 0f, 1f));
+        wreck.gameObject.AddComponent<HideOnComplete>().toHide = new[] { Obj("Hull", wreck.transform) };
+        wreck.gameObject.AddComponent<DropResAfterDone>().givesRes = new List<ResItem> { new ResItem(Res.metal, 15) };
+        Falling falling = wreck.gameObject.AddComponent<Falling>();
+        falling.doSomething = wreck;
+        GameObject crate = Obj("Crate", wreck.transform);
+        falling.fallingObject = new[] { crate };
+        falling.colliderOff = new Collider[] { crate.AddComponent<BoxCollider>() };
+        falling.delay = new[] { 0.5f };
+        falling.fallingTime = 1f;
+        falling.curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        falling.turnOnAfterFall = new[] { Obj("Dust", wreck.transform, false) };
+        BrokenRobots robots = wreck.gameObject.AddComponent<BrokenRobots>();
+        robots.doSomething = wreck;
+        robots.animators = new[] { Animator(Obj("Robot", wreck.transform), Anim("Stand", 1f)) };
+        Mole mole = wreck.gameObject.AddComponent<Mole>();
+        mole.entity = wreck;
+        mole.anim = Animator(Obj("Mole", wreck.transform), new AnimationClip { name = "Idle", length = 1f, loop = true }, Anim("Hello", 1f), Anim("Hand-Head", 1f), Anim("Talk", 1f), Anim("Down", 1f));
+        RootsAndMashroom roots = wreck.gameObject.AddComponent<RootsAndMashroom>();
+        roots.doSome = wreck;
+        roots.meshRenderer = Add<MeshRenderer>("Roots", wreck.transform);
+    }
+
+    [Fact]
+    public void WhatReactsToAFinishedActionDoesItsPart()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(Wreck);
+            play.StartLevel();
+            DoSomething wreck = GameObject.Find("Wreck").GetComponent<DoSomething>();
+            Transform crate = wreck.transform.Find("Crate");
+            Assert.Equal(100f, crate.localPosition.y);
+            Assert.False(crate.GetComponent<Collider>().enabled);
+            Mole mole = wreck.GetComponent<Mole>();
+            play.Do("click Wreck", "wait 0.3", "click doSome");
+            Assert.True(play.Until(() => wreck.AllWorkersCome, 10f));
+            play.Do("wait 0.3");
+            Assert.True(mole.anim.GetCurrentAnimatorStateInfo(0).IsName("Talk"));
+            Assert.True(play.Until(() => wreck.done));
+            Assert.False(wreck.transform.Find("Hull").gameObject.activeSelf);
+            Assert.True(wreck.GetComponent<BrokenRobots>().animators[0].GetBool("Drop"));
+            play.Do("wait 0.3");
+            Assert.True(mole.anim.GetCurrentAnimatorStateInfo(0).IsName("Down"));
+            play.Do("wait 2.5");
+            Assert.Equal(0f, crate.localPosition.y);
+            Assert.True(crate.GetComponent<Collider>().enabled);
+            Assert.True(wreck.transform.Find("Dust").gameObject.activeSelf);
+            Assert.True(wreck.GetComponent<RootsAndMashroom>().meshRenderer.material.GetFloat("_Opacity") < 0.1f);
+            Assert.Equal(65, Res.instance.Amount(Res.metal));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    // Two research stations; once both have counted down after their research, the hidden cave's veil fades away.
+    private static void Cave(int level)
+    {
+        HiddenCave cave = Add<HiddenCave>("Cave");
+        cave.objectToHide = new[] { Obj("Veil", cave.transform) };
+        Add<MeshRenderer>("Rock", cave.objectToHide[0].transform);
+        cave.timeCountdown = new TimeCountdown[2];
+        for (int i = 0; i < 2; i++)
+        {
+            DoSomething station = Action<DoSomething>("Station" + i, new Vector3(2f * i, 0f, 1f));
+            cave.timeCountdown[i] = station.gameObject.AddComponent<TimeCountdown>();
+            cave.timeCountdown[i].doSomething = station;
+            cave.timeCountdown[i].timer = 3f;
+        }
+    }
+
+    [Fact]
+    public void AHiddenCaveShowsAfterBothStationsCountDown()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(Cave);
+            play.StartLevel();
+            GameObject veil = GameObject.Find("Cave/Veil");
+            DoSomething second = GameObject.Find("Station1").GetComponent<DoSomething>();
+            play.Do("click Station0", "wait 0.3", "click doSome");
+            Assert.True(play.Until(() => GameObject.Find("Station0").GetComponent<DoSomething>().done));
+            play.Do("wait 5");
+            Assert.True(veil.activeSelf);
+            play.Do("click Station1", "wait 0.3", "click doSome");
+            Assert.True(play.Until(() => second.done));
+            play.Do("wait 2.5");
+            Assert.True(veil.activeSelf);
+            Assert.True(play.Until(() => !veil.activeSelf, 2f));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    private static GameObject[] Parts(Component owner, string name, int count, bool active)
+    {
+        GameObject[] parts = new GameObject[count];
+        for (int i = 0; i < count; i++)
+        {
+            parts[i] = Obj(name + i, owner.transform, active);
+        }
+        return parts;
+    }
+
+    // A lighthouse, a ship part and a springboard, each built in stages, and a moat whose pier works once it is dug.
+    private static void Works(int level)
+    {
+        DoSomething lighthouse = Action<DoSomething>("Lighthouse", new Vector3(0f, 0f, 1f));
+        BuildLighthouse light = lighthouse.gameObject.AddComponent<BuildLighthouse>();
+        light.states = new[] { new Mesh { name = "Base" }, new Mesh { name = "Tower" }, new Mesh { name = "Lamp" } };
+        light.colliderState = new BuildLighthouse.ColliderSizeCenter[3];
+        for (int i = 0; i < 3; i++)
+        {
+            light.colliderState[i] = new BuildLighthouse.ColliderSizeCenter { size = new Vector3(1f, i + 1f, 1f) };
+        }
+        light.bCollider = lighthouse.GetComponent<BoxCollider>();
+        light.cCollider = lighthouse.gameObject.AddComponent<CapsuleCollider>();
+        light.cCollider.enabled = false;
+        light.finalState = Obj("Lit", lighthouse.transform, false);
+        DoSomething shipPart = Action<DoSomething>("ShipPart", new Vector3(2f, 0f, 1f));
+        shipPart.gameObject.AddComponent<BuildShipPart>().states = new List<GameObject>(Parts(shipPart, "Scrap", 3, true));
+        DoSomething springboard = Action<DoSomething>("Springboard", new Vector3(-2f, 0f, 10f));
+        BuildSpringboard board = springboard.gameObject.AddComponent<BuildSpringboard>();
+        board.states = Parts(springboard, "Board", 3, false);
+        board.colliderState = new[] { new ColliderSizeCenter { size = Vector3.one }, new ColliderSizeCenter { size = new Vector3(1f, 2f, 3f) } };
+        DoSomething moat = Action<DoSomething>("Moat", new Vector3(0f, 0f, 10f));
+        moat.gameObject.AddComponent<MoatBuild>().states = new List<GameObject>(Parts(moat, "Earth", 3, true));
+        Moat water = moat.gameObject.AddComponent<Moat>();
+        water.waterSecondPos = new Vector3(0f, 1f, 10f);
+        water.entities = new Entity[] { Action<DoSomething>("Pier", new Vector3(2f, 0f, 10f)) };
+    }
+
+    [Fact]
+    public void WorksAreBuiltInStagesAndADugMoatLetsItsPierWork()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(Works);
+            play.StartLevel();
+            play.Do("click Lighthouse", "wait 0.3", "click doSome", "click ShipPart", "wait 0.3", "click doSome", "click Springboard", "wait 0.3", "click doSome");
+            DoSomething lighthouse = GameObject.Find("Lighthouse").GetComponent<DoSomething>();
+            BuildLighthouse light = lighthouse.GetComponent<BuildLighthouse>();
+            Assert.True(play.Until(() => lighthouse.AllWorkersCome && lighthouse.timer > 1f, 10f));
+            Assert.Equal("Tower", light.mesh.mesh.name);
+            Assert.Equal(new Vector3(1f, 2f, 1f), lighthouse.GetComponent<BoxCollider>().size);
+            Assert.True(play.Until(() => lighthouse.done && GameObject.Find("Springboard").GetComponent<DoSomething>().done && GameObject.Find("ShipPart").GetComponent<DoSomething>().done));
+            Assert.True(light.finalState.activeSelf);
+            Assert.False(light.bCollider.enabled);
+            Assert.True(GameObject.Find("Springboard/Board2") != null);
+            Assert.Null(GameObject.Find("Springboard/Board1"));
+            Assert.Equal(new Vector3(1f, 2f, 3f), GameObject.Find("Springboard").GetComponent<BoxCollider>().size);
+            play.Do("wait 1");
+            Assert.Null(GameObject.Find("ShipPart/Scrap1"));
+
+            DoSomething pier = GameObject.Find("Pier").GetComponent<DoSomething>();
+            play.Do("click Pier", "wait 0.3");
+            Assert.False(pier.haveFocus);
+            DoSomething moat = GameObject.Find("Moat").GetComponent<DoSomething>();
+            Moat water = moat.GetComponent<Moat>();
+            play.Do("click Moat", "wait 0.3", "click doSome");
+            Assert.True(play.Until(() => moat.AllWorkersCome && moat.timer > 1f, 10f));
+            Assert.True(water.water.transform.position.y > 0.3f);
+            play.Do("wait 0.5");
+            Assert.Null(GameObject.Find("Moat/Earth2"));
+            Assert.True(play.Until(() => moat.done));
+            play.Do("click Pier", "wait 0.3");
+            Assert.True(pier.haveFocus);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
 }
