@@ -245,7 +245,7 @@ public static class Level
         }
     }
 
-    // A mine of that resource, in working order, on the road's far stretch; its parts are of type T.
+    // A mine of that resource, in working order; its parts (T) sit on its own object, where its closing finds them.
     public static Mine Mine<T>(string name, Vector3 position, int resource) where T : MineParts
     {
         Mine mine = Add<Mine>(name);

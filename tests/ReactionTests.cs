@@ -269,7 +269,7 @@ public class ReactionTests
         return parts;
     }
 
-    // A lighthouse, a ship part and a springboard, each built in stages, and a moat whose pier works once it is dug.
+    // A lighthouse, a ship part and a springboard, each built in stages, and a moat whose pier is built once it is dug.
     private static void Works(int level)
     {
         DoSomething lighthouse = Action<DoSomething>("Lighthouse", new Vector3(0f, 0f, 1f));
@@ -295,10 +295,12 @@ public class ReactionTests
         Moat water = moat.gameObject.AddComponent<Moat>();
         water.waterSecondPos = new Vector3(0f, 1f, 10f);
         water.entities = new Entity[] { Action<DoSomething>("Pier", new Vector3(2f, 0f, 10f)) };
+        MeshBuildSystem pier = water.entities[0].gameObject.AddComponent<MeshBuildSystem>();
+        pier.states = new[] { new Mesh { name = "Piles" }, new Mesh { name = "Deck" } };
     }
 
     [Fact]
-    public void WorksAreBuiltInStagesAndADugMoatLetsItsPierWork()
+    public void WorksAreBuiltInStagesAndADugMoatLetsItsPierBeBuilt()
     {
         using (Play play = new Play())
         {
@@ -332,6 +334,10 @@ public class ReactionTests
             Assert.True(play.Until(() => moat.done));
             play.Do("click Pier", "wait 0.3");
             Assert.True(pier.haveFocus);
+            play.Do("click doSome");
+            Assert.True(play.Until(() => pier.done));
+            Assert.Equal("Deck", pier.GetComponent<MeshBuildSystem>().mesh.mesh.name);
+            Assert.True(pier.GetComponent<MeshBuildSystem>().finalState.activeSelf);
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
