@@ -47,6 +47,7 @@ public static class Level
         {
             drops.prefabs[i] = Prefab<DropResource>("Drop" + i, false);
             drops.prefabs[i].gameObject.AddComponent<BoxCollider>();
+            Engine.BuildAssets(() => drops.prefabs[i].icon = Obj("icon", drops.prefabs[i].transform).AddComponent<MeshRenderer>().transform);
             Wire(drops.prefabs[i]);
         }
         entry.AddComponent<Res>();
@@ -58,8 +59,10 @@ public static class Level
         }
         entryPoint.buildGuiPrefab = Prefab<BuildGui>("BuildGui", false);
         Wire(entryPoint.buildGuiPrefab);
-        entryPoint.needResGuiPrefab = Prefab<NeedResGui>("NeedResGui", false);
-        Wire(entryPoint.needResGuiPrefab);
+        NeedResGui cloud = entryPoint.needResGuiPrefab = Prefab<NeedResGui>("NeedResGui", false);
+        Engine.BuildAssets(() => cloud.needCloud = Obj("needCloud", cloud.transform).AddComponent<MeshRenderer>().gameObject);
+        cloud.resSprite = new[] { Sprite("Credits"), Sprite("Quartz"), Sprite("Metal"), Sprite("Crystal") };
+        Wire(cloud);
         Creator(agents.creator);
 
         setup.level = level;
@@ -80,6 +83,9 @@ public static class Level
         setup.bronzeTime = 240f;
         setup.buildLocks = new[] { false, false, false, true, false, false, false };
         setup.marketPolicy = 1 + level % 2;
+        setup.goldMineBuildCost = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 60) } };
+        setup.quartzMineBuildCost = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.quartz, 30) } };
+        setup.metalMineBuildCost = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.metal, 30) } };
 
         Dialogues dialogues = Add<Dialogues>("Dialogues");
         dialogues.dialogues = new List<DialoguesSetup>
@@ -188,19 +194,8 @@ public static class Level
         Place("StorePlace", new Vector3(2f, 0f, 7f), global::Place.Type.storeMetal);
         Place("BrokenPlace", new Vector3(-8f, 0f, 7f), global::Place.Type.house2).active.broken = true;
 
-        Mine mine = Add<Mine>("GoldMine");
-        mine.transform.position = new Vector3(12f, 0f, 7f);
-        mine.gameObject.AddComponent<BoxCollider>();
-        Route(mine.gameObject, "Mine", "W1", "W2");
-        mine.parts = Add<GoldMineParts>("Parts", mine.transform);
-        mine.construction = new Construction { states = new[] { new Mesh(), new Mesh() } };
-        mine.maxWorkers = 2;
-        mine.capacity = 200;
-        mine.miningTime = 5f;
-        mine.miningAmountPerWorker = 10;
-        mine.miningResource = Res.credits;
-        mine.duration = 5f;
-        mine.repairRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 30) } };
+        Mine mine = Mine<GoldMineParts>("GoldMine", new Vector3(12f, 0f, 7f), Res.credits);
+        mine.needToBuild = true;
 
         GatherEntity crystals = Add<GatherEntity>("Crystals");
         crystals.transform.position = new Vector3(-8f, 0f, 1f);
@@ -219,9 +214,11 @@ public static class Level
         special.maxCycles = 3;
         special.durationForMaxWorkersIn = 4f;
         special.duration = 4f;
-        special.resPerCycle = new List<ResItem> { new ResItem(Res.metal, 10) };
+        special.resPerCycle = new List<ResItem> { new ResItem(Res.metal, 20) };
         special.gives = new List<ResItem> { new ResItem(Res.credits, 30) };
         special.tool = Agent.Tool.weldingTool;
+        special.task = Task.buildWindMill;
+        special.uiPolicy = Policy<SpecialPolicy>("FACTORY");
 
         DoSomething rocks = Add<DoSomething>("Rocks");
         rocks.transform.position = new Vector3(7f, 0f, 4f);
@@ -240,9 +237,18 @@ public static class Level
         rocks.duration = 3f;
         rocks.neededRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 20) } };
         rocks.tool = Agent.Tool.pick;
+        rocks.task = Task.releasePassege;
+        rocks.uiPolicy = Policy<DoSomethingPolicy>("ROCKS");
+        rocks.uiPolicy.hint = "CLEAR_ROCKS";
+        RockObs stages = rocks.gameObject.AddComponent<RockObs>();
+        stages.states = new List<GameObject>();
+        for (int i = 0; i < 4; i++)
+        {
+            stages.states.Add(Obj("Rock" + i, rocks.transform));
+        }
         Outlined(rocks.gameObject);
         rocks.gameObject.AddComponent<Hologram>().showSpeed = 2f;
-        foreach (Component entity in new Component[] { house, mine, crystals, special })
+        foreach (Component entity in new Component[] { house, crystals, special })
         {
             Outlined(entity.gameObject);
         }
@@ -262,6 +268,45 @@ public static class Level
         {
             piece(level);
         }
+    }
+
+    // A mine of that resource, in working order; its parts (T) sit on its own object, where its closing finds them.
+    public static Mine Mine<T>(string name, Vector3 position, int resource) where T : MineParts
+    {
+        Mine mine = Add<Mine>(name);
+        mine.transform.position = position;
+        mine.gameObject.AddComponent<BoxCollider>();
+        Route(mine.gameObject, "Mine", "W1", "W2");
+        mine.parts = mine.gameObject.AddComponent<T>();
+        mine.construction = new Construction { states = new[] { new Mesh(), new Mesh(), new Mesh() } };
+        mine.maxWorkers = 2;
+        mine.capacity = 40;
+        mine.miningTime = 5f;
+        mine.miningAmountPerWorker = 10;
+        mine.miningResource = resource;
+        mine.duration = 5f;
+        mine.repairRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 30) } };
+        mine.uiPolicy = Policy<MinePolicy>(name.ToUpper());
+        mine.uiPolicy.buildHint = "BUILD_MINE";
+        mine.closeBorder = Obj("closeBorder", mine.transform);
+        Animator(mine.closeBorder, Anim("Close", 1f)).enabled = false;
+        Outlined(mine.gameObject);
+        return mine;
+    }
+
+    // An entity's panel policy: its info texts are KEY and KEY_DESC, its icon the sprite KEY.
+    public static T Policy<T>(string key) where T : ScriptableObject
+    {
+        T policy = ScriptableObject.CreateInstance<T>();
+        typeof(T).GetField("info").SetValue(policy, new BuildInfo { name = key, description = key + "_DESC" });
+        foreach (System.Reflection.FieldInfo icon in typeof(T).GetFields())
+        {
+            if (icon.FieldType == typeof(Sprite))
+            {
+                icon.SetValue(policy, Sprite(key));
+            }
+        }
+        return policy;
     }
 
     // A place with every building it can hold; built holds that one.
@@ -335,7 +380,7 @@ public static class Level
     }
 
     // The outline that shows while the pointer is over the entity or it is selected.
-    private static void Outlined(GameObject entity)
+    public static void Outlined(GameObject entity)
     {
         entity.AddComponent<OnOutLine>().selectObject = new[] { Add<cakeslice.Outline>("Model", entity.transform) };
     }
@@ -380,6 +425,8 @@ public static class Level
         {
             Press(gui.mineUI, field, gui.mineUI, field == "build" ? "Build" : "Repair");
         }
+        Fill(gui.mineUI, "slots", 3);
+        Fill(gui.specialUI, "slots", 4);
         foreach (EntityUI ui in new EntityUI[] { gui.mineUI, gui.specialUI })
         {
             Press(ui, "invite", ui, "InviteWorker");
