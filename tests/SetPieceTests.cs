@@ -1,0 +1,144 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using static Build;
+
+// Set pieces of particular levels, each added to the level scene by its test and played from the level's start.
+public class SetPieceTests
+{
+    private static T Find<T>(string name) where T : Component
+    {
+        return GameObject.Find(name).GetComponent<T>();
+    }
+
+    // A thing placed at a point of the level.
+    private static GameObject At(string name, float x, float y, float z, Transform parent = null)
+    {
+        GameObject go = Obj(name, parent);
+        go.transform.position = new Vector3(x, y, z);
+        return go;
+    }
+
+    [Fact]
+    public void CollapseOnTheIntroShakesTheCameraDropsRocksAndBreaksPlacesAndTheMine()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                CollapseCreate collapse = Add<CollapseCreate>("Collapse");
+                collapse.fallingRock = new[] { At("FallingRock", 0f, 0f, 10f) };
+                collapse.collapseRock = new[] { At("CollapseRock", 4f, 0f, 10f) };
+                collapse.place = new[] { Find<Place>("HousePlace"), Find<Place>("StorePlace"), Find<Place>("FreePlace") };
+                collapse.goldMine = Find<Mine>("GoldMine");
+                List<GameObject>[] rocks = { collapse.rockPlace1 = new List<GameObject>(), collapse.rockPlace2 = new List<GameObject>(), collapse.rockPlace3 = new List<GameObject>(), collapse.rockGoldMine = new List<GameObject>() };
+                for (int i = 0; i < 4; i++)
+                {
+                    Vector3 p = i < 3 ? collapse.place[i].transform.position : collapse.goldMine.transform.position;
+                    rocks[i].Add(At("Rock" + i, p.x, 1f, p.z));
+                }
+                collapse.entites = new Entity[] { collapse.place[0], collapse.place[1], collapse.goldMine, Find<Entity>("Crystals") };
+                collapse.cameraShake = Camera.main.gameObject;
+                Object.FindObjectOfType<MusicPlayer>().manualStart = true;
+            });
+            play.StartLevel();
+            Mine mine = Find<Mine>("GoldMine");
+            Assert.False(mine.GetComponent<Collider>().enabled);
+            Assert.True(Object.FindObjectOfType<CollapseCreate>().aSource.isPlaying);
+            Assert.False(MusicPlayer.instance.aSource.isPlaying);
+
+            play.Do("wait 7");
+            Assert.True(Find<Place>("HousePlace").active.broken);
+            Assert.True(Find<Place>("StorePlace").active.broken);
+            Assert.True(mine.broken);
+            Assert.Null(GameObject.Find("Rock0"));
+            Assert.Equal(new Vector3(0f, 0f, 10f), GameObject.Find("FallingRock").transform.position);
+            Assert.Equal(new Vector3(0f, 20f, -14f), Camera.main.transform.position);
+            Assert.True(mine.GetComponent<Collider>().enabled);
+            Assert.True(MusicPlayer.instance.aSource.isPlaying);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void CutSceneOnTheCompletionDialogueFliesTheShipThroughAnAsteroidAndAway()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                GameObject space = At("Space", 0f, 2f, 0f);
+                space.layer = 10;
+                space.AddComponent<BoxCollider>().size = new Vector3(300f, 0.1f, 300f);
+                ShipMoving ship = At("Ship", 0f, 8f, 0f).AddComponent<ShipMoving>();
+                ship.speed = 4f;
+                ship.shipContainer = Obj("Container", ship.transform);
+                ship.shipContainer.AddComponent<ShipLive>().enabled = false;
+                CutScene cut = Add<CutScene>("CutScene");
+                cut.ship = ship;
+                cut.asteroid = At("Asteroid", 20f, 8f, 10f);
+                Dialogues dialogues = Object.FindObjectOfType<Dialogues>();
+                for (int i = 0; i < 2; i++)
+                {
+                    dialogues.completionDialogues.Add(dialogues.completionDialogues[0]);
+                }
+            });
+            play.StartLevel();
+            ShipMoving ship = Find<ShipMoving>("Ship");
+            play.Do("click Crystals", "wait 10");
+            Assert.False(ship.onFly);
+            play.Do("wait 3");
+            Assert.Equal(2.05f, ship.transform.position.y, 2);
+
+            play.Do("click Gui", "wait 2");
+            Assert.Null(GameObject.Find("Asteroid"));
+            play.Do("click Gui", "wait 8");
+            Assert.Equal(new Vector3(ship.transform.position.x, 60f, 90f), ship.transform.position);
+            Assert.Contains("This is th end", play.Log);
+            play.Do("click Gui", "wait 4");
+            Assert.True(Gui.instance.victoryWindow.gameObject.activeSelf);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void BatteriesGatheredFlyIntoTheChargeAndTheBlastClearsTheCollapse()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                DropService drops = Object.FindObjectOfType<DropService>();
+                drops.prefabs[Res.special3] = Prefab<DropResourceBattery>("DropBattery", false);
+                Wire(drops.prefabs[Res.special3]);
+                GatherEntity batteries = At("Batteries", 0f, 0f, 1f).AddComponent<GatherEntity>();
+                batteries.gameObject.AddComponent<BoxCollider>();
+                Level.Route(batteries.gameObject, "W1");
+                batteries.givesRes = new List<ResItem> { new ResItem(Res.special3, 1) };
+                batteries.sendRes = new CallRes { workers = 1 };
+                batteries.duration = 2f;
+                DoSomething blast = At("Blast", 2f, 0f, 1f).AddComponent<DoSomething>();
+                blast.gameObject.AddComponent<BoxCollider>();
+                Level.Route(blast.gameObject, "W1");
+                blast.duration = 2f;
+                blast.neededRes = new CallRes { workers = 1 };
+                Collapse collapse = Add<Collapse>("Collapse");
+                collapse.battery = new[] { At("Battery", 6f, 0f, 1f, collapse.transform) };
+                collapse.battery[0].SetActive(false);
+                collapse.doSomething = blast;
+                collapse.rock = new[] { Obj("Rubble", collapse.transform) };
+                collapse.firstDelay = 1f;
+                collapse.secondDelay = 1f;
+            });
+            play.StartLevel();
+            play.Do("click Batteries", "wait 12");
+            Assert.True(GameObject.Find("Collapse").transform.Find("Battery").gameObject.activeSelf);
+            Assert.Equal(1, Res.instance.Amount(Res.special3));
+
+            play.Do("click Blast", "wait 0.3", "click doSome", "wait 10");
+            Assert.Null(GameObject.Find("Battery"));
+            Assert.Null(GameObject.Find("Rubble"));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+}
