@@ -19,6 +19,22 @@ public class SetPieceTests
         return go;
     }
 
+    // A one-off action of the level that one worker does, joined to the road.
+    private static T Action<T>(string name, float x, float z, float duration = 2f) where T : DoSomething
+    {
+        T action = At(name, x, 0f, z).AddComponent<T>();
+        action.gameObject.AddComponent<BoxCollider>();
+        Level.Route(action.gameObject, "W1");
+        action.duration = duration;
+        action.neededRes = new CallRes { workers = 1 };
+        return action;
+    }
+
+    private static void Tasks(params Task[] tasks)
+    {
+        Object.FindObjectOfType<SceneSetup>().task = System.Array.ConvertAll(tasks, t => new TaskItem { type = t, need = 1 });
+    }
+
     [Fact]
     public void CollapseOnTheIntroShakesTheCameraDropsRocksAndBreaksPlacesAndTheMine()
     {
@@ -138,6 +154,57 @@ public class SetPieceTests
             play.Do("click Blast", "wait 0.3", "click doSome", "wait 10");
             Assert.Null(GameObject.Find("Battery"));
             Assert.Null(GameObject.Find("Rubble"));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void HeatGeneratorBlastBreaksPlacesAndTheMineSwapsTheTasksAndTheSuperGeneratorWins()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                Tasks(Task.buildHeatGenerator);
+                HeatGenerator heat = Add<HeatGenerator>("Heat");
+                heat.fakeTask = Task.buildHeatGenerator;
+                heat.heatGenerator = Action<DoSomething>("HeatGenerator", 0f, 1f);
+                heat.heatGenerator.gameObject.AddComponent<OnOutLine>();
+                heat.heatGenerator.gameObject.AddComponent<SPDoSomething>();
+                heat.SuperHeatGenerator = Action<DoSomething>("SuperGenerator", 2f, 1f);
+                heat.SuperHeatGenerator.task = Task.buildSuperHeatGenerator;
+                heat.tabletCollider = At("Tablet", 0f, 0f, 0f).AddComponent<FreeCollider>();
+                heat.tabletCollider.gameObject.AddComponent<BoxCollider>();
+                heat.heatGeneratorBroken = Obj("HeatGeneratorBroken", heat.transform, false);
+                heat.PSSteam = new[] { Add<ParticleSystem>("Steam", heat.transform) };
+                GeneratorBlast blast = Add<GeneratorBlast>("Blast");
+                blast.place = new[] { Find<Place>("HousePlace"), Find<Place>("StorePlace") };
+                blast.psBrokenPlace = new[] { Add<ParticleSystem>("Ps0", blast.transform), Add<ParticleSystem>("Ps1", blast.transform) };
+                blast.mine = new[] { Find<Mine>("GoldMine") };
+                blast.psBrokenMine = new[] { Add<ParticleSystem>("Ps2", blast.transform) };
+                Add<RebuildTask>("Rebuild").task = new[] { new TaskItem { type = Task.buildSuperHeatGenerator, need = 1 } };
+                Object.FindObjectOfType<Dialogues>().customDialogues = new List<DialoguesSetup> { new DialoguesSetup { textKey = "D_GENERATOR" } };
+            });
+            play.StartLevel();
+            GameObject check = Gui.instance.taskPanel.items[0].check;
+            play.Do("click Tablet", "wait 0.3", "click doSome", "wait 8");
+            Assert.True(check.activeSelf);
+            Assert.True(Game.Paused);
+            Assert.True(GameObject.Find("SuperGenerator").activeSelf);
+
+            play.Do("wait 10");
+            Assert.NotNull(GameObject.Find("HeatGeneratorBroken"));
+            Assert.Null(GameObject.Find("HeatGenerator"));
+            Assert.True(Find<Place>("HousePlace").active.broken);
+            Assert.True(Find<Place>("StorePlace").active.broken);
+            Assert.True(Find<Mine>("GoldMine").broken);
+            string look = play.Do("look");
+            Assert.Contains("Генератор взорвался! Нужен сверхгенератор.", look);
+            Assert.Contains("Построить сверхгенератор", look);
+
+            play.Do("click Gui", "wait 0.5", "click SuperGenerator", "wait 0.3", "click doSome", "wait 8");
+            Assert.Equal(1, TaskService.Count(Task.buildSuperHeatGenerator));
+            Assert.Contains("Отличная работа, колония растёт!", play.Do("look"));
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
