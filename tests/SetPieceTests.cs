@@ -208,4 +208,55 @@ public class SetPieceTests
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
+
+    [Fact]
+    public void WateringGrowsTheOldTreeAndTheGardenAndDoesTheirTasks()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                Tasks(Task.oldTree, Task.setupWatering);
+                OldTree tree = Add<OldTree>("OldTree");
+                tree.speedChangeState = 1f;
+                tree.delay = 0.5f;
+                tree.particles = Obj("Particles", tree.transform, false);
+                tree.watering = new DoSomething[5];
+                tree.brush = new Brush[5];
+                for (int i = 0; i < 5; i++)
+                {
+                    tree.watering[i] = Action<DoSomething>("Watering" + i, -10f + 3f * i, 1f, 1f);
+                    tree.brush[i] = new Brush { brush = new[] { Obj("Brush" + i, tree.transform) } };
+                }
+                Garden garden = Add<Garden>("Garden");
+                garden.growTime = 2f;
+                garden.water = At("Water", 0f, 0f, 10f, garden.transform);
+                garden.waterStartPos = new Vector3(0f, -1f, 10f);
+                garden.gardenPart = new[] { new GardenPart { tree = new[] { Obj("Tree", garden.transform) }, bush = new GameObject[0], grassFloor = Obj("GrassFloor", garden.transform), grass = Obj("Grass", garden.transform) } };
+                garden.watering = new[] { Action<DoSomething>("GardenWatering", 4f, 1f, 1f) };
+                garden.watering[0].task = Task.setupWatering;
+            });
+            play.StartLevel();
+            Assert.Equal(Vector3.zero, GameObject.Find("Tree").transform.localScale);
+            play.Do("click GardenWatering", "wait 0.3", "click doSome", "wait 8");
+            Assert.Equal(Vector3.one, GameObject.Find("Tree").transform.localScale);
+            Assert.Equal(new Vector3(0f, 0f, 10f), GameObject.Find("Water").transform.position);
+            Assert.Contains("Сад готов", play.Log);
+            Assert.Equal(1, TaskService.Count(Task.setupWatering));
+
+            for (int i = 0; i < 5; i++)
+            {
+                play.Do("click Watering" + i, "wait 0.3", "click doSome", "wait " + (i % 3 == 2 ? 8 : 1));
+            }
+            OldTree oldTree = Find<OldTree>("OldTree");
+            Assert.True(Vector3.Distance(Vector3.one, GameObject.Find("Brush0").transform.localScale) < 0.01f);
+            Assert.False(oldTree.done);
+            play.Do("wait 8");
+            Assert.True(oldTree.done);
+            Assert.True(GameObject.Find("Particles").activeSelf);
+            Assert.Equal(1f, oldTree.leave4Mat.GetFloat("_TotalOpacity"), 1);
+            Assert.Contains("Отличная работа, колония растёт!", play.Do("look"));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
 }
