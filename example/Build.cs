@@ -240,7 +240,7 @@ public static class Build
             }
             Type concrete = type == typeof(Collider) ? typeof(BoxCollider) : type == typeof(Renderer) ? typeof(MeshRenderer) : type == typeof(Graphic) ? typeof(Image) : type;
             Component made = Obj(name, owner).AddComponent(concrete);
-            if (made is MeshFilter)
+            if (made is MeshFilter || made is TextMesh)
             {
                 made.gameObject.AddComponent<MeshRenderer>();
             }

@@ -333,6 +333,7 @@ public static class Level
             Press(ui, "invite", ui, "InviteWorker");
             Press(ui, "dismiss", ui, "DismissWorker");
         }
+        Fill(gui.specialUI, "slots", 4);
         Press(gui.doSomeUI, "doSome", gui.doSomeUI, "DoSome");
         Press(gui.shipUI, "doSome", gui.shipUI, "DoSome");
         for (int i = 1; i <= 3; i++)

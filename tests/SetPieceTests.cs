@@ -259,4 +259,77 @@ public class SetPieceTests
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
+
+    [Fact]
+    public void CoreStabiliserNeedsPowerThenItsCyclesStageTheVisualsAndDoItsTask()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                Tasks(Task.coreStabilizer);
+                PowerBridge bridge = At("PowerBridge", -6f, 0f, 10f).AddComponent<PowerBridge>();
+                bridge.gameObject.AddComponent<MeshFilter>();
+                bridge.gameObject.AddComponent<MeshRenderer>();
+                bridge.doSomething = Action<DoSomething>("Bridge", -6f, 1f);
+                Special special = At("CoreSpecial", 0f, 0f, 1f).AddComponent<Special>();
+                special.gameObject.AddComponent<BoxCollider>();
+                Level.Route(special.gameObject, "W1", "W2");
+                special.maxWorkers = 2;
+                special.maxCycles = 4;
+                special.durationForMaxWorkersIn = 1f;
+                special.resPerCycle = new List<ResItem> { new ResItem(Res.metal, 5) };
+                Core core = Add<Core>("Core");
+                core.special = special;
+                core.task = Task.coreStabilizer;
+                core.animaTimeDelay = 1f;
+                core.bridges = new[] { bridge };
+                Fill(core, "brokenBlades", 6);
+                Fill(core, "blades", 6);
+                foreach (GameObject blade in core.blades)
+                {
+                    blade.AddComponent<MeshRenderer>().enabled = false;
+                    blade.SetActive(false);
+                }
+                core.newCore = Obj("NewCore", core.transform, false);
+                core.ligth = Obj("Light", core.transform, false);
+                core.blade = Obj("Blade", core.transform);
+                core.engineBig = Obj("EngineBig", core.transform);
+                Animator(core.blade);
+                Animator(core.engineBig);
+                core.arc = Obj("Arc", core.transform);
+                core.arc.AddComponent<MeshRenderer>();
+                core.gameObject.AddComponent<CoreDoSome>().bridges = core.bridges;
+                core.GetComponent<CoreDoSome>().doSome = Action<DoSomething>("Pump", 2f, 1f);
+                CoreCheck check = core.gameObject.AddComponent<CoreCheck>();
+                check.core = core.GetComponent<CoreDoSome>().doSome;
+                check.doSome = Action<DoSomething>("Engine", 4f, 1f);
+            });
+            play.StartLevel();
+            play.Do("click CoreSpecial", "wait 0.3");
+            Assert.Contains("warningText: Нет энергии", play.Do("look"));
+            play.Do("click Engine", "wait 0.3");
+            Assert.Contains("warningText: Мощность двигателя", play.Do("look"));
+            play.Do("click Pump", "wait 0.3");
+            Assert.Contains("warningText: Нет энергии", play.Do("look"));
+
+            play.Do("click Bridge", "wait 0.3", "click doSome", "wait 8");
+            Assert.True(GameObject.Find("PowerBridge").transform.Find("forceField").gameObject.activeSelf);
+            play.Do("click Pump", "wait 0.3", "click doSome", "wait 6", "click Engine", "wait 0.3");
+            Assert.True(Gui.instance.doSomeUI.doSome.gameObject.activeSelf);
+
+            play.Do("click CoreSpecial", "wait 0.3", "click specialUI/invite", "click specialUI/invite", "wait 3");
+            Core c = Object.FindObjectOfType<Core>();
+            Assert.True(c.cap2.activeSelf && c.blades[2].activeSelf);
+            Assert.False(c.newCore.activeSelf);
+            play.Do("wait 6");
+            Assert.True(c.newCore.activeSelf);
+            Assert.True(c.ligth.activeSelf);
+            Assert.False(c.brokenBlades[5].activeSelf);
+            Assert.Same(c.newMaterial, c.rendNew.material);
+            Assert.True(c.blade.GetComponent<Animator>().GetBool("Start"));
+            Assert.Equal(1, TaskService.Count(Task.coreStabilizer));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
 }
