@@ -332,4 +332,42 @@ public class SetPieceTests
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
+
+    [Fact]
+    public void DamWorkersInvitedClearTheTrashOneDismissedGoesHomeAndTheDamIsCleaned()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                Tasks(Task.cleanupDam);
+                Dam dam = At("Dam", 0f, 0f, 1f).AddComponent<Dam>();
+                dam.gameObject.AddComponent<BoxCollider>();
+                Level.Route(dam.gameObject, "W1", "W2", "Out");
+                dam.maxWorkers = 2;
+                dam.gatherTime = 1f;
+                dam.throwTime = 0.5f;
+                dam.spots = new DamSpot[2];
+                for (int i = 0; i < 2; i++)
+                {
+                    dam.spots[i] = new DamSpot { trash = new[] { Obj("Trash" + i + "a", dam.transform), Obj("Trash" + i + "b", dam.transform) } };
+                }
+            });
+            play.StartLevel();
+            Dam d = Object.FindObjectOfType<Dam>();
+            play.Do("click Dam", "wait 0.3", "click specialUI/invite", "click specialUI/invite", "click specialUI/invite", "wait 0.3");
+            Assert.Equal(2, d.FilledSlots);
+            Assert.False(Gui.instance.specialUI.invite.Interactable);
+            play.Do("click specialUI/dismiss", "wait 0.3");
+            Assert.Equal(1, d.FilledSlots);
+            Assert.Equal(2, AgentService.instance.freeWorkersNum);
+
+            play.Do("wait 20");
+            Assert.Null(GameObject.Find("Trash1b"));
+            Assert.Equal(1f, d.ActivityProgress);
+            Assert.True(d.done);
+            Assert.Equal(1, TaskService.Count(Task.cleanupDam));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
 }
