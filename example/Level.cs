@@ -335,6 +335,7 @@ public static class Level
         }
         Fill(gui.specialUI, "slots", 4);
         Press(gui.doSomeUI, "doSome", gui.doSomeUI, "DoSome");
+        Press(gui.animalSorterUI, "doSome", gui.animalSorterUI, "DoSome");
         Press(gui.shipUI, "doSome", gui.shipUI, "DoSome");
         for (int i = 1; i <= 3; i++)
         {

@@ -20,11 +20,11 @@ public class SetPieceTests
     }
 
     // A one-off action of the level that one worker does, joined to the road.
-    private static T Action<T>(string name, float x, float z, float duration = 2f) where T : DoSomething
+    private static T Action<T>(string name, float x, float z, float duration = 2f, params string[] tags) where T : DoSomething
     {
         T action = At(name, x, 0f, z).AddComponent<T>();
         action.gameObject.AddComponent<BoxCollider>();
-        Level.Route(action.gameObject, "W1");
+        Level.Route(action.gameObject, tags.Length > 0 ? tags : new[] { "W1" });
         action.duration = duration;
         action.neededRes = new CallRes { workers = 1 };
         return action;
@@ -367,6 +367,56 @@ public class SetPieceTests
             Assert.Equal(1f, d.ActivityProgress);
             Assert.True(d.done);
             Assert.Equal(1, TaskService.Count(Task.cleanupDam));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void SortingCenterIsBuiltThenSortsTheAnimalsOfItsColourAndSwitchesColour()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                Tasks(Task.buildSortingCenter, Task.sortAnimals);
+                AnimalSorter sorter = Action<AnimalSorter>("Sorter", 0f, 1f, 2f, "W1", "Terminal", "Exit", "Process", "Wait", "Spawn");
+                sorter.neededRes.res = new List<ResItem> { new ResItem(Res.credits, 20) };
+                sorter.queue = new[] { AnimalSorter.Types.red, AnimalSorter.Types.green };
+                sorter.switchTime = 1f;
+                sorter.spawnTime = 3f;
+                sorter.spawnVariance = 0f;
+                sorter.sortTime = 2f;
+                sorter.type2 = new CallRes { res = new List<ResItem> { new ResItem(Res.credits, 10) } };
+                sorter.scan = Obj("Scan", sorter.transform, false);
+                Fill(sorter, "holoMesh", 1);
+                sorter.animalPrefabs = new Animal[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    Animal animal = sorter.animalPrefabs[i] = Prefab<Animal>("Animal" + i, false);
+                    animal.type = (AnimalSorter.Types)i;
+                    animal.anim = Animator(animal.gameObject, Anim("Idle", 1f));
+                    animal.anim.runtimeAnimatorController.parameters["Speed"] = 1f;
+                }
+            });
+            play.StartLevel();
+            AnimalSorter sorter = Object.FindObjectOfType<AnimalSorter>();
+            play.Do("click Sorter", "wait 0.3", "click animalSorterUI/doSome");
+            for (int i = 0; i < 60 && !sorter.Sorting; i++)
+            {
+                play.Do("wait 0.2");
+            }
+            Assert.Equal(1, TaskService.Count(Task.buildSortingCenter));
+            Assert.True(GameObject.Find("Scan").activeSelf);
+            Assert.Contains("sortText: Сортировка", play.Do("look"));
+            play.Do("wait 4", "click Ground", "click Sorter", "wait 0.3", "hover animalSorterUI/type1", "wait 0.3");
+            Assert.Contains("hint/text: Одного цвета", play.Do("look"));
+            Assert.NotNull(GameObject.Find("Animal1(Clone)"));
+            Assert.Equal(0, TaskService.Count(Task.sortAnimals));
+
+            play.Do("click animalSorterUI/type2", "wait 8");
+            Assert.Equal(AnimalSorter.Types.green, sorter.type);
+            Assert.Null(GameObject.Find("Animal1(Clone)"));
+            Assert.Equal(1, TaskService.Count(Task.sortAnimals));
             Assert.DoesNotContain("Exception", play.Log);
         }
     }

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (not Unity's code): an Animator that keeps its state, parameters and state time
 // and calls the events of the state's clip by method name, written from the callers in src. A state plays the
 // controller's clip of the same name (else it lasts 1 s); when a clip that does not loop ends, the state moves
-// on to the one the controller's exits name. The host gives a controller its clips, events and exits.
+// on to the one the controller's exits name; a parameter not set yet has the controller's default value. The host
+// gives a controller its clips, events, exits and parameters.
 using System;
 using System.Collections.Generic;
 
@@ -25,6 +26,7 @@ namespace UnityEngine
     {
         public AnimationClip[] animationClips = new AnimationClip[0];
         public Dictionary<string, string> exits = new Dictionary<string, string>();
+        public Dictionary<string, object> parameters = new Dictionary<string, object>();
     }
 
     public struct AnimatorStateInfo
@@ -165,7 +167,7 @@ namespace UnityEngine
         public bool GetBool(int id)
         {
             object v;
-            return parameters.TryGetValue(id, out v) && (bool)v;
+            return Value(id, out v) && (bool)v;
         }
 
         public void SetFloat(string name, float value)
@@ -181,7 +183,27 @@ namespace UnityEngine
         public float GetFloat(int id)
         {
             object v;
-            return parameters.TryGetValue(id, out v) ? (float)v : 0f;
+            return Value(id, out v) ? (float)v : 0f;
+        }
+
+        private bool Value(int id, out object v)
+        {
+            if (parameters.TryGetValue(id, out v))
+            {
+                return true;
+            }
+            if (runtimeAnimatorController != null)
+            {
+                foreach (KeyValuePair<string, object> p in runtimeAnimatorController.parameters)
+                {
+                    if (StringToHash(p.Key) == id)
+                    {
+                        v = p.Value;
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         public void SetInteger(string name, int value)
