@@ -30,6 +30,21 @@ public class SetPieceTests
         return action;
     }
 
+    // A gathering point that gives one resource, dropped by the drop prefab of that resource's kind.
+    private static GatherEntity Gather<T>(string name, int res, int amount) where T : DropResource
+    {
+        DropService drops = Object.FindObjectOfType<DropService>();
+        drops.prefabs[res] = Prefab<T>("Drop" + res, false);
+        Wire(drops.prefabs[res]);
+        GatherEntity gather = At(name, 0f, 0f, 1f).AddComponent<GatherEntity>();
+        gather.gameObject.AddComponent<BoxCollider>();
+        Level.Route(gather.gameObject, "W1");
+        gather.givesRes = new List<ResItem> { new ResItem(res, amount) };
+        gather.sendRes = new CallRes { workers = 1 };
+        gather.duration = 2f;
+        return gather;
+    }
+
     private static void Tasks(params Task[] tasks)
     {
         Object.FindObjectOfType<SceneSetup>().task = System.Array.ConvertAll(tasks, t => new TaskItem { type = t, need = 1 });
@@ -124,15 +139,7 @@ public class SetPieceTests
         {
             play.Piece(level =>
             {
-                DropService drops = Object.FindObjectOfType<DropService>();
-                drops.prefabs[Res.special3] = Prefab<DropResourceBattery>("DropBattery", false);
-                Wire(drops.prefabs[Res.special3]);
-                GatherEntity batteries = At("Batteries", 0f, 0f, 1f).AddComponent<GatherEntity>();
-                batteries.gameObject.AddComponent<BoxCollider>();
-                Level.Route(batteries.gameObject, "W1");
-                batteries.givesRes = new List<ResItem> { new ResItem(Res.special3, 1) };
-                batteries.sendRes = new CallRes { workers = 1 };
-                batteries.duration = 2f;
+                Gather<DropResourceBattery>("Batteries", Res.special3, 1);
                 DoSomething blast = At("Blast", 2f, 0f, 1f).AddComponent<DoSomething>();
                 blast.gameObject.AddComponent<BoxCollider>();
                 Level.Route(blast.gameObject, "W1");
@@ -417,6 +424,51 @@ public class SetPieceTests
             Assert.Equal(AnimalSorter.Types.green, sorter.type);
             Assert.Null(GameObject.Find("Animal1(Clone)"));
             Assert.Equal(1, TaskService.Count(Task.sortAnimals));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void EggsGatheredFlyIntoTheIncubatorWhichTurnsWhileItGrowsThem()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                Tasks(Task.growUpEggs);
+                Gather<DropResourceEgg>("Nest", Res.egg, 1).givesRes.Add(new ResItem(Res.egg, 1));
+                Special special = At("IncubatorSpecial", 2f, 0f, 1f).AddComponent<Special>();
+                special.gameObject.AddComponent<BoxCollider>();
+                Level.Route(special.gameObject, "W1");
+                special.maxWorkers = 1;
+                special.maxCycles = 2;
+                special.durationForMaxWorkersIn = 2f;
+                special.resPerCycle = new List<ResItem> { new ResItem(Res.egg, 1) };
+                special.task = Task.growUpEggs;
+                Incubator incubator = Add<Incubator>("Incubator", special.transform);
+                incubator.incubator = special;
+                incubator.speed = 90f;
+                incubator.acceleration = 90f;
+                Fill(incubator, "egg", 2);
+                Fill(incubator, "eggCompliteTop", 2);
+                foreach (GameObject egg in incubator.egg)
+                {
+                    egg.SetActive(false);
+                }
+            });
+            play.StartLevel();
+            Incubator incubator = Object.FindObjectOfType<Incubator>();
+            play.Do("click Nest", "wait 12");
+            Assert.Equal(2, Res.instance.Amount(Res.egg));
+            Assert.True(incubator.egg[0].activeSelf && incubator.egg[1].activeSelf);
+
+            play.Do("click IncubatorSpecial", "wait 0.3", "click specialUI/invite", "wait 4");
+            Assert.True(incubator.needMove);
+            Assert.NotEqual(Quaternion.identity, incubator.centerIncubator.transform.localRotation);
+            play.Do("wait 6");
+            Assert.False(incubator.eggCompliteTop[1].activeSelf);
+            Assert.Equal(0, Res.instance.Amount(Res.egg));
+            Assert.Equal(1, TaskService.Count(Task.growUpEggs));
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
