@@ -472,4 +472,45 @@ public class SetPieceTests
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
+
+    [Fact]
+    public void PlantedFlowerWateredTakesManureAtIntervalsAndGrows()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                Tasks(Task.growFlowers);
+                PlantFlower plant = Action<PlantFlower>("Plant", -4f, 1f, 1f);
+                ManureFlower flower = plant.flower = Action<ManureFlower>("Flower", -2f, 1f, 1f);
+                flower.oneOff = false;
+                flower.neededRes.res = new List<ResItem> { new ResItem(Res.metal, 5) };
+                flower.waterSystem = Action<DoSomething>("Watering", 0f, 1f, 1f);
+                flower.growTime = new[] { 2f, 2f, 2f };
+                flower.lastGrowTime = 2f;
+                flower.manureIcon = Obj("ManureIcon", flower.transform, false);
+                flower.animators = new[] { Animator(Obj("Bud", flower.transform), Anim("State1", 1f), Anim("State2", 1f), Anim("State3", 1f), Anim("State4", 4f)) };
+            });
+            play.StartLevel();
+            play.Do("click Plant", "wait 0.3", "click doSome", "wait 6", "wait 3");
+            ManureFlower flower = Object.FindObjectOfType<ManureFlower>();
+            Assert.True(flower.gameObject.activeSelf);
+            Assert.False(flower.manureIcon.activeSelf);
+            Assert.Equal(0.5f, flower.animators[0].speed);
+
+            play.Do("click Watering", "wait 0.3", "click doSome", "wait 6");
+            Assert.True(flower.manureIcon.activeSelf);
+            for (int i = 1; i <= 3; i++)
+            {
+                play.Do("click Flower", "wait 0.3", "click doSome", "wait 0.3");
+                Assert.False(flower.manureIcon.activeSelf);
+                play.Do("wait 7");
+                Assert.Equal(i < 3, flower.manureIcon.activeSelf);
+            }
+            Assert.Equal(2f, flower.animators[0].speed);
+            Assert.Equal(35, Res.instance.Amount(Res.metal));
+            Assert.Equal(1, TaskService.Count(Task.growFlowers));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
 }
