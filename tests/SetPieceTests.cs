@@ -33,9 +33,7 @@ public class SetPieceTests
     // A gathering point that gives one resource, dropped by the drop prefab of that resource's kind.
     private static GatherEntity Gather<T>(string name, int res, int amount) where T : DropResource
     {
-        DropService drops = Object.FindObjectOfType<DropService>();
-        drops.prefabs[res] = Prefab<T>("Drop" + res, false);
-        Wire(drops.prefabs[res]);
+        Drop<T>(res);
         GatherEntity gather = At(name, 0f, 0f, 1f).AddComponent<GatherEntity>();
         gather.gameObject.AddComponent<BoxCollider>();
         Level.Route(gather.gameObject, "W1");
@@ -43,6 +41,13 @@ public class SetPieceTests
         gather.sendRes = new CallRes { workers = 1 };
         gather.duration = 2f;
         return gather;
+    }
+
+    private static void Drop<T>(int res) where T : DropResource
+    {
+        DropService drops = Object.FindObjectOfType<DropService>();
+        drops.prefabs[res] = Prefab<T>("Drop" + res, false);
+        Wire(drops.prefabs[res]);
     }
 
     private static void Tasks(params Task[] tasks)
@@ -510,6 +515,49 @@ public class SetPieceTests
             Assert.Equal(2f, flower.animators[0].speed);
             Assert.Equal(35, Res.instance.Amount(Res.metal));
             Assert.Equal(1, TaskService.Count(Task.growFlowers));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void MethaneSourcesDropMethaneThatFliesToTheBrokenShipAndCloseWhenEnough()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                Tasks(Task.methane);
+                Object.FindObjectOfType<SceneSetup>().task[0].need = 2;
+                Drop<DropResourceMetan>(Res.methane);
+                At("BrokenShip", 10f, 0f, -4f);
+                for (int i = 0; i < 2; i++)
+                {
+                    MetanSource source = Action<MetanSource>("Metan" + i, -2f + 4f * i, 1f, 1f);
+                    source.oneOff = false;
+                    source.gameObject.AddComponent<DropResAfterDone>().givesRes = new List<ResItem> { new ResItem(Res.methane, 1) };
+                }
+            });
+            play.StartLevel();
+            play.Do("click Metan0", "wait 0.3", "click doSome", "wait 10");
+            Assert.Equal(1, Res.instance.Amount(Res.methane));
+            Assert.True(GameObject.Find("Metan1").GetComponent<Collider>().enabled);
+            play.Do("click Metan1", "wait 0.3", "click doSome");
+            Vector3 ship = GameObject.Find("BrokenShip").transform.position;
+            float closest = float.MaxValue;
+            for (int i = 0; i < 100; i++)
+            {
+                play.Do("wait 0.1");
+                foreach (DropResourceMetan drop in Object.FindObjectsOfType<DropResourceMetan>())
+                {
+                    closest = Mathf.Min(closest, Vector3.Distance(drop.icon.position, ship));
+                }
+            }
+            Assert.True(closest < 3f);
+            Assert.Empty(Object.FindObjectsOfType<DropResourceMetan>());
+            Assert.Equal(2, Res.instance.Amount(Res.methane));
+            Assert.False(GameObject.Find("Metan0").GetComponent<Collider>().enabled);
+            Assert.False(GameObject.Find("Metan1").GetComponent<Collider>().enabled);
+            Assert.Contains("Отличная работа, колония растёт!", play.Do("look"));
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
