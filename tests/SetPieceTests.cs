@@ -50,6 +50,14 @@ public class SetPieceTests
         Wire(drops.prefabs[res]);
     }
 
+    private static ParticleSystem Ps(string name, Transform parent = null, bool looping = false)
+    {
+        ParticleSystem ps = Add<ParticleSystem>(name, parent);
+        ps.playOnAwake = false;
+        ps.looping = looping;
+        return ps;
+    }
+
     private static void Tasks(params Task[] tasks)
     {
         Object.FindObjectOfType<SceneSetup>().task = System.Array.ConvertAll(tasks, t => new TaskItem { type = t, need = 1 });
@@ -558,6 +566,84 @@ public class SetPieceTests
             Assert.False(GameObject.Find("Metan0").GetComponent<Collider>().enabled);
             Assert.False(GameObject.Find("Metan1").GetComponent<Collider>().enabled);
             Assert.Contains("Отличная работа, колония растёт!", play.Do("look"));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void CompletionSetsOffFireworksThenTheSunSetsNightFlowersBlossomAndSpotlightsComeOn()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                Add<FireworksScene>("Fireworks").fireworksPS = new[] { Ps("Firework") };
+                Sunset sunset = Add<Sunset>("Sunset");
+                sunset.sun = Add<Light>("Sun");
+                sunset.skyColor2 = new Color32(10, 20, 60, 255);
+                sunset.spotlight = new[] { Add<Light>("Spotlight", null, false) };
+                NightFlower flower = Add<NightFlower>("NightFlower");
+                flower.animator = Animator(flower.gameObject);
+                flower.animator.enabled = false;
+                flower.pSystem = new[] { Ps("Pollen", flower.transform, true) };
+                flower.light = Add<Light>("Glow", flower.transform, false);
+                flower.lightColor = Color.green;
+                sunset.nightFlower = new[] { flower };
+            });
+            play.StartLevel();
+            play.Do("click Crystals", "wait 10");
+            Assert.True(GameObject.Find("Firework").GetComponent<ParticleSystem>().isPlaying);
+            Light sun = Find<Light>("Sun");
+            play.Do("click Gui", "wait 2");
+            Assert.InRange(sun.intensity, 0.2f, 0.9f);
+
+            play.Do("wait 12");
+            Assert.False(sun.gameObject.activeSelf);
+            NightFlower flower = Find<NightFlower>("NightFlower");
+            Assert.True(flower.animator.enabled);
+            Assert.True(flower.pSystem[0].isPlaying);
+            Assert.Equal(Color.green, flower.light.color);
+            Assert.Equal(5.2f, Find<Light>("Spotlight").intensity, 1);
+            Assert.Equal((Color)new Color32(10, 20, 60, 255), RenderSettings.ambientSkyColor);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void HeavyRainPlaysAndLightningFlashesTheLightAndDrainsTheColour()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                Light sun = Add<Light>("Sun");
+                sun.tag = "DirectionalLight";
+                Thunder thunder = Add<Thunder>("Thunder");
+                thunder.havyRain = true;
+                thunder.delay = new Vector2(4f, 5f);
+                thunder.thunderSound = new[] { Clip("Thunder1") };
+                thunder.channelCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+                thunder.havyRainPS = Ps("HeavyRain", thunder.transform, true);
+                thunder.cloudPS = Ps("Clouds", thunder.transform, true);
+            });
+            play.StartLevel();
+            Thunder thunder = Object.FindObjectOfType<Thunder>();
+            UnityStandardAssets.ImageEffects.ColorCorrectionCurves curves = Camera.main.GetComponent<UnityStandardAssets.ImageEffects.ColorCorrectionCurves>();
+            Assert.Equal(0.8f, curves.saturation);
+            Assert.Same(thunder.channelCurve, curves.redChannel);
+            Light sun = Find<Light>("Sun");
+            float saturation = 1f, intensity = 0f;
+            for (int i = 0; i < 200; i++)
+            {
+                play.Do("wait 0.02");
+                saturation = Mathf.Min(saturation, curves.saturation);
+                intensity = Mathf.Max(intensity, sun.intensity);
+            }
+            Assert.True(saturation < 0.3f);
+            Assert.True(intensity > 3f);
+            Assert.Equal("Thunder1", thunder.aSourceThunder.clip.name);
+            Assert.True(thunder.havyRainPS.isPlaying && thunder.cloudPS.isPlaying);
+            Assert.True(thunder.aSourceRain.isPlaying && thunder.aSourceRain.loop);
             Assert.DoesNotContain("Exception", play.Log);
         }
     }

@@ -906,6 +906,7 @@ namespace UnityEngine
         }
     }
 
+    [Serializable]
     public class Gradient
     {
         private GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
