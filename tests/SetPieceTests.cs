@@ -58,6 +58,16 @@ public class SetPieceTests
         return ps;
     }
 
+    // A road branch of the link, joined to the road at that x offset from the link, with a goal of that tag.
+    private static void Branch(RoadLink link, float dx, string tag)
+    {
+        ExtraRoute route = new ExtraRoute(tag);
+        route.nodes[0].offset = new Vector3(dx, 0f, 0f);
+        route.receivers.Add(new Receiver(0));
+        route.goals.Add(new GoalNode(0) { tag = tag });
+        link.routes.Add(route);
+    }
+
     private static void Tasks(params Task[] tasks)
     {
         Object.FindObjectOfType<SceneSetup>().task = System.Array.ConvertAll(tasks, t => new TaskItem { type = t, need = 1 });
@@ -644,6 +654,125 @@ public class SetPieceTests
             Assert.Equal("Thunder1", thunder.aSourceThunder.clip.name);
             Assert.True(thunder.havyRainPS.isPlaying && thunder.cloudPS.isPlaying);
             Assert.True(thunder.aSourceRain.isPlaying && thunder.aSourceRain.loop);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void TruckLaunchedOnAnIntroLineDrivesToTheRecyclingAndOpensTheDustbins()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                WasteRecycling recycling = Action<WasteRecycling>("Recycling", 2f, 1f, 2f, "Spot1", "Spot2", "Spot3", "Spot4");
+                recycling.truckAnim = Animator(Obj("Truck", recycling.transform), Anim("Open", 1f));
+                recycling.dustbinAnim = new[] { Animator(Obj("Dustbin", recycling.transform), Anim("Open", 1f)) };
+                recycling.mover = At("TruckBody", -10f, 0f, 3f).AddComponent<Mover>();
+                MoverLauncher launcher = Add<MoverLauncher>("Launcher");
+                launcher.mover = recycling.mover;
+                launcher.dialogIndex = 1;
+                launcher.startNode = "TruckStart";
+                launcher.endNode = "TruckStop";
+                launcher.link = Level.Route(At("TruckRoad", -10f, 0f, 4f), "TruckStart");
+                Branch(launcher.link, 14f, "TruckStop");
+            });
+            play.StartLevel();
+            WasteRecycling recycling = Object.FindObjectOfType<WasteRecycling>();
+            Assert.NotEqual(new Vector3(-10f, 0f, 3f), recycling.mover.transform.position);
+            Assert.False(recycling.done);
+            play.Do("wait 4");
+            Assert.True(Vector3.Distance(new Vector3(4f, 0f, 4f), recycling.mover.transform.position) < 0.2f);
+            Assert.True(recycling.done);
+            Assert.True(recycling.truckAnim.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+            play.Do("wait 3");
+            Assert.True(recycling.dustbinAnim[0].GetCurrentAnimatorStateInfo(0).IsName("Open"));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void BridgesAndTheTruckSendTheBusesOnStopByStop()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                BusCtrl bus = Add<BusCtrl>("BusCtrl");
+                bus.road = Object.FindObjectOfType<Road>();
+                bus.roadLink = Level.Route(At("BusRoad", -10f, 0f, 4f), "B1Start", "B2Start", "B3Start");
+                Branch(bus.roadLink, 6f, "B1Stop1");
+                Branch(bus.roadLink, 8f, "B2Stop1");
+                Branch(bus.roadLink, 10f, "B1Stop2");
+                Branch(bus.roadLink, 14f, "EndWay");
+                bus.busMover = new Mover[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    bus.busMover[i] = At("Bus" + i, -10f, 0f, 3f - i).AddComponent<Mover>();
+                }
+                Bridge bridge = Action<Bridge>("Bridge1", -6f, 1f, 2f);
+                bridge.neededRes.res = new List<ResItem> { new ResItem(Res.credits, 20) };
+                BridgeConstructionSequence sequence = Add<BridgeConstructionSequence>("Sequence", bridge.transform);
+                sequence.anim = Animator(sequence.gameObject, Anim("Open", 2f));
+                sequence.plane = Add<MeshRenderer>("Plane", sequence.transform);
+                sequence.plane.material.SetColor("_TintColor", new Color(1f, 1f, 1f, 0.8f));
+                sequence.fx1 = Obj("Fx1", sequence.transform, false);
+                bridge.sequence = sequence;
+                bus.firstBridge = bridge;
+                bus.truck = Action<DoSomething>("BusTruck", -2f, 1f);
+                bus.secondBridge = Action<DoSomething>("Bridge2", 2f, 1f);
+            });
+            play.StartLevel();
+            play.Do("click Bridge1", "wait 0.3", "click doSome", "wait 3");
+            BridgeConstructionSequence sequence = Object.FindObjectOfType<BridgeConstructionSequence>();
+            Assert.True(sequence.plane.gameObject.activeSelf);
+            Assert.True(sequence.anim.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+            play.Do("wait 6");
+            Assert.True(sequence.fx1.activeSelf);
+            Assert.Equal(0.8f, sequence.plane.material.GetColor("_TintColor").a, 1);
+            Transform[] buses = { GameObject.Find("Bus0").transform, GameObject.Find("Bus1").transform, GameObject.Find("Bus2").transform };
+            Assert.True(Vector3.Distance(new Vector3(-4f, 0f, 4f), buses[0].position) < 0.2f);
+            Assert.Equal(new Vector3(-10f, 0f, 2f), buses[1].position);
+
+            play.Do("click BusTruck", "wait 0.3", "click doSome", "wait 10");
+            Assert.True(Vector3.Distance(new Vector3(0f, 0f, 4f), buses[0].position) < 0.2f);
+            Assert.True(Vector3.Distance(new Vector3(-2f, 0f, 4f), buses[1].position) < 0.2f);
+            play.Do("click Bridge2", "wait 0.3", "click doSome", "wait 20");
+            foreach (Transform bus in buses)
+            {
+                Assert.True(Vector3.Distance(new Vector3(4f, 0f, 4f), bus.position) < 0.2f);
+            }
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void EachStageDoneMovesTheCameraOnAndSwitchesTheFueling()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                CameraFollow follow = Camera.main.gameObject.AddComponent<CameraFollow>();
+                follow.stage = new[] { Action<DoSomething>("Stage0", -2f, 1f) };
+                follow.cameraPos = new[] { Camera.main.transform.position, new Vector3(6f, 20f, -14f) };
+                follow.speed = 5f;
+                follow.fuelings = new Fueling[2];
+                for (int i = 0; i < 2; i++)
+                {
+                    follow.fuelings[i] = At("Fueling" + i, 2f * i, 0f, 1f).AddComponent<Fueling>();
+                    Level.Route(follow.fuelings[i].gameObject, "W1");
+                    follow.fuelings[i].maxSlots = 1;
+                    follow.fuelings[i].enabled = i == 0;
+                }
+            });
+            play.StartLevel();
+            CameraFollow follow = Camera.main.GetComponent<CameraFollow>();
+            Assert.True(follow.fuelings[0].CanAccept());
+            play.Do("click Stage0", "wait 0.3", "click doSome", "wait 8");
+            Assert.True(new Vector3(6f, 20f, -14f) == Camera.main.transform.position);
+            Assert.False(follow.fuelings[0].CanAccept());
+            Assert.True(follow.fuelings[1].CanAccept());
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
