@@ -776,4 +776,130 @@ public class SetPieceTests
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
+
+    [Fact]
+    public void OnCompletionTheShipJumpsThroughItsAnimationEventsAndTheRocketFliesAway()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                GameObject ship = At("Ship", 6f, 0f, 8f);
+                Animator animator = Animator(ship, Anim("Jump", 4f, 0.5f, "OpenBridge", 1f, "ShipMove", 1.5f, "Boom", 2f, "CloseBridge", 2.5f, "StartLift", 3.9f, "ThisIsEnd"));
+                animator.runtimeAnimatorController.defaultState = "Jump";
+                animator.enabled = false;
+                ShipJump jump = ship.AddComponent<ShipJump>();
+                jump.sail = Obj("Sail", ship.transform);
+                jump.sail.AddComponent<MeshRenderer>();
+                jump.boomPS = new[] { Ps("Boom", ship.transform) };
+                ShipCtrl ctrl = ship.AddComponent<ShipCtrl>();
+                ctrl.shipGO = Obj("Hull", ship.transform);
+                ShipAway away = At("Rocket", -6f, 0f, 8f).AddComponent<ShipAway>();
+                away.FlyDelay = 1f;
+                away.shipAndPart = new[] { away.gameObject.AddComponent<MeshRenderer>() };
+                away.onCamera = new[] { Ps("Trail", away.transform) };
+            });
+            play.StartLevel();
+            play.Do("click Crystals", "wait 10", "click Gui", "wait 2.5");
+            ShipCtrl ctrl = Object.FindObjectOfType<ShipCtrl>();
+            Assert.False(ctrl.GetComponent<Animator>().enabled);
+            play.Do("wait 3");
+            Assert.True(ctrl.shipMoving);
+            Assert.True(ctrl.bridgePart1.GetCurrentAnimatorStateInfo(0).IsName("Close"));
+            Assert.True(ctrl.shipAnimator.GetCurrentAnimatorStateInfo(0).IsName("ShipAnimation"));
+            Assert.True(ctrl.GetComponent<ShipJump>().boomPS[0].isPlaying);
+            play.Do("wait 2");
+            Assert.Same(ctrl.conectPoint.transform, ctrl.shipGO.transform.parent);
+            Assert.False(ctrl.GetComponent<Animator>().enabled);
+
+            ShipAway away = Object.FindObjectOfType<ShipAway>();
+            Assert.Same(Camera.main.transform, away.transform.parent);
+            Assert.InRange(away.transform.localPosition.x, 38f, 40.5f);
+            Assert.Equal(UnityEngine.Rendering.ShadowCastingMode.Off, away.shipAndPart[0].shadowCastingMode);
+            Assert.True(away.onCamera[0].gameObject.activeSelf && away.onCamera[0].isPlaying);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void RocketIsRaisedOnThePlatformAndLaunchesOnceTheFlyCentreIsDone()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                StartPlatform platform = Add<StartPlatform>("StartPlatform");
+                platform.doSomething = Action<DoSomething>("Raise", -2f, 1f);
+                platform.FlyCenter = Action<DoSomething>("FlyCenter", 2f, 1f);
+                platform.start_part_0 = Obj("Part0", platform.transform);
+                platform.start_part_0.transform.localEulerAngles = new Vector3(0f, 0f, 90f);
+                platform.animator = Animator(platform.gameObject, Anim("Raise", 2f));
+                platform.animator.runtimeAnimatorController.defaultState = "Raise";
+                platform.animator.runtimeAnimatorController.animationClips[0].curves = new[] { new TransformCurve { path = "Part0", property = "localEulerAngles", from = new Vector3(0f, 0f, 90f), to = new Vector3(330f, 0f, 90f) } };
+                platform.animator.enabled = false;
+                platform.ship = Obj("Rocket", platform.transform);
+                platform.speedCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+                platform.delay = 1f;
+                platform.preStartPS = new[] { Ps("Smoke", platform.transform) };
+                platform.onStartPS = new[] { Ps("Flame", platform.transform) };
+            });
+            play.StartLevel();
+            play.Do("click Raise", "wait 0.3", "click doSome", "wait 8");
+            StartPlatform platform = Object.FindObjectOfType<StartPlatform>();
+            Assert.True(new Vector3(330f, 0f, 90f) == platform.start_part_0.transform.eulerAngles);
+            Assert.Equal(Vector3.zero, platform.ship.transform.localPosition);
+
+            play.Do("click FlyCenter", "wait 0.3", "click doSome", "wait 8");
+            Assert.Equal(100f, platform.ship.transform.localPosition.z, 1);
+            Assert.True(platform.preStartPS[0].isPlaying && platform.onStartPS[0].isPlaying);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void TrackCarriesTheEngineToItsPlaceWhileThePlatformIsBuiltAndTheCoreStarts()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                DoSomething track = Action<DoSomething>("Track", 0f, 1f, 3f);
+                track.gameObject.AddComponent<SPDoSomething>();
+                MeshBuildSystem build = track.gameObject.AddComponent<MeshBuildSystem>();
+                build.states = new[] { new Mesh(), new Mesh(), new Mesh() };
+                build.finalState = Obj("Final", track.transform, false);
+                PlatformUpdate update = track.gameObject.AddComponent<PlatformUpdate>();
+                update.buildSystem = build;
+                update.platform = Obj("Platform", track.transform, false);
+                update.platformState = new[] { new Mesh(), new Mesh() };
+                TrackCtrl ctrl = track.gameObject.AddComponent<TrackCtrl>();
+                ctrl.doSomething = track;
+                ctrl.animator = Animator(track.gameObject, Anim("Move", 5f, 1f, "EngineStartMove", 4.5f, "StartPS"));
+                ctrl.animator.runtimeAnimatorController.transitions["Start"] = "Move";
+                ctrl.engine = At("Engine", -6f, 0f, 10f);
+                Animator(ctrl.engine);
+                ctrl.endEnginePos = new Vector3(6f, 0f, 10f);
+                ctrl.coreDelay = 1f;
+                ctrl.freeCollider = At("TrackTop", 0f, 2f, 1f).AddComponent<FreeCollider>();
+                ctrl.freeCollider.gameObject.AddComponent<BoxCollider>().enabled = false;
+                ctrl.onCompletePS = new[] { Ps("Sparks", track.transform, true) };
+            });
+            play.StartLevel();
+            play.Do("click Track", "wait 0.3", "click doSome", "wait 4");
+            TrackCtrl ctrl = Object.FindObjectOfType<TrackCtrl>();
+            Assert.False(ctrl.GetComponent<Collider>().enabled);
+            Assert.True(ctrl.freeCollider.GetComponent<Collider>().enabled);
+            Assert.True(GameObject.Find("Platform").activeSelf);
+
+            play.Do("wait 8");
+            Assert.Null(ctrl.engine.transform.parent);
+            Assert.Equal(ctrl.endEnginePos, ctrl.engine.transform.position);
+            Assert.True(ctrl.bladesAnimator.GetBool("Start") && ctrl.engine.GetComponent<Animator>().GetBool("Start"));
+            Assert.True(ctrl.onCompletePS[0].isPlaying);
+            PlatformUpdate update = ctrl.GetComponent<PlatformUpdate>();
+            Assert.Same(update.platformState[1], update.platformMesh.mesh);
+            Assert.True(GameObject.Find("Final").activeSelf);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
 }

@@ -1,8 +1,11 @@
 // Stand-in for the Unity engine (not Unity's code): an Animator that keeps its state, parameters and state time
 // and calls the events of the state's clip by method name, written from the callers in src. A state plays the
 // controller's clip of the same name (else it lasts 1 s); when a clip that does not loop ends, the state moves
-// on to the one the controller's exits name; a parameter not set yet has the controller's default value. The host
-// gives a controller its clips, events, exits and parameters.
+// on to the one the controller's exits name; a parameter not set yet has the controller's default value. An enabled
+// animator with no state enters the controller's default state; a bool set true moves it to the state the
+// controller's transitions name for it. A clip's curves move a transform below the animator from one value to
+// another over the clip. The host gives a controller its clips, events, exits, parameters, default state and
+// transitions.
 using System;
 using System.Collections.Generic;
 
@@ -20,6 +23,16 @@ namespace UnityEngine
         public string tag = "";
         public bool loop;
         public AnimationEvent[] events = new AnimationEvent[0];
+        public TransformCurve[] curves = new TransformCurve[0];
+    }
+
+    // A curve of a clip: the local position, euler angles or scale of the transform at path (below the animator).
+    public sealed class TransformCurve
+    {
+        public string path = "";
+        public string property = "localPosition";
+        public Vector3 from;
+        public Vector3 to;
     }
 
     public class RuntimeAnimatorController : Object
@@ -27,6 +40,8 @@ namespace UnityEngine
         public AnimationClip[] animationClips = new AnimationClip[0];
         public Dictionary<string, string> exits = new Dictionary<string, string>();
         public Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public string defaultState;
+        public Dictionary<string, string> transitions = new Dictionary<string, string>();
     }
 
     public struct AnimatorStateInfo
@@ -152,6 +167,11 @@ namespace UnityEngine
         public void SetBool(string name, bool value)
         {
             parameters[StringToHash(name)] = value;
+            string next;
+            if (value && runtimeAnimatorController != null && runtimeAnimatorController.transitions.TryGetValue(name, out next))
+            {
+                Play(next);
+            }
         }
 
         public void SetBool(int id, bool value)
@@ -224,6 +244,10 @@ namespace UnityEngine
         // Advances the state time and calls the clip's events passed in this frame.
         private void Update()
         {
+            if (state == null && runtimeAnimatorController != null && runtimeAnimatorController.defaultState != null)
+            {
+                Play(runtimeAnimatorController.defaultState);
+            }
             if (state == null)
             {
                 return;
@@ -235,6 +259,23 @@ namespace UnityEngine
             if (clip == null)
             {
                 return;
+            }
+            foreach (TransformCurve curve in clip.curves)
+            {
+                Transform target = curve.path == "" ? transform : transform.Find(curve.path);
+                Vector3 value = Vector3.Lerp(curve.from, curve.to, length > 0f ? stateTime / length : 1f);
+                if (curve.property == "localEulerAngles")
+                {
+                    target.localEulerAngles = value;
+                }
+                else if (curve.property == "localScale")
+                {
+                    target.localScale = value;
+                }
+                else
+                {
+                    target.localPosition = value;
+                }
             }
             string exit;
             if (!clip.loop && stateTime >= length && runtimeAnimatorController.exits.TryGetValue(state, out exit))
