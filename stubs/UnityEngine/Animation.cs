@@ -166,17 +166,22 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value)
         {
-            parameters[StringToHash(name)] = value;
-            string next;
-            if (value && runtimeAnimatorController != null && runtimeAnimatorController.transitions.TryGetValue(name, out next))
-            {
-                Play(next);
-            }
+            SetBool(StringToHash(name), value);
         }
 
         public void SetBool(int id, bool value)
         {
             parameters[id] = value;
+            if (value && runtimeAnimatorController != null)
+            {
+                foreach (KeyValuePair<string, string> t in runtimeAnimatorController.transitions)
+                {
+                    if (StringToHash(t.Key) == id)
+                    {
+                        Play(t.Value);
+                    }
+                }
+            }
         }
 
         public bool GetBool(string name)
