@@ -1,7 +1,11 @@
 // Stand-in for the Unity engine (not Unity's code): an Animator that keeps its state, parameters and state time
 // and calls the events of the state's clip by method name, written from the callers in src. A state plays the
 // controller's clip of the same name (else it lasts 1 s); when a clip that does not loop ends, the state moves
-// on to the one the controller's exits name. The host gives a controller its clips, events and exits.
+// on to the one the controller's exits name; a parameter not set yet has the controller's default value. An enabled
+// animator with no state enters the controller's default state; a bool set true moves it to the state the
+// controller's transitions name for it. A clip's curves move a transform below the animator from one value to
+// another over the clip. The host gives a controller its clips, events, exits, parameters, default state and
+// transitions.
 using System;
 using System.Collections.Generic;
 
@@ -19,12 +23,25 @@ namespace UnityEngine
         public string tag = "";
         public bool loop;
         public AnimationEvent[] events = new AnimationEvent[0];
+        public TransformCurve[] curves = new TransformCurve[0];
+    }
+
+    // A curve of a clip: the local position, euler angles or scale of the transform at path (below the animator).
+    public sealed class TransformCurve
+    {
+        public string path = "";
+        public string property = "localPosition";
+        public Vector3 from;
+        public Vector3 to;
     }
 
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips = new AnimationClip[0];
         public Dictionary<string, string> exits = new Dictionary<string, string>();
+        public Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public string defaultState;
+        public Dictionary<string, string> transitions = new Dictionary<string, string>();
     }
 
     public struct AnimatorStateInfo
@@ -149,12 +166,22 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value)
         {
-            parameters[StringToHash(name)] = value;
+            SetBool(StringToHash(name), value);
         }
 
         public void SetBool(int id, bool value)
         {
             parameters[id] = value;
+            if (value && runtimeAnimatorController != null)
+            {
+                foreach (KeyValuePair<string, string> t in runtimeAnimatorController.transitions)
+                {
+                    if (StringToHash(t.Key) == id)
+                    {
+                        Play(t.Value);
+                    }
+                }
+            }
         }
 
         public bool GetBool(string name)
@@ -165,7 +192,7 @@ namespace UnityEngine
         public bool GetBool(int id)
         {
             object v;
-            return parameters.TryGetValue(id, out v) && (bool)v;
+            return Value(id, out v) && (bool)v;
         }
 
         public void SetFloat(string name, float value)
@@ -181,7 +208,27 @@ namespace UnityEngine
         public float GetFloat(int id)
         {
             object v;
-            return parameters.TryGetValue(id, out v) ? (float)v : 0f;
+            return Value(id, out v) ? (float)v : 0f;
+        }
+
+        private bool Value(int id, out object v)
+        {
+            if (parameters.TryGetValue(id, out v))
+            {
+                return true;
+            }
+            if (runtimeAnimatorController != null)
+            {
+                foreach (KeyValuePair<string, object> p in runtimeAnimatorController.parameters)
+                {
+                    if (StringToHash(p.Key) == id)
+                    {
+                        v = p.Value;
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         public void SetInteger(string name, int value)
@@ -202,6 +249,10 @@ namespace UnityEngine
         // Advances the state time and calls the clip's events passed in this frame.
         private void Update()
         {
+            if (state == null && runtimeAnimatorController != null && runtimeAnimatorController.defaultState != null)
+            {
+                Play(runtimeAnimatorController.defaultState);
+            }
             if (state == null)
             {
                 return;
@@ -213,6 +264,23 @@ namespace UnityEngine
             if (clip == null)
             {
                 return;
+            }
+            foreach (TransformCurve curve in clip.curves)
+            {
+                Transform target = curve.path == "" ? transform : transform.Find(curve.path);
+                Vector3 value = Vector3.Lerp(curve.from, curve.to, length > 0f ? stateTime / length : 1f);
+                if (curve.property == "localEulerAngles")
+                {
+                    target.localEulerAngles = value;
+                }
+                else if (curve.property == "localScale")
+                {
+                    target.localScale = value;
+                }
+                else
+                {
+                    target.localPosition = value;
+                }
             }
             string exit;
             if (!clip.loop && stateTime >= length && runtimeAnimatorController.exits.TryGetValue(state, out exit))
