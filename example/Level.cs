@@ -419,8 +419,6 @@ public static class Level
             place.allInfo[i] = new BuildInfo { name = "BUILD_" + (Place.Type)i, description = "BUILD_" + (Place.Type)i + "_DESC" };
         }
         Press(gui.mainHouseUI, "hireWorker", gui.mainHouseUI, "HireWorker");
-        Fill(gui.mineUI, "slots", 4);
-        Fill(gui.specialUI, "slots", 4);
         foreach (string field in new[] { "build", "repair" })
         {
             Press(gui.mineUI, field, gui.mineUI, field == "build" ? "Build" : "Repair");

@@ -97,7 +97,11 @@ public class SoundTests
             Assert.True(Until(play, () => rocks.clip.name == "compliteSound"));
 
             AudioSource mine = Player<SPMine>("GoldMine").aSource;
-            play.Do("wait 2", "click GoldMine", "wait 0.3", "click invite");
+            play.Do("wait 2", "click GoldMine", "wait 0.3", "click build");
+            Assert.True(Until(play, () => mine.isPlaying));
+            Assert.Equal("buildSound", mine.clip.name);
+            Assert.True(Until(play, () => !mine.isPlaying, 20f));
+            play.Do("click GoldMine", "wait 0.3", "click invite");
             Assert.True(Until(play, () => mine.isPlaying));
             Assert.Equal("workSound", mine.clip.name);
             play.Do("click dismiss", "wait 0.3");

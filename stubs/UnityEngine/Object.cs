@@ -229,11 +229,6 @@ namespace UnityEngine
                 ownTransform = rect;
                 return rect;
             }
-            // A TextMesh draws through the MeshRenderer that Unity adds with it.
-            if (type == typeof(TextMesh) && GetComponent(typeof(MeshRenderer)) == null)
-            {
-                AddComponent(typeof(MeshRenderer));
-            }
             Component c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             Engine.Wake(c);
