@@ -145,7 +145,7 @@ public class GatherVariantTests
     }
 
     // Two bags of trash in a heap, carried to the recycling truck once it has driven in after the first intro line.
-    private static void Trash(int level)
+    internal static void Trash(int level)
     {
         WasteRecycling recycling = Add<WasteRecycling>("Recycling");
         recycling.transform.position = new Vector3(2f, 0f, 1f);

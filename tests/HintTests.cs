@@ -175,4 +175,32 @@ public class HintTests
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
+
+    [Fact]
+    public void ATrashHintWaitsForTheTruckAndPointsAtTheHeap()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(GatherVariantTests.Trash);
+            play.Piece(level =>
+            {
+                RemoveTrashHint hint = Hint<RemoveTrashHint>(GameEvent.removeTrash, Line("H_TRASH", "0"));
+                hint.truck = GameObject.Find("Recycling").GetComponent<WasteRecycling>();
+                hint.entities = new List<TrashContainer> { GameObject.Find("TrashHeap").GetComponent<TrashContainer>() };
+            });
+            play.StartLevel();
+            Assert.False(Gui.instance.rightDialog.Showed);
+            Assert.True(play.Until(() => Gui.instance.rightDialog.Showed, 10f));
+            Assert.True(Object.FindObjectOfType<WasteRecycling>().done);
+            Assert.Contains("content: Уберите мусор.", play.Do("look"));
+            Vector2 aim = Gui.instance.WorldToUIPoint(GameObject.Find("TrashHeap").transform.position, Vector2.zero) + new Vector2(-20f, 50f);
+            Assert.Equal(aim, ((RectTransform)Arrow(0).transform).anchoredPosition);
+
+            play.Do("click TrashHeap", "wait 0.3");
+            Assert.True(Object.FindObjectOfType<RemoveTrashHint>().Done);
+            Assert.False(Gui.instance.rightDialog.Showed);
+            Assert.False(Game.Paused);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
 }

@@ -1,21 +1,12 @@
 using UnityEngine;
 using Xunit;
+using static Build;
 
 public class SoundTests
 {
     private static T Player<T>(string entity) where T : SoundPlayerEntity
     {
         return GameObject.Find(entity).GetComponent<T>();
-    }
-
-    // Waits in steps of a tenth of a second until the condition holds, at most the seconds given.
-    private static bool Until(Play play, System.Func<bool> condition, float seconds = 15f)
-    {
-        for (float t = 0f; t < seconds && !condition(); t += 0.1f)
-        {
-            play.Do("wait 0.1");
-        }
-        return condition();
     }
 
     [Fact]
@@ -60,18 +51,18 @@ public class SoundTests
 
             AudioSource build = Player<SPPlace>("FreePlace").aSourceBuild;
             play.Do("click FreePlace", "wait 0.3", "click chooseHouse", "wait 0.3", "click researcherTent");
-            Assert.True(Until(play, () => build.isPlaying));
+            Assert.True(play.Until(() => build.isPlaying));
             play.Do("wait 0.1");
             Assert.Equal(0.8f, build.volume, 2);
-            Assert.True(Until(play, () => !build.isPlaying));
+            Assert.True(play.Until(() => !build.isPlaying));
             Assert.Equal(Place.Type.house1, GameObject.Find("FreePlace").GetComponent<Place>().currentBuild);
 
             AudioSource gather = Player<SPGatherEntity>("Crystals").aSource;
             play.Do("click Crystals");
-            Assert.True(Until(play, () => gather.isPlaying));
+            Assert.True(play.Until(() => gather.isPlaying));
             play.Do("wait 0.1");
             Assert.Equal(0.8f, gather.volume, 2);
-            Assert.True(Until(play, () => !gather.isPlaying));
+            Assert.True(play.Until(() => !gather.isPlaying));
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
@@ -84,7 +75,7 @@ public class SoundTests
             play.StartLevel();
             AudioSource factory = Player<SPSpecial>("Factory").aSource;
             play.Do("click Factory", "wait 0.3", "click invite");
-            Assert.True(Until(play, () => factory.isPlaying));
+            Assert.True(play.Until(() => factory.isPlaying));
             play.Do("wait 0.1");
             Assert.Equal(0.8f, factory.volume, 2);
             play.Do("click dismiss", "wait 0.3");
@@ -92,20 +83,137 @@ public class SoundTests
 
             AudioSource rocks = Player<SPDoSomething>("Rocks").aSource;
             play.Do("click Rocks", "wait 0.3", "click doSome");
-            Assert.True(Until(play, () => rocks.isPlaying));
+            Assert.True(play.Until(() => rocks.isPlaying));
             Assert.Equal("onActionSound", rocks.clip.name);
-            Assert.True(Until(play, () => rocks.clip.name == "compliteSound"));
+            Assert.True(play.Until(() => rocks.clip.name == "compliteSound"));
 
             AudioSource mine = Player<SPMine>("GoldMine").aSource;
             play.Do("wait 2", "click GoldMine", "wait 0.3", "click build");
-            Assert.True(Until(play, () => mine.isPlaying));
+            Assert.True(play.Until(() => mine.isPlaying));
             Assert.Equal("buildSound", mine.clip.name);
-            Assert.True(Until(play, () => !mine.isPlaying, 20f));
+            Assert.True(play.Until(() => !mine.isPlaying, 20f));
             play.Do("click GoldMine", "wait 0.3", "click invite");
-            Assert.True(Until(play, () => mine.isPlaying));
+            Assert.True(play.Until(() => mine.isPlaying));
             Assert.Equal("workSound", mine.clip.name);
             play.Do("click dismiss", "wait 0.3");
             Assert.False(mine.isPlaying);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    // A one-off action that one worker does, joined to the road, with the sound player T.
+    private static T Action<T>(string name, float x) where T : SPDoSomething
+    {
+        DoSomething action = Add<DoSomething>(name);
+        action.transform.position = new Vector3(x, 0f, 1f);
+        action.gameObject.AddComponent<BoxCollider>();
+        Level.Route(action.gameObject, "W1");
+        action.duration = 2f;
+        action.neededRes = new CallRes { workers = 1 };
+        return Level.Sounds<T>(action);
+    }
+
+    [Fact]
+    public void TheTruckDrivesInAudiblyAndTheTrashHeapSoundsWhileCleared()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(GatherVariantTests.Trash);
+            play.Piece(level =>
+            {
+                Level.Sounds<SPTrashFactory>(GameObject.Find("Recycling").GetComponent<WasteRecycling>());
+                Level.Sounds<SPTrash>(GameObject.Find("TrashHeap").GetComponent<TrashContainer>());
+            });
+            play.StartLevel();
+            AudioSource truck = Player<SPTrashFactory>("Recycling").aSource;
+            Assert.True(truck.isPlaying && truck.loop);
+            Assert.Equal("onMoveSound", truck.clip.name);
+
+            AudioSource heap = Player<SPTrash>("TrashHeap").aSource;
+            Assert.True(play.Until(() => GameObject.Find("Recycling").GetComponent<WasteRecycling>().done, 10f));
+            Assert.False(heap.isPlaying);
+            play.Do("click TrashHeap");
+            Assert.True(play.Until(() => heap.isPlaying));
+            play.Do("wait 0.1");
+            Assert.Equal(0.8f, heap.volume, 2);
+            play.Do("hover GoldMine", "wait 0.1");
+            Assert.True(heap.volume < 0.4f);
+            Assert.True(play.Until(() => !heap.isPlaying));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void APlatformClosesALaunchPadsTerminalsAndALeverSoundAsTheyWork()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(SpecialVariantTests.Platform);
+            play.Piece(level =>
+            {
+                Level.Sounds<SPRobotPlatform>(GameObject.Find("RobotPlatform").GetComponent<RobotPlatform>());
+                SPShipStart pad = Action<SPShipStart>("LaunchPad", 4f);
+                pad.terminalPos = new[] { Obj("Terminal1", pad.transform).transform, Obj("Terminal2", pad.transform).transform };
+                pad.terminalPos[1].localPosition = new Vector3(8f, 0f, 0f);
+                Action<SPSwitch>("Lever", -2f);
+            });
+            play.StartLevel();
+            AudioSource platform = Player<SPRobotPlatform>("RobotPlatform").aSource;
+            play.Do("click RobotPlatform", "wait 0.3", "click invite", "wait 0.2", "click invite");
+            Assert.True(play.Until(() => platform.isPlaying));
+            Assert.Equal("onCloseSound", platform.clip.name);
+            play.Do("wait 0.1");
+            Assert.Equal(0.8f, platform.volume, 2);
+
+            SPShipStart pad = Player<SPShipStart>("LaunchPad");
+            play.Do("wait 2", "click LaunchPad", "wait 0.3", "click doSome");
+            Assert.True(play.Until(() => pad.terminalSource.isPlaying));
+            play.Do("hover Terminal2", "wait 0.1");
+            Assert.Equal(0.8f, pad.terminalSource.volume, 2);
+            Assert.True(play.Until(() => !pad.terminalSource.isPlaying));
+            Assert.Equal("compliteSound", pad.aSource.clip.name);
+
+            AudioSource lever = Player<SPSwitch>("Lever").aSource;
+            play.Do("click Lever", "wait 0.3", "click doSome");
+            Assert.True(play.Until(() => lever.isPlaying));
+            Assert.True(play.Until(() => GameObject.Find("Lever").GetComponent<DoSomething>().done));
+            Assert.False(lever.isPlaying);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
+    public void AnAmbientSoundFollowsThePointerAndAFuelCanTellsOfItselfUnderIt()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(level =>
+            {
+                SPSimplePoint waterfall = Add<AudioSource>("Waterfall").gameObject.AddComponent<SPSimplePoint>();
+                waterfall.transform.position = new Vector3(-10f, 0f, 8f);
+                waterfall.GetComponent<AudioSource>().maxDistance = 4f;
+                waterfall.sound = Sound("Waterfall", 0.5f, true);
+                waterfall.minVolumeZero = true;
+                GatherEntity can = Add<GatherEntity>("FuelCan");
+                can.transform.position = new Vector3(4f, 0f, 1f);
+                can.gameObject.AddComponent<BoxCollider>();
+                Level.Route(can.gameObject, "W1");
+                can.duration = 2f;
+                Level.Sounds<SPShipmentFuel>(can);
+            });
+            play.StartLevel();
+            AudioSource waterfall = GameObject.Find("Waterfall").GetComponent<AudioSource>();
+            Assert.True(waterfall.isPlaying && waterfall.loop);
+            play.Do("hover Waterfall", "wait 0.1");
+            Assert.Equal(0.5f, waterfall.volume, 2);
+            play.Do("hover GoldMine", "wait 0.1");
+            Assert.Equal(0f, waterfall.volume, 2);
+
+            AudioSource samples = SamplePlayer.Instance.aSource;
+            play.Do("wait 2");
+            Assert.False(samples.isPlaying);
+            play.Do("hover FuelCan", "wait 0.1");
+            Assert.True(samples.isPlaying);
             Assert.DoesNotContain("Exception", play.Log);
         }
     }

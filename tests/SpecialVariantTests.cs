@@ -15,7 +15,7 @@ public class SpecialVariantTests
         return entity;
     }
 
-    private static void Platform(int level)
+    internal static void Platform(int level)
     {
         RobotPlatform platform = Entity<RobotPlatform>("RobotPlatform", new Vector3(0f, 0f, 1f), "W1", "W2");
         platform.maxWorkers = 2;
