@@ -68,6 +68,7 @@ public class LevelPlayTests
             play.StartLevel("expert");
             play.Do("click MainHouse", "click hireWorker", "wait 121");
             Assert.True(Gui.instance.loseWindow.gameObject.activeSelf);
+            Assert.True(Persistent.activeProfile.achieve.GetAchieve(AchievementList.Types.expertLife).isEarned);
             Assert.False(MusicPlayer.instance.aSource.isPlaying);
             Assert.True(Game.Paused);
 
