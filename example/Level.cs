@@ -380,7 +380,6 @@ public static class Level
             Press(ui, "invite", ui, "InviteWorker");
             Press(ui, "dismiss", ui, "DismissWorker");
         }
-        Fill(gui.specialUI, "slots", 4);
         Press(gui.doSomeUI, "doSome", gui.doSomeUI, "DoSome");
         Press(gui.animalSorterUI, "doSome", gui.animalSorterUI, "DoSome");
         Press(gui.shipUI, "doSome", gui.shipUI, "DoSome");

@@ -89,7 +89,7 @@ public class SetPieceTests
                 for (int i = 0; i < 4; i++)
                 {
                     Vector3 p = i < 3 ? collapse.place[i].transform.position : collapse.goldMine.transform.position;
-                    rocks[i].Add(At("Rock" + i, p.x, 1f, p.z));
+                    rocks[i].Add(At("CaveIn" + i, p.x, 1f, p.z));
                 }
                 collapse.entites = new Entity[] { collapse.place[0], collapse.place[1], collapse.goldMine, Find<Entity>("Crystals") };
                 collapse.cameraShake = Camera.main.gameObject;
@@ -105,7 +105,7 @@ public class SetPieceTests
             Assert.True(Find<Place>("HousePlace").active.broken);
             Assert.True(Find<Place>("StorePlace").active.broken);
             Assert.True(mine.broken);
-            Assert.Null(GameObject.Find("Rock0"));
+            Assert.Null(GameObject.Find("CaveIn0"));
             Assert.Equal(new Vector3(0f, 0f, 10f), GameObject.Find("FallingRock").transform.position);
             Assert.Equal(new Vector3(0f, 20f, -14f), Camera.main.transform.position);
             Assert.True(mine.GetComponent<Collider>().enabled);
@@ -211,6 +211,7 @@ public class SetPieceTests
                 blast.place = new[] { Find<Place>("HousePlace"), Find<Place>("StorePlace") };
                 blast.psBrokenPlace = new[] { Add<ParticleSystem>("Ps0", blast.transform), Add<ParticleSystem>("Ps1", blast.transform) };
                 blast.mine = new[] { Find<Mine>("GoldMine") };
+                Find<Mine>("GoldMine").needToBuild = false;
                 blast.psBrokenMine = new[] { Add<ParticleSystem>("Ps2", blast.transform) };
                 Add<RebuildTask>("Rebuild").task = new[] { new TaskItem { type = Task.buildSuperHeatGenerator, need = 1 } };
                 Object.FindObjectOfType<Dialogues>().customDialogues = new List<DialoguesSetup> { new DialoguesSetup { textKey = "D_GENERATOR" } };
@@ -601,8 +602,9 @@ public class SetPieceTests
                 sunset.nightFlower = new[] { flower };
             });
             play.StartLevel();
-            play.Do("click Crystals", "wait 10");
-            Assert.True(GameObject.Find("Firework").GetComponent<ParticleSystem>().isPlaying);
+            play.Do("click Crystals");
+            Assert.True(play.Until(() => GameObject.Find("Firework").GetComponent<ParticleSystem>().isPlaying));
+            play.Do("wait 1");
             Light sun = Find<Light>("Sun");
             play.Do("click Gui", "wait 2");
             Assert.InRange(sun.intensity, 0.2f, 0.9f);
