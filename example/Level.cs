@@ -197,19 +197,13 @@ public static class Level
         Mine mine = Mine<GoldMineParts>("GoldMine", new Vector3(12f, 0f, 7f), Res.credits);
         mine.needToBuild = true;
 
-        GatherEntity crystals = Add<GatherEntity>("Crystals");
-        crystals.transform.position = new Vector3(-8f, 0f, 1f);
-        crystals.gameObject.AddComponent<BoxCollider>();
-        Route(crystals.gameObject, "W1");
+        GatherEntity crystals = Entity<GatherEntity>("Crystals", new Vector3(-8f, 0f, 1f), "W1");
         crystals.givesRes = new List<ResItem> { new ResItem(Res.credits, 150), new ResItem(Res.crystal, 20) };
         crystals.sendRes = new CallRes { workers = 1 };
         crystals.duration = 3f;
         crystals.tool = Agent.Tool.pick;
 
-        Special special = Add<Special>("Factory");
-        special.transform.position = new Vector3(-4f, 0f, 1f);
-        special.gameObject.AddComponent<BoxCollider>();
-        Route(special.gameObject, "W1", "W2");
+        Special special = Entity<Special>("Factory", new Vector3(-4f, 0f, 1f), "W1", "W2");
         special.maxWorkers = 2;
         special.maxCycles = 3;
         special.durationForMaxWorkersIn = 4f;
@@ -258,7 +252,6 @@ public static class Level
         Sounds<SPSpecial>(special);
         Sounds<SPDoSomething>(rocks);
 
-
         SimpleHint hint = Add<SimpleHint>("Hint");
         hint.startEvent = GameEvent.onStart;
         hint.terminationEvent = GameEvent.selectEntity;
@@ -273,10 +266,7 @@ public static class Level
     // A mine of that resource, in working order; its parts (T) sit on its own object, where its closing finds them.
     public static Mine Mine<T>(string name, Vector3 position, int resource) where T : MineParts
     {
-        Mine mine = Add<Mine>(name);
-        mine.transform.position = position;
-        mine.gameObject.AddComponent<BoxCollider>();
-        Route(mine.gameObject, "Mine", "W1", "W2");
+        Mine mine = Entity<Mine>(name, position, "Mine", "W1", "W2");
         mine.parts = mine.gameObject.AddComponent<T>();
         mine.construction = new Construction { states = new[] { new Mesh(), new Mesh(), new Mesh() } };
         mine.maxWorkers = 2;
@@ -312,10 +302,7 @@ public static class Level
     // A place with every building it can hold; built holds that one.
     public static Place Place(string name, Vector3 position, Place.Type built)
     {
-        Place place = Add<Place>(name);
-        place.transform.position = position;
-        place.gameObject.AddComponent<BoxCollider>();
-        Route(place.gameObject, "W1", "W2", "W3", "Exit");
+        Place place = Entity<Place>(name, position, "W1", "W2", "W3", "Exit");
         place.duration = 4f;
         place.freePlace = Add<FreePlace>("FreePlace", place.transform);
         place.freePlace.place = place;
@@ -444,6 +431,16 @@ public static class Level
     {
         UIButton b = (UIButton)panel.GetType().GetField(button).GetValue(panel);
         Link(b.onClick, target, method);
+    }
+
+    // An entity of the level at that position, clicked through its box and joined to the road with goals of those tags.
+    public static T Entity<T>(string name, Vector3 position, params string[] tags) where T : Component
+    {
+        T entity = Add<T>(name);
+        entity.transform.position = position;
+        entity.gameObject.AddComponent<BoxCollider>();
+        Route(entity.gameObject, tags);
+        return entity;
     }
 
     // A RoadLink whose route joins the road at its first node; goals with the tags given stand one unit apart.

@@ -6,10 +6,7 @@ public class GatherVariantTests
 {
     private static T Gather<T>(string name, Vector3 position, params string[] tags) where T : GatherEntity
     {
-        T gather = Add<T>(name);
-        gather.transform.position = position;
-        gather.gameObject.AddComponent<BoxCollider>();
-        Level.Route(gather.gameObject, tags);
+        T gather = Level.Entity<T>(name, position, tags);
         gather.sendRes = new CallRes { workers = 1 };
         gather.duration = 2f;
         return gather;
@@ -96,10 +93,7 @@ public class GatherVariantTests
     // A fuel can and a bag to carry to the ship, which flies once both are in.
     private static void Ship(int level)
     {
-        Ship ship = Add<Ship>("Ship");
-        ship.transform.position = new Vector3(2f, 0f, 1f);
-        ship.gameObject.AddComponent<BoxCollider>();
-        Level.Route(ship.gameObject, "W1", "Load");
+        Ship ship = Level.Entity<Ship>("Ship", new Vector3(2f, 0f, 1f), "W1", "Load");
         Level.Outlined(ship.gameObject);
         ship.neededRes = new CallRes { workers = 1 };
         ship.duration = 2f;
@@ -147,10 +141,7 @@ public class GatherVariantTests
     // Two bags of trash in a heap, carried to the recycling truck once it has driven in after the first intro line.
     internal static void Trash(int level)
     {
-        WasteRecycling recycling = Add<WasteRecycling>("Recycling");
-        recycling.transform.position = new Vector3(2f, 0f, 1f);
-        recycling.gameObject.AddComponent<BoxCollider>();
-        Level.Route(recycling.gameObject, "Spot1", "Spot2", "Spot3", "Spot4", "TruckEnd");
+        WasteRecycling recycling = Level.Entity<WasteRecycling>("Recycling", new Vector3(2f, 0f, 1f), "Spot1", "Spot2", "Spot3", "Spot4", "TruckEnd");
         recycling.neededRes = new CallRes();
         recycling.gives = new System.Collections.Generic.List<ResItem> { new ResItem(Res.metal, 5) };
         recycling.mover = Add<Mover>("Truck", recycling.transform);

@@ -8,10 +8,7 @@ public class LaserTests
     private static void LaserAndPads(int level)
     {
         GameObject.Find("EntryPoint").GetComponent<SceneSetup>().task = new[] { new TaskItem { type = Task.buildLaser, need = 1 }, new TaskItem { type = Task.killNenuphar, need = 1 } };
-        DoSomething build = Add<DoSomething>("Laser");
-        build.transform.position = new Vector3(2f, 0f, 1f);
-        build.gameObject.AddComponent<BoxCollider>();
-        Level.Route(build.gameObject, "W1");
+        DoSomething build = Level.Entity<DoSomething>("Laser", new Vector3(2f, 0f, 1f), "W1");
         build.task = Task.buildLaser;
         build.duration = 3f;
         build.neededRes = new CallRes { workers = 1, res = new System.Collections.Generic.List<ResItem> { new ResItem(Res.credits, 50) } };

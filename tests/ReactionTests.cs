@@ -8,10 +8,7 @@ public class ReactionTests
 {
     public static T Action<T>(string name, Vector3 position) where T : DoSomething
     {
-        T action = Add<T>(name);
-        action.transform.position = position;
-        action.gameObject.AddComponent<BoxCollider>();
-        Level.Route(action.gameObject, "W1");
+        T action = Level.Entity<T>(name, position, "W1");
         Level.Outlined(action.gameObject);
         action.neededRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 10) } };
         action.duration = 2f;

@@ -22,9 +22,7 @@ public class SetPieceTests
     // A one-off action of the level that one worker does, joined to the road.
     private static T Action<T>(string name, float x, float z, float duration = 2f, params string[] tags) where T : DoSomething
     {
-        T action = At(name, x, 0f, z).AddComponent<T>();
-        action.gameObject.AddComponent<BoxCollider>();
-        Level.Route(action.gameObject, tags.Length > 0 ? tags : new[] { "W1" });
+        T action = Level.Entity<T>(name, new Vector3(x, 0f, z), tags.Length > 0 ? tags : new[] { "W1" });
         action.duration = duration;
         action.neededRes = new CallRes { workers = 1 };
         return action;
@@ -34,9 +32,7 @@ public class SetPieceTests
     private static GatherEntity Gather<T>(string name, int res, int amount) where T : DropResource
     {
         Drop<T>(res);
-        GatherEntity gather = At(name, 0f, 0f, 1f).AddComponent<GatherEntity>();
-        gather.gameObject.AddComponent<BoxCollider>();
-        Level.Route(gather.gameObject, "W1");
+        GatherEntity gather = Level.Entity<GatherEntity>(name, new Vector3(0f, 0f, 1f), "W1");
         gather.givesRes = new List<ResItem> { new ResItem(res, amount) };
         gather.sendRes = new CallRes { workers = 1 };
         gather.duration = 2f;
@@ -163,9 +159,7 @@ public class SetPieceTests
             play.Piece(level =>
             {
                 Gather<DropResourceBattery>("Batteries", Res.special3, 1);
-                DoSomething blast = At("Blast", 2f, 0f, 1f).AddComponent<DoSomething>();
-                blast.gameObject.AddComponent<BoxCollider>();
-                Level.Route(blast.gameObject, "W1");
+                DoSomething blast = Level.Entity<DoSomething>("Blast", new Vector3(2f, 0f, 1f), "W1");
                 blast.duration = 2f;
                 blast.neededRes = new CallRes { workers = 1 };
                 Collapse collapse = Add<Collapse>("Collapse");
@@ -303,9 +297,7 @@ public class SetPieceTests
                 bridge.gameObject.AddComponent<MeshFilter>();
                 bridge.gameObject.AddComponent<MeshRenderer>();
                 bridge.doSomething = Action<DoSomething>("Bridge", -6f, 1f);
-                Special special = At("CoreSpecial", 0f, 0f, 1f).AddComponent<Special>();
-                special.gameObject.AddComponent<BoxCollider>();
-                Level.Route(special.gameObject, "W1", "W2");
+                Special special = Level.Entity<Special>("CoreSpecial", new Vector3(0f, 0f, 1f), "W1", "W2");
                 special.maxWorkers = 2;
                 special.maxCycles = 4;
                 special.durationForMaxWorkersIn = 1f;
@@ -372,9 +364,7 @@ public class SetPieceTests
             play.Piece(level =>
             {
                 Tasks(Task.cleanupDam);
-                Dam dam = At("Dam", 0f, 0f, 1f).AddComponent<Dam>();
-                dam.gameObject.AddComponent<BoxCollider>();
-                Level.Route(dam.gameObject, "W1", "W2", "Out");
+                Dam dam = Level.Entity<Dam>("Dam", new Vector3(0f, 0f, 1f), "W1", "W2", "Out");
                 dam.maxWorkers = 2;
                 dam.gatherTime = 1f;
                 dam.throwTime = 0.5f;
@@ -461,9 +451,7 @@ public class SetPieceTests
             {
                 Tasks(Task.growUpEggs);
                 Gather<DropResourceEgg>("Nest", Res.egg, 1).givesRes.Add(new ResItem(Res.egg, 1));
-                Special special = At("IncubatorSpecial", 2f, 0f, 1f).AddComponent<Special>();
-                special.gameObject.AddComponent<BoxCollider>();
-                Level.Route(special.gameObject, "W1");
+                Special special = Level.Entity<Special>("IncubatorSpecial", new Vector3(2f, 0f, 1f), "W1");
                 special.maxWorkers = 1;
                 special.maxCycles = 2;
                 special.durationForMaxWorkersIn = 2f;

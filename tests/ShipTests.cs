@@ -79,10 +79,7 @@ public class ShipTests
     // A part of the ship to put together by the road; the camera turns to the ship once every part is done.
     private static void ShipParts(int level)
     {
-        DoSomething part = Add<DoSomething>("ShipPart");
-        part.transform.position = new Vector3(-10f, 0f, 10f);
-        part.gameObject.AddComponent<BoxCollider>();
-        Level.Route(part.gameObject, "W1");
+        DoSomething part = Level.Entity<DoSomething>("ShipPart", new Vector3(-10f, 0f, 10f), "W1");
         part.task = Task.shipPart;
         part.duration = 2f;
         part.neededRes = new CallRes { workers = 1 };

@@ -104,10 +104,7 @@ public class SoundTests
     // A one-off action that one worker does, joined to the road, with the sound player T.
     private static T Action<T>(string name, float x) where T : SPDoSomething
     {
-        DoSomething action = Add<DoSomething>(name);
-        action.transform.position = new Vector3(x, 0f, 1f);
-        action.gameObject.AddComponent<BoxCollider>();
-        Level.Route(action.gameObject, "W1");
+        DoSomething action = Level.Entity<DoSomething>(name, new Vector3(x, 0f, 1f), "W1");
         action.duration = 2f;
         action.neededRes = new CallRes { workers = 1 };
         return Level.Sounds<T>(action);
@@ -194,10 +191,7 @@ public class SoundTests
                 waterfall.GetComponent<AudioSource>().maxDistance = 4f;
                 waterfall.sound = Sound("Waterfall", 0.5f, true);
                 waterfall.minVolumeZero = true;
-                GatherEntity can = Add<GatherEntity>("FuelCan");
-                can.transform.position = new Vector3(4f, 0f, 1f);
-                can.gameObject.AddComponent<BoxCollider>();
-                Level.Route(can.gameObject, "W1");
+                GatherEntity can = Level.Entity<GatherEntity>("FuelCan", new Vector3(4f, 0f, 1f), "W1");
                 can.duration = 2f;
                 Level.Sounds<SPShipmentFuel>(can);
             });

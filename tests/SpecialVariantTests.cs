@@ -7,10 +7,7 @@ public class SpecialVariantTests
 {
     private static T Entity<T>(string name, Vector3 position, params string[] tags) where T : SelectableEntity
     {
-        T entity = Add<T>(name);
-        entity.transform.position = position;
-        entity.gameObject.AddComponent<BoxCollider>();
-        Level.Route(entity.gameObject, tags);
+        T entity = Level.Entity<T>(name, position, tags);
         Level.Outlined(entity.gameObject);
         return entity;
     }
