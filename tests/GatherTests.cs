@@ -1,14 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class GatherTests
 {
-    private static T Find<T>(string name) where T : Component
-    {
-        return GameObject.Find(name).GetComponent<T>();
-    }
-
     [Fact]
     public void GatheringSendsAFreeWorkerAndItsDropsArePickedUpByThePointerOrInTime()
     {

@@ -67,6 +67,12 @@ public sealed class Play : IDisposable
         Host.Start(buildIndex);
     }
 
+    // The component T of the active object of that name.
+    public static T Find<T>(string name) where T : Component
+    {
+        return GameObject.Find(name).GetComponent<T>();
+    }
+
     // Runs the commands; a command the host cannot carry out fails the test.
     public string Do(params string[] commands)
     {

@@ -1,16 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Play;
 using static Build;
 
 // Set pieces of particular levels, each added to the level scene by its test and played from the level's start.
 public class SetPieceTests
 {
-    private static T Find<T>(string name) where T : Component
-    {
-        return GameObject.Find(name).GetComponent<T>();
-    }
-
     // A thing placed at a point of the level.
     private static GameObject At(string name, float x, float y, float z, Transform parent = null)
     {
