@@ -145,24 +145,7 @@ namespace UnityEngine
         // Calls a message (Awake, Update, OnMouseDown...) by name, as Unity does; an exception is logged, not thrown.
         public static object Send(Component c, string message, params object[] args)
         {
-            Type type = c.GetType();
-            string key = type.FullName + ":" + message + ":" + args.Length;
-            MethodInfo method;
-            if (!messages.TryGetValue(key, out method))
-            {
-                for (Type t = type; t != null && method == null; t = t.BaseType)
-                {
-                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        if (m.Name == message && m.GetParameters().Length == args.Length)
-                        {
-                            method = m;
-                            break;
-                        }
-                    }
-                }
-                messages[key] = method;
-            }
+            MethodInfo method = Method(c.GetType(), message, args.Length);
             if (method == null)
             {
                 return null;
@@ -176,6 +159,29 @@ namespace UnityEngine
                 Debug.LogException(e.InnerException);
                 return null;
             }
+        }
+
+        // The method of that name and number of parameters, declared by the type or a base type, private ones too.
+        internal static MethodInfo Method(Type type, string message, int parameters)
+        {
+            string key = type.FullName + ":" + message + ":" + parameters;
+            MethodInfo method;
+            if (!messages.TryGetValue(key, out method))
+            {
+                for (Type t = type; t != null && method == null; t = t.BaseType)
+                {
+                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (m.Name == message && m.GetParameters().Length == parameters)
+                        {
+                            method = m;
+                            break;
+                        }
+                    }
+                }
+                messages[key] = method;
+            }
+            return method;
         }
 
         internal static void Wake(Component c)

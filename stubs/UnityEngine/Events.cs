@@ -34,7 +34,8 @@ namespace UnityEngine.Events
             {
                 if (call.target is Component c && c)
                 {
-                    if (call.argument == null && (dynamicArgument == null || !TakesArgument(c, call.methodName)))
+                    // The editor links a method that takes no argument as a void call: the event's own argument is dropped.
+                    if (call.argument == null && (dynamicArgument == null || Engine.Method(c.GetType(), call.methodName, 1) == null))
                     {
                         Engine.Send(c, call.methodName);
                     }
@@ -43,27 +44,7 @@ namespace UnityEngine.Events
                         Engine.Send(c, call.methodName, call.argument ?? dynamicArgument);
                     }
                 }
-                else if (call.target is GameObject go && go && call.methodName == "SetActive")
-                {
-                    go.SetActive((bool)(call.argument ?? dynamicArgument));
-                }
             }
-        }
-
-        // The editor links a method that takes no argument as a void call: the event's own argument is dropped.
-        private static bool TakesArgument(Component c, string methodName)
-        {
-            for (Type t = c.GetType(); t != null; t = t.BaseType)
-            {
-                foreach (System.Reflection.MethodInfo m in t.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-                {
-                    if (m.Name == methodName && m.GetParameters().Length == 1)
-                    {
-                        return true;
-                    }
-                }
-            }
-            return false;
         }
     }
 
