@@ -180,12 +180,11 @@ public static class Level
             }
         }
 
-        MainHouse house = Add<MainHouse>("MainHouse");
-        Route(house.gameObject, "Exit").routes[0].goals.Add(new GoalNode(1) { tag = "Doors" });
+        MainHouse house = Entity<MainHouse>("MainHouse", Vector3.zero, "Exit");
         Doors doors = Add<Doors>("Doors", house.transform);
         doors.link = house.GetComponent<RoadLink>();
+        doors.link.routes[0].goals.Add(new GoalNode(1) { tag = "Doors" });
         doors.anim = Animator(doors.gameObject, Anim("Open", 0.5f));
-        house.gameObject.AddComponent<BoxCollider>();
         house.duration = 3f;
         house.workerCost = new List<ResItem> { new ResItem(Res.credits, 50) };
 
