@@ -14,6 +14,7 @@ public class MineTests
             string look = play.Do("look");
             Assert.Contains("hint/text: Построить шахту", look);
             Assert.Contains("scroll/nums1: 60", look);
+            Assert.True(play.Until(() => System.Array.TrueForAll(Object.FindObjectsOfType<DropResource>(), d => d.pickedUp)));
             int credits = Res.instance.Amount(Res.credits);
             play.Do("click build", "wait 0.3");
             Assert.Equal(credits - 60, Res.instance.Amount(Res.credits));

@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using UnityEngine;
 
-// A game started through the host as a player starts it, with its own persistent-data folder; what the game
-// prints is kept in Log.
+// A game started through the host as a player starts it, with its own persistent-data folder and the same random
+// sequence in every test; what the game prints is kept in Log.
 public sealed class Play : IDisposable
 {
     public readonly string folder = Path.Combine(Path.GetTempPath(), "faraway-" + Guid.NewGuid().ToString("N"));
@@ -14,6 +14,7 @@ public sealed class Play : IDisposable
     {
         Environment.SetEnvironmentVariable("FARAWAY_PERSISTENT_DATA", Path.Combine(folder, "data"));
         Console.SetOut(log);
+        UnityEngine.Random.InitState(1);
         Host.Start(buildIndex);
     }
 

@@ -90,7 +90,7 @@ public class ReactionTests
             Assert.False(Gui.instance.doSomeUI.doSome.image.enabled);
 
             play.Do("click PowerBridge", "wait 0.3", "click doSome", "click Core");
-            Assert.True(play.Until(() => bridge.Built));
+            Assert.True(play.Until(() => bridge.Built && bridge.forceField.activeSelf));
             Assert.Equal("Fixed", bridge.GetComponent<MeshFilter>().mesh.name);
             Assert.Same(bridge.newMaterial, bridge.GetComponent<MeshRenderer>().sharedMaterial);
             Assert.False(bridge.brokenTube.activeSelf);
