@@ -14,19 +14,16 @@ public static class Build
 {
     public static GameObject Obj(string name, Transform parent = null, bool active = true)
     {
-        bool ui = parent != null && parent is RectTransform;
-        GameObject go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
-        if (parent != null)
-        {
-            go.transform.SetParent(parent, false);
-        }
-        go.SetActive(active);
-        return go;
+        return parent is RectTransform ? Ui(name, parent, active) : Attach(new GameObject(name), parent, active);
     }
 
     public static GameObject Ui(string name, Transform parent = null, bool active = true)
     {
-        GameObject go = new GameObject(name, typeof(RectTransform));
+        return Attach(new GameObject(name, typeof(RectTransform)), parent, active);
+    }
+
+    private static GameObject Attach(GameObject go, Transform parent, bool active)
+    {
         if (parent != null)
         {
             go.transform.SetParent(parent, false);
@@ -88,13 +85,19 @@ public static class Build
     // target's method is called with true and then false.
     public static void Trigger(GameObject go, UnityEngine.Object target, string method, bool press = false)
     {
-        EventTrigger trigger = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
         foreach (EventTriggerType type in press ? new[] { EventTriggerType.PointerDown, EventTriggerType.PointerUp } : new[] { EventTriggerType.PointerEnter, EventTriggerType.PointerExit })
         {
-            EventTrigger.Entry entry = new EventTrigger.Entry { eventID = type };
-            Link(entry.callback, target, method, type == EventTriggerType.PointerEnter || type == EventTriggerType.PointerDown);
-            trigger.triggers.Add(entry);
+            Trigger(go, type, target, method, type == EventTriggerType.PointerEnter || type == EventTriggerType.PointerDown);
         }
+    }
+
+    // One entry of the object's EventTrigger: on that pointer event target's method is called.
+    public static void Trigger(GameObject go, EventTriggerType type, UnityEngine.Object target, string method, object argument = null)
+    {
+        EventTrigger trigger = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
+        EventTrigger.Entry entry = new EventTrigger.Entry { eventID = type };
+        Link(entry.callback, target, method, argument);
+        trigger.triggers.Add(entry);
     }
 
     public static AudioClip Clip(string name, float seconds = 2f)

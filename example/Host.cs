@@ -23,7 +23,6 @@ public static class Host
             Scenes.Register();
         }
         hovered = null;
-        Input.mousePosition = Vector3.zero;
         Scenes.NewAssets();
         SceneManager.LoadScene(buildIndex);
         Engine.Frame();
@@ -87,15 +86,12 @@ public static class Host
     // The active object named name, or whose path ends with name.
     public static GameObject Find(string name, TextWriter output = null)
     {
-        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+        GameObject go = GameObject.Find(name);
+        if (go == null)
         {
-            if (go.name == name || Path(go).EndsWith("/" + name))
-            {
-                return go;
-            }
+            output?.WriteLine("No active object " + name);
         }
-        output?.WriteLine("No active object " + name);
-        return null;
+        return go;
     }
 
     public static string Path(GameObject go)

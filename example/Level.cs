@@ -109,13 +109,8 @@ public static class Level
             dialog.character = Ui("character", dialog.root.transform).AddComponent<UnityEngine.UI.Image>();
             UnityEngine.UI.Button skip = Ui("skip", dialog.root.transform).AddComponent<UnityEngine.UI.Button>();
             Link(skip.onClick, dialog, "Skip");
-            EventTrigger trigger = skip.gameObject.AddComponent<EventTrigger>();
-            foreach (EventTriggerType type in new[] { EventTriggerType.PointerEnter, EventTriggerType.PointerExit })
-            {
-                EventTrigger.Entry pointer = new EventTrigger.Entry { eventID = type };
-                Link(pointer.callback, dialog, type == EventTriggerType.PointerEnter ? "OnSkipEnter" : "OnSkipExit");
-                trigger.triggers.Add(pointer);
-            }
+            Trigger(skip.gameObject, EventTriggerType.PointerEnter, dialog, "OnSkipEnter");
+            Trigger(skip.gameObject, EventTriggerType.PointerExit, dialog, "OnSkipExit");
             foreach (string field in new[] { "content", "skipText", "charName" })
             {
                 typeof(DialogGui).GetField(field).SetValue(dialog, Ui(field, field == "skipText" ? skip.transform : dialog.root.transform).AddComponent<UnityEngine.UI.Text>());
@@ -164,7 +159,7 @@ public static class Level
         }
         gui.playerHelp.creditsRange = new Vector2Int(50, 200);
         gui.playerHelp.step = 50;
-        foreach (Component panel in new Component[] { gui.placeUI, gui.mainHouseUI, gui.mineUI, gui.specialUI, gui.doSomeUI, gui.shipUI, gui.animalSorterUI, gui.scroll, gui.questionPanel, gui.difficultyChoice, gui.victoryWindow, gui.loseWindow })
+        foreach (Component panel in new Component[] { gui.placeUI, gui.mainHouseUI, gui.mineUI, gui.specialUI, gui.doSomeUI, gui.shipUI, gui.animalSorterUI, gui.scroll, gui.victoryWindow, gui.loseWindow })
         {
             panel.gameObject.SetActive(false);
         }
@@ -405,10 +400,8 @@ public static class Level
             place.allInfo[i] = new BuildInfo { name = "BUILD_" + (Place.Type)i, description = "BUILD_" + (Place.Type)i + "_DESC" };
         }
         Press(gui.mainHouseUI, "hireWorker", gui.mainHouseUI, "HireWorker");
-        foreach (string field in new[] { "build", "repair" })
-        {
-            Press(gui.mineUI, field, gui.mineUI, field == "build" ? "Build" : "Repair");
-        }
+        Press(gui.mineUI, "build", gui.mineUI, "Build");
+        Press(gui.mineUI, "repair", gui.mineUI, "Repair");
         Fill(gui.mineUI, "slots", 3);
         Fill(gui.specialUI, "slots", 4);
         foreach (EntityUI ui in new EntityUI[] { gui.mineUI, gui.specialUI })
@@ -470,10 +463,9 @@ public static class Level
             Animator(worker.gameObject, WorkerClips(out Dictionary<string, string> exits)).runtimeAnimatorController.exits = exits;
             creator.agentPrefab = worker.gameObject;
             creator.constructTool = Obj("ConstructTool");
-            Animator(creator.constructTool, Anim("Open", 0.5f), Anim("Close", 0.5f));
+            creator.constructAnimator = Animator(creator.constructTool, Anim("Open", 0.5f), Anim("Close", 0.5f)).runtimeAnimatorController;
             creator.flyingRobot = Obj("FlyingRobot");
             creator.flyRobotAnimator = Animator(creator.flyingRobot, Anim("start", 1f)).runtimeAnimatorController;
-            creator.constructAnimator = creator.constructTool.GetComponent<Animator>().runtimeAnimatorController;
             creator.hammerTool = Obj("Hammer");
             creator.boerTool = Obj("Boer");
             creator.weldingTool = Obj("WeldingTool");

@@ -43,10 +43,7 @@ public static class Scenes
         music.music = new AudioFile[3];
         for (int i = 0; i < music.music.Length; i++)
         {
-            music.music[i] = ScriptableObject.CreateInstance<AudioFile>();
-            music.music[i].name = "Track" + (i + 1);
-            music.music[i].clip = Clip("Track" + (i + 1), 3f + i);
-            music.music[i].maxVolume = 0.8f;
+            music.music[i] = Sound("Track" + (i + 1), 0.8f, false, 3f + i);
         }
         return music;
     }
