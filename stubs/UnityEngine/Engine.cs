@@ -186,9 +186,19 @@ namespace UnityEngine
 
         internal static void Wake(Component c)
         {
-            if (c is Behaviour && suspended == 0 && !c.gameObject.isAsset)
+            if (c is Behaviour b && suspended == 0 && !c.gameObject.isAsset && c.gameObject.activeInHierarchy)
             {
-                WakeTree(c.gameObject, new List<Behaviour>());
+                Awaken(b);
+            }
+        }
+
+        private static void Awaken(Behaviour b)
+        {
+            b.awoken = true;
+            Send(b, "Awake");
+            if (b.enabled && b.gameObject.activeInHierarchy)
+            {
+                Send(b, "OnEnable");
             }
         }
 
@@ -205,12 +215,7 @@ namespace UnityEngine
                 {
                     if (!b.awoken)
                     {
-                        b.awoken = true;
-                        Send(b, "Awake");
-                        if (b.enabled && root.activeInHierarchy)
-                        {
-                            Send(b, "OnEnable");
-                        }
+                        Awaken(b);
                     }
                     else if (b.enabled && !before.Contains(b))
                     {
