@@ -86,11 +86,7 @@ namespace UnityEngine
             uint crc = 0xFFFFFFFF;
             foreach (char ch in name)
             {
-                crc ^= ch;
-                for (int k = 0; k < 8; k++)
-                {
-                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-                }
+                crc = Png.Crc(crc, ch);
             }
             return (int)~crc;
         }
@@ -161,7 +157,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             AnimationClip clip = Clip(state);
-            return new AnimatorStateInfo { name = state, tag = clip == null ? "" : clip.tag, time = stateTime, length = Length(state) };
+            return new AnimatorStateInfo { name = state, tag = clip == null ? "" : clip.tag, time = stateTime, length = clip == null ? 1f : clip.length };
         }
 
         public void SetBool(string name, bool value)
@@ -258,13 +254,13 @@ namespace UnityEngine
                 return;
             }
             AnimationClip clip = Clip(state);
-            float length = clip == null ? 1f : clip.length;
             float from = stateTime;
             stateTime += Time.deltaTime * speed;
             if (clip == null)
             {
                 return;
             }
+            float length = clip.length;
             foreach (TransformCurve curve in clip.curves)
             {
                 Transform target = curve.path == "" ? transform : transform.Find(curve.path);
@@ -295,13 +291,7 @@ namespace UnityEngine
                 bool passed = from <= at && at < stateTime || clip.loop && length > 0f && Mathf.Floor((stateTime - at) / length) > Mathf.Floor((from - at) / length);
                 if (passed && (clip.loop || from <= length))
                 {
-                    foreach (Component c in gameObject.components.ToArray())
-                    {
-                        if (c is MonoBehaviour)
-                        {
-                            Engine.Send(c, e.functionName);
-                        }
-                    }
+                    Engine.SendToScripts(gameObject, e.functionName);
                 }
             }
         }

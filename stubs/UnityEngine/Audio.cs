@@ -147,8 +147,5 @@ namespace UnityEngine.Audio
 
     public class AudioMixerSnapshot : Object
     {
-        public void TransitionTo(float timeToReach)
-        {
-        }
     }
 }

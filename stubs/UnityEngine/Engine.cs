@@ -104,7 +104,7 @@ namespace UnityEngine
         private static List<Behaviour> Snapshot()
         {
             List<Behaviour> list = new List<Behaviour>();
-            foreach (GameObject go in objects.ToArray())
+            foreach (GameObject go in objects)
             {
                 if (go.activeInHierarchy)
                 {
@@ -122,7 +122,7 @@ namespace UnityEngine
 
         internal static IEnumerable<Object> FindAll(Type type)
         {
-            foreach (GameObject go in objects.ToArray())
+            foreach (GameObject go in objects)
             {
                 if (!go.activeInHierarchy)
                 {
@@ -143,6 +143,18 @@ namespace UnityEngine
         }
 
         // Calls a message (Awake, Update, OnMouseDown...) by name, as Unity does; an exception is logged, not thrown.
+        // The message to every script on the object, as animation events and particle callbacks reach them.
+        internal static void SendToScripts(GameObject go, string message)
+        {
+            foreach (Component c in go.components.ToArray())
+            {
+                if (c is MonoBehaviour)
+                {
+                    Send(c, message);
+                }
+            }
+        }
+
         public static object Send(Component c, string message, params object[] args)
         {
             MethodInfo method = Method(c.GetType(), message, args.Length);
@@ -348,14 +360,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine)
         {
             Scheduler.Stop(this, routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.done = true;
-            }
         }
 
         public void StopAllCoroutines()

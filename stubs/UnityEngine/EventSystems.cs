@@ -34,22 +34,9 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton
-        {
-            Left,
-            Right,
-            Middle
-        }
-
         public PointerEventData(EventSystem eventSystem)
         {
         }
-
-        public InputButton button { get; set; }
-
-        public Vector2 position { get; set; }
-
-        public GameObject pointerEnter { get; set; }
     }
 
     public enum EventTriggerType

@@ -52,27 +52,19 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         [NonSerialized]
-        private List<UnityAction> listeners = new List<UnityAction>();
+        private readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
         {
-            (listeners = listeners ?? new List<UnityAction>()).Add(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners = new List<UnityAction>();
+            listeners.Add(call);
         }
 
         public void Invoke()
         {
             InvokePersistent(null);
-            if (listeners != null)
+            foreach (UnityAction call in listeners.ToArray())
             {
-                foreach (UnityAction call in listeners.ToArray())
-                {
-                    call();
-                }
+                call();
             }
         }
     }
@@ -81,27 +73,19 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         [NonSerialized]
-        private List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call)
         {
-            (listeners = listeners ?? new List<UnityAction<T0>>()).Add(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners = new List<UnityAction<T0>>();
+            listeners.Add(call);
         }
 
         public void Invoke(T0 arg0)
         {
             InvokePersistent(arg0);
-            if (listeners != null)
+            foreach (UnityAction<T0> call in listeners.ToArray())
             {
-                foreach (UnityAction<T0> call in listeners.ToArray())
-                {
-                    call(arg0);
-                }
+                call(arg0);
             }
         }
     }

@@ -89,7 +89,6 @@ namespace UnityEngine
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
         public static Vector3 down => new Vector3(0f, -1f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
         public static Vector3 back => new Vector3(0f, 0f, -1f);
@@ -516,12 +515,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            return MultiplyPoint3x4(p) / w;
-        }
-
         public Vector3 MultiplyPoint3x4(Vector3 p)
         {
             return new Vector3(
@@ -577,17 +570,9 @@ namespace UnityEngine
             m_Direction = direction.normalized;
         }
 
-        public Vector3 origin
-        {
-            get => m_Origin;
-            set => m_Origin = value;
-        }
+        public Vector3 origin => m_Origin;
 
-        public Vector3 direction
-        {
-            get => m_Direction;
-            set => m_Direction = value.normalized;
-        }
+        public Vector3 direction => m_Direction;
 
         public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
     }
@@ -606,6 +591,9 @@ namespace UnityEngine
         public Vector3 size => extents * 2f;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
+
+        // This box of t's local space, in world space.
+        internal Bounds ToWorld(Transform t) => new Bounds(t.TransformPoint(center), Vector3.Scale(t.lossyScale, size));
 
         public bool Contains(Vector3 point)
         {
@@ -744,8 +732,6 @@ namespace UnityEngine
         public static float Log(float f) => MathF.Log(f);
         public static float Floor(float f) => MathF.Floor(f);
         public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
-        public static int RoundToInt(float f) => (int)MathF.Round(f);
-
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;

@@ -19,11 +19,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return id;
-        }
-
         public static bool operator ==(Object a, Object b)
         {
             bool aNull = a is null || a.destroyed;
@@ -81,27 +76,17 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone.Instantiate(original, null, false, null, null);
+            return (T)Clone.Instantiate(original, null, null, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Clone.Instantiate(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Clone.Instantiate(original, parent, worldPositionStays, null, null);
+            return (T)Clone.Instantiate(original, parent, null, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Clone.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone.Instantiate(original, parent, true, position, rotation);
+            return (T)Clone.Instantiate(original, null, position, rotation);
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -181,11 +166,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public Scene scene
-        {
-            get { return new Scene(ownScene); }
-        }
-
         public bool activeSelf
         {
             get { return isActive; }
@@ -219,16 +199,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform) && !(ownTransform is RectTransform))
-            {
-                RectTransform rect = new RectTransform();
-                rect.CopyFrom(ownTransform);
-                components[components.IndexOf(ownTransform)] = rect;
-                rect.gameObject = this;
-                ownTransform.destroyed = true;
-                ownTransform = rect;
-                return rect;
-            }
             Component c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             Engine.Wake(c);
@@ -412,11 +382,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return owner.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return owner.GetComponentInParent<T>();
         }
     }
 

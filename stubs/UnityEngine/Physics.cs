@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
@@ -21,7 +20,7 @@ namespace UnityEngine
         // The box in world space.
         public virtual Bounds bounds
         {
-            get { return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, Vector3.one)); }
+            get { return new Bounds(Vector3.zero, Vector3.one).ToWorld(transform); }
         }
     }
 
@@ -32,7 +31,7 @@ namespace UnityEngine
 
         public override Bounds bounds
         {
-            get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size)); }
+            get { return new Bounds(center, size).ToWorld(transform); }
         }
     }
 
@@ -44,7 +43,7 @@ namespace UnityEngine
 
         public override Bounds bounds
         {
-            get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, new Vector3(radius * 2f, height, radius * 2f))); }
+            get { return new Bounds(center, new Vector3(radius * 2f, height, radius * 2f)).ToWorld(transform); }
         }
     }
 
@@ -54,11 +53,7 @@ namespace UnityEngine
 
         public override Bounds bounds
         {
-            get
-            {
-                Bounds local = sharedMesh == null ? new Bounds(Vector3.zero, Vector3.zero) : sharedMesh.bounds;
-                return new Bounds(transform.TransformPoint(local.center), Vector3.Scale(transform.lossyScale, local.size));
-            }
+            get { return (sharedMesh == null ? new Bounds(Vector3.zero, Vector3.zero) : sharedMesh.bounds).ToWorld(transform); }
         }
     }
 
@@ -113,7 +108,7 @@ namespace UnityEngine
     {
         private static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        // After FixedUpdate: each pair of solid colliders that has come to touch, one of them under a Rigidbody, gets
+        // After FixedUpdate: each pair of enabled colliders that has come to touch, one of them under a Rigidbody, gets
         // OnCollisionEnter on both objects.
         internal static void Step()
         {
@@ -123,30 +118,29 @@ namespace UnityEngine
                 touching.Clear();
                 return;
             }
-            List<Collider> all = new List<Collider>();
+            List<(Collider collider, Bounds box)> all = new List<(Collider, Bounds)>();
             foreach (Object o in Engine.FindAll(typeof(Collider)))
             {
                 Collider c = (Collider)o;
-                if (c.enabled && !c.isTrigger)
+                if (c.enabled)
                 {
-                    all.Add(c);
+                    all.Add((c, c.bounds));
                 }
             }
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             foreach (Object o in bodies)
             {
                 Rigidbody body = (Rigidbody)o;
-                foreach (Collider own in all)
+                foreach ((Collider own, Bounds a) in all)
                 {
                     if (!Under(own.transform, body.transform))
                     {
                         continue;
                     }
-                    foreach (Collider other in all)
+                    foreach ((Collider other, Bounds b) in all)
                     {
-                        if (!Under(other.transform, body.transform) && Overlap(own.bounds, other.bounds) && now.Add((own, other)) && !touching.Contains((own, other)))
+                        if (!Under(other.transform, body.transform) && Overlap(a, b) && now.Add((own, other)) && !touching.Contains((own, other)))
                         {
-                            Bounds a = own.bounds, b = other.bounds;
                             Vector3 point = new Vector3(Mathf.Max(a.min.x, b.min.x) + Mathf.Min(a.max.x, b.max.x), Mathf.Max(a.min.y, b.min.y) + Mathf.Min(a.max.y, b.max.y), Mathf.Max(a.min.z, b.min.z) + Mathf.Min(a.max.z, b.max.z)) * 0.5f;
                             Enter(own.gameObject, other.gameObject, point);
                             Enter(other.gameObject, own.gameObject, point);
@@ -194,12 +188,11 @@ namespace UnityEngine
             foreach (Object o in Engine.FindAll(typeof(Collider)))
             {
                 Collider c = (Collider)o;
-                float distance;
-                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.IntersectRay(ray, out distance)
-                    && distance <= maxDistance && (!found || distance < hitInfo.distance))
+                RaycastHit hit;
+                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out hit, maxDistance) && (!found || hit.distance < hitInfo.distance))
                 {
                     found = true;
-                    hitInfo = new RaycastHit { point = ray.GetPoint(distance), distance = distance, collider = c };
+                    hitInfo = hit;
                 }
             }
             return found;

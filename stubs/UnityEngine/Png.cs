@@ -17,8 +17,8 @@ namespace UnityEngine
                     z.WriteByte(0);
                     for (int x = 0; x < width; x++)
                     {
-                        Color c = pixels[y * width + x];
-                        z.Write(new[] { Byte(c.r), Byte(c.g), Byte(c.b), Byte(c.a) }, 0, 4);
+                        Color32 c = pixels[y * width + x];
+                        z.Write(new[] { c.r, c.g, c.b, c.a }, 0, 4);
                     }
                 }
             }
@@ -32,11 +32,6 @@ namespace UnityEngine
             Chunk(png, "IDAT", raw.ToArray());
             Chunk(png, "IEND", new byte[0]);
             return png.ToArray();
-        }
-
-        private static byte Byte(float v)
-        {
-            return (byte)Mathf.Clamp(Mathf.RoundToInt(v * 255f), 0, 255);
         }
 
         private static void WriteInt(Stream s, int v)
@@ -55,14 +50,21 @@ namespace UnityEngine
             {
                 foreach (byte b in part)
                 {
-                    crc ^= b;
-                    for (int k = 0; k < 8; k++)
-                    {
-                        crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-                    }
+                    crc = Crc(crc, b);
                 }
             }
             WriteInt(s, (int)~crc);
+        }
+
+        // One step of CRC-32, as PNG chunks and Animator.StringToHash use it.
+        internal static uint Crc(uint crc, uint value)
+        {
+            crc ^= value;
+            for (int k = 0; k < 8; k++)
+            {
+                crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+            }
+            return crc;
         }
     }
 }

@@ -100,14 +100,12 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
         public Color color = Color.white;
-        public Texture mainTexture;
         public Vector2 mainTextureOffset;
 
         public Material(Material source)
         {
             name = source.name;
             color = source.color;
-            mainTexture = source.mainTexture;
             mainTextureOffset = source.mainTextureOffset;
             properties = new Dictionary<string, object>(source.properties);
         }
@@ -231,8 +229,7 @@ namespace UnityEngine
             get
             {
                 MeshFilter filter = GetComponent<MeshFilter>();
-                Bounds local = filter != null && filter.sharedMesh != null ? filter.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one);
-                return new Bounds(transform.TransformPoint(local.center), Vector3.Scale(transform.lossyScale, local.size));
+                return (filter != null && filter.sharedMesh != null ? filter.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one)).ToWorld(transform);
             }
         }
     }
@@ -363,23 +360,11 @@ namespace UnityEngine
                 get { return system.speed; }
                 set { system.speed = value; }
             }
-
-            public Color startColor
-            {
-                get { return system.startColor; }
-                set { system.startColor = value; }
-            }
         }
 
         public struct EmissionModule
         {
             internal ParticleSystem system;
-
-            public bool enabled
-            {
-                get { return system.emitting; }
-                set { system.emitting = value; }
-            }
 
             public MinMaxCurve rateOverTime
             {
@@ -412,8 +397,6 @@ namespace UnityEngine
         public MinMaxCurve speed = 5f;
         public MinMaxCurve rate = 10f;
         public MinMaxGradient lifetimeColor = new MinMaxGradient { gradient = new Gradient() };
-        public Color startColor = Color.white;
-        public bool emitting = true;
         private bool playing;
         private float time;
 
@@ -475,13 +458,7 @@ namespace UnityEngine
                     Destroy(gameObject);
                     break;
                 case ParticleSystemStopAction.Callback:
-                    foreach (Component c in gameObject.components.ToArray())
-                    {
-                        if (c is MonoBehaviour)
-                        {
-                            Engine.Send(c, "OnParticleSystemStopped");
-                        }
-                    }
+                    Engine.SendToScripts(gameObject, "OnParticleSystemStopped");
                     break;
             }
         }
@@ -492,10 +469,6 @@ namespace UnityEngine
         }
 
         public void Clear()
-        {
-        }
-
-        public void Emit(int count)
         {
         }
 

@@ -74,8 +74,7 @@ namespace UnityEngine.SceneManagement
     {
         private static readonly SortedDictionary<int, KeyValuePair<string, Action>> builders = new SortedDictionary<int, KeyValuePair<string, Action>>();
         private static readonly List<LoadedScene> loaded = new List<LoadedScene>();
-        private static readonly List<KeyValuePair<LoadedScene, AsyncOperation>> pending = new List<KeyValuePair<LoadedScene, AsyncOperation>>();
-        private static readonly List<LoadSceneMode> pendingModes = new List<LoadSceneMode>();
+        private static readonly List<(LoadedScene scene, AsyncOperation op, LoadSceneMode mode)> pending = new List<(LoadedScene scene, AsyncOperation op, LoadSceneMode mode)>();
         private static LoadedScene active = new LoadedScene { name = "", buildIndex = -1 };
         internal static LoadedScene buildingScene;
         internal static readonly LoadedScene dontDestroyScene = new LoadedScene { name = "DontDestroyOnLoad", buildIndex = -1 };
@@ -142,8 +141,7 @@ namespace UnityEngine.SceneManagement
         private static AsyncOperation Queue(int index, LoadSceneMode mode)
         {
             AsyncOperation op = new AsyncOperation();
-            pending.Add(new KeyValuePair<LoadedScene, AsyncOperation>(new LoadedScene { name = builders[index].Key, buildIndex = index }, op));
-            pendingModes.Add(mode);
+            pending.Add((new LoadedScene { name = builders[index].Key, buildIndex = index }, op, mode));
             return op;
         }
 
@@ -152,11 +150,8 @@ namespace UnityEngine.SceneManagement
         {
             while (pending.Count > 0)
             {
-                LoadedScene scene = pending[0].Key;
-                AsyncOperation op = pending[0].Value;
-                LoadSceneMode mode = pendingModes[0];
+                (LoadedScene scene, AsyncOperation op, LoadSceneMode mode) = pending[0];
                 pending.RemoveAt(0);
-                pendingModes.RemoveAt(0);
                 if (mode == LoadSceneMode.Single)
                 {
                     foreach (GameObject go in Engine.objects.ToArray())
@@ -195,7 +190,6 @@ namespace UnityEngine.SceneManagement
         internal static void Reset()
         {
             pending.Clear();
-            pendingModes.Clear();
             loaded.Clear();
             active = new LoadedScene { name = "", buildIndex = -1 };
         }

@@ -13,23 +13,6 @@ namespace UnityEngine
         private Quaternion localRot = Quaternion.identity;
         private Vector3 localScl = Vector3.one;
 
-        internal void CopyFrom(Transform other)
-        {
-            parentTransform = other.parentTransform;
-            if (parentTransform != null)
-            {
-                parentTransform.children[parentTransform.children.IndexOf(other)] = this;
-            }
-            children.AddRange(other.children);
-            foreach (Transform child in children)
-            {
-                child.parentTransform = this;
-            }
-            localPos = other.localPos;
-            localRot = other.localRot;
-            localScl = other.localScl;
-        }
-
         public Transform parent
         {
             get { return parentTransform; }
@@ -148,9 +131,9 @@ namespace UnityEngine
             {
                 return;
             }
-            Vector3 pos = position;
-            Quaternion rot = rotation;
-            Vector3 scale = lossyScale;
+            Vector3 pos = worldPositionStays ? position : default;
+            Quaternion rot = worldPositionStays ? rotation : default;
+            Vector3 scale = worldPositionStays ? lossyScale : default;
             List<Behaviour> before = Engine.ActiveBehaviours(gameObject);
             if (parentTransform != null)
             {
@@ -208,11 +191,6 @@ namespace UnityEngine
             return parentTransform == null ? "/" + name : parentTransform.Path() + "/" + name;
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (parentTransform != null)
@@ -232,24 +210,9 @@ namespace UnityEngine
             Translate(new Vector3(x, y, z));
         }
 
-        public void Rotate(Vector3 eulers)
-        {
-            localRot = localRot * Quaternion.Euler(eulers);
-        }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z));
-        }
-
         public void Rotate(Vector3 axis, float angle)
         {
             localRot = localRot * Quaternion.AngleAxis(angle, axis);
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position);
         }
 
         public void LookAt(Vector3 worldPosition)
