@@ -1,15 +1,17 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Build;
+using static Play;
 
 public class CheckPointTests
 {
     // Rings A-D beside the road; the first route runs A B C D, the second D A, both to the slots of one finish point.
     private static void Rings(int level)
     {
-        GameObject.Find("EntryPoint").GetComponent<SceneSetup>().task = new[] { new TaskItem { type = Task.showAllWay, need = 1 } };
+        Tasks(Task.showAllWay);
         CheckPointCtrl ctrl = Add<CheckPointCtrl>("CheckPoints");
         ctrl.gameObject.AddComponent<CheckPointRun>();
         ctrl.task = Task.showAllWay;
@@ -43,11 +45,9 @@ public class CheckPointTests
     // Waits until a worker stands at work at the finish and gives him.
     private static Agent Arrived(Play play, string slot)
     {
-        for (int i = 0; i < 200 && !AgentService.instance.GetList().Any(a => a.state == Agent.State.atWork && Vector3.Distance(a.transform.position, Node("Finish", slot)) < 0.2f); i++)
-        {
-            play.Do("wait 0.1");
-        }
-        return AgentService.instance.GetList().Single(a => a.state == Agent.State.atWork && Vector3.Distance(a.transform.position, Node("Finish", slot)) < 0.2f);
+        Func<Agent, bool> there = a => a.state == Agent.State.atWork && Vector3.Distance(a.transform.position, Node("Finish", slot)) < 0.2f;
+        play.Until(() => AgentService.instance.GetList().Any(there), 20f);
+        return AgentService.instance.GetList().Single(there);
     }
 
     [Fact]

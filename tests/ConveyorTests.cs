@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static Build;
+using static Play;
 
 public class ConveyorTests
 {
@@ -47,14 +48,9 @@ public class ConveyorTests
         ConveyorSwitcher[] switches = new ConveyorSwitcher[3];
         for (int i = 0; i < switches.Length; i++)
         {
-            ConveyorSwitcher sw = switches[i] = Add<ConveyorSwitcher>("Switch" + (i + 1));
-            sw.transform.position = new Vector3(-4f + 4f * i, 0f, 7f);
-            sw.gameObject.AddComponent<BoxCollider>();
-            Level.Route(sw.gameObject, "W1");
+            ConveyorSwitcher sw = switches[i] = Action<ConveyorSwitcher>("Switch" + (i + 1), -4f + 4f * i, 7f, 1f);
             Animated(sw.gameObject, "Turn1", "Turn2");
             sw.oneOff = false;
-            sw.duration = 1f;
-            sw.neededRes = new CallRes { workers = 1 };
             sw.tool = Agent.Tool.pushButton;
         }
         GameObject item = Prefab<MeshRenderer>("Crate", false).gameObject;
@@ -82,7 +78,7 @@ public class ConveyorTests
 
     private static void ConveyorLevel(int level)
     {
-        GameObject.Find("EntryPoint").GetComponent<SceneSetup>().task = new[] { new TaskItem { type = Task.ConveyorGate, need = 4 } };
+        Tasks(4, Task.ConveyorGate);
         Conveyor();
     }
 
@@ -113,7 +109,7 @@ public class ConveyorTests
     // Rocks for three trolleys, which come by rails to the ends of the conveyor's ways: first one trolley, then two.
     private static void TrolleyLevel(int level)
     {
-        GameObject.Find("EntryPoint").GetComponent<SceneSetup>().task = new[] { new TaskItem { type = Task.loadTrolley, need = 1 } };
+        Tasks(Task.loadTrolley);
         SpawnConveyor spawn = Add<SpawnConveyor>("Rocks conveyor");
         Conveyor(spawn);
         spawn.loadCount = 2;

@@ -7,9 +7,7 @@ public class DialogueTests
     {
         using (Play play = new Play())
         {
-            play.CreatePlayer("Вася");
-            play.Finished(2, 3);
-            play.Restart(3);
+            play.OpenLevel();
             play.Do("wait 1");
             string look = play.Do("look");
             Assert.Contains("leftDialog/root/content: Добро пожаловать на новую планету!", look);

@@ -38,9 +38,7 @@ public class HintTests
     {
         using (Play play = new Play())
         {
-            play.CreatePlayer("Вася");
-            play.Finished(2, 3);
-            play.Restart(3);
+            play.OpenLevel();
             play.Do("wait 1", "click Gui", "wait 0.5", "click Gui", "wait 0.5");
             Assert.Contains("leftDialog/root/content: Нажмите на здание, чтобы выбрать его.", play.Do("look"));
             Assert.True(Game.Paused);
@@ -81,9 +79,7 @@ public class HintTests
                 hint.autoAiming = true;
                 hint.aimOffset = new Vector2(0f, 40f);
             });
-            play.CreatePlayer("Вася");
-            play.Finished(2, 3);
-            play.Restart(3);
+            play.OpenLevel();
             play.Do("wait 1", "click Gui", "wait 0.5", "click Gui", "wait 1");
             Assert.Contains("Нажмите на здание", play.Do("look"));
 

@@ -1,13 +1,14 @@
 using UnityEngine;
 using Xunit;
 using static Build;
+using static Play;
 
 public class LaserTests
 {
     // A laser to build by the road, and lily pads drifting past it.
     private static void LaserAndPads(int level)
     {
-        GameObject.Find("EntryPoint").GetComponent<SceneSetup>().task = new[] { new TaskItem { type = Task.buildLaser, need = 1 }, new TaskItem { type = Task.killNenuphar, need = 1 } };
+        Tasks(Task.buildLaser, Task.killNenuphar);
         DoSomething build = Level.Entity<DoSomething>("Laser", new Vector3(2f, 0f, 1f), "W1");
         build.task = Task.buildLaser;
         build.duration = 3f;

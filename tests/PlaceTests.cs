@@ -1,14 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class PlaceTests
 {
-    private static Place Place(string name)
-    {
-        return GameObject.Find(name).GetComponent<Place>();
-    }
-
     [Fact]
     public void ClickSelectsAnEntityGroundClearsItLockedButtonsOnlyExplain()
     {
@@ -16,20 +12,20 @@ public class PlaceTests
         {
             play.StartLevel();
             play.Do("click HousePlace", "wait 0.3");
-            Assert.Same(Place("HousePlace"), Gui.instance.selected);
+            Assert.Same(Find<Place>("HousePlace"), Gui.instance.selected);
             Assert.True(Gui.instance.placeUI.gameObject.activeSelf);
             Assert.Contains("buildingInfo/title: Палатка исследователя", play.Do("look"));
-            Assert.True(Place("HousePlace").GetComponent<OnOutLine>().selectObject[0].enabled);
+            Assert.True(Find<Place>("HousePlace").GetComponent<OnOutLine>().selectObject[0].enabled);
 
             play.Do("click Ground", "wait 0.3");
             Assert.Null(Gui.instance.selected);
             Assert.False(Gui.instance.placeUI.gameObject.activeSelf);
-            Assert.False(Place("HousePlace").GetComponent<OnOutLine>().selectObject[0].enabled);
+            Assert.False(Find<Place>("HousePlace").GetComponent<OnOutLine>().selectObject[0].enabled);
 
             play.Do("click FreePlace", "wait 0.3", "click chooseHouse", "wait 0.3", "hover spaceMansion", "wait 0.3");
             Assert.Contains("hint/text: Этот дом пока недоступен", play.Do("look"));
             play.Do("click spaceMansion", "wait 0.3");
-            Assert.Equal(global::Place.Type.free, Place("FreePlace").currentBuild);
+            Assert.Equal(Place.Type.free, Find<Place>("FreePlace").currentBuild);
             Assert.Equal(200, Res.instance.Amount(Res.credits));
             Assert.DoesNotContain("Exception", play.Log);
         }
@@ -52,8 +48,8 @@ public class PlaceTests
             Assert.True(worker.gameObject.activeSelf);
 
             play.Do("wait 12");
-            Place place = Place("FreePlace");
-            Assert.Equal(global::Place.Type.house1, place.currentBuild);
+            Place place = Find<Place>("FreePlace");
+            Assert.Equal(Place.Type.house1, place.currentBuild);
             Assert.False(place.Doing);
             Assert.Equal(2, TaskService.Count(Task.house1));
             Assert.Equal(1, Persistent.activeProfile.achieve.GetAchieve(AchievementList.Types.houses).amount);
@@ -68,10 +64,10 @@ public class PlaceTests
         {
             play.StartLevel();
             play.Do("click BrokenPlace", "wait 0.3", "click repair", "wait 12");
-            Assert.False(Place("BrokenPlace").active.broken);
+            Assert.False(Find<Place>("BrokenPlace").active.broken);
 
             play.Do("click HousePlace", "wait 0.3", "click upgrade", "wait 12", "click HousePlace", "wait 0.3", "click defence", "wait 12");
-            House house = Place("HousePlace").currentHouse;
+            House house = Find<Place>("HousePlace").currentHouse;
             Assert.True(house.upgrade);
             Assert.True(house.defence);
             play.Do("click HousePlace", "wait 0.3", "hover defence", "wait 0.3");
@@ -83,7 +79,7 @@ public class PlaceTests
             Assert.True(Res.instance.Amount(Res.credits) >= credits + 10);
 
             play.Do("click HousePlace", "wait 0.3", "click destroy", "wait 12");
-            Assert.Equal(global::Place.Type.free, Place("HousePlace").currentBuild);
+            Assert.Equal(Place.Type.free, Find<Place>("HousePlace").currentBuild);
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
@@ -133,13 +129,7 @@ public class PlaceTests
             play.Do("click GoldMine", "wait 0.3");
             Assert.Contains("warning/warningText: Нет пути", play.Do("look"));
             Assert.True(mine.buildGui.infoIconMesh.gameObject.activeSelf);
-            bool blockedShown = false;
-            for (int i = 0; i < 20 && !blockedShown; i++)
-            {
-                play.Do("wait 0.1");
-                blockedShown = GameObject.Find("blockedPrefab(Clone)") != null;
-            }
-            Assert.True(blockedShown);
+            Assert.True(play.Until(() => GameObject.Find("blockedPrefab(Clone)") != null, 2f));
 
             play.Do("click Rocks", "wait 0.3", "click doSome", "wait 0.2");
             Agent worker = AgentService.instance.GetList().Single(a => !a.Free);

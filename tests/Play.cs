@@ -10,12 +10,12 @@ public sealed class Play : IDisposable
     private readonly StringWriter log = new StringWriter();
     private readonly TextWriter console = Console.Out;
 
-    public Play(int buildIndex = 0)
+    public Play()
     {
         Environment.SetEnvironmentVariable("FARAWAY_PERSISTENT_DATA", Path.Combine(folder, "data"));
         Console.SetOut(log);
         UnityEngine.Random.InitState(1);
-        Host.Start(buildIndex);
+        Host.Start(0);
     }
 
     public string Log
@@ -43,10 +43,16 @@ public sealed class Play : IDisposable
     // A player of that mode, who has finished levels 1 and 2, starts level 3 and reads its intro dialogues and first hint.
     public void StartLevel(string mode = "normal")
     {
+        OpenLevel(mode);
+        Do("wait 1", "click Gui", "wait 0.5", "click Gui", "wait 0.5", "click Gui", "wait 0.5");
+    }
+
+    // A player of that mode, who has finished levels 1 and 2, opens level 3.
+    public void OpenLevel(string mode = "normal")
+    {
         CreatePlayer("Вася", mode);
         Finished(2, 3);
         Restart(3);
-        Do("wait 1", "click Gui", "wait 0.5", "click Gui", "wait 0.5", "click Gui", "wait 0.5");
     }
 
     // The active player has finished the first levels with the medals given, as a saved game holds it.
@@ -72,6 +78,26 @@ public sealed class Play : IDisposable
     public static T Find<T>(string name) where T : Component
     {
         return GameObject.Find(name).GetComponent<T>();
+    }
+
+    // A one-off action of the level that one worker does, joined to the road.
+    public static T Action<T>(string name, float x, float z, float duration = 2f, params string[] tags) where T : DoSomething
+    {
+        T action = Level.Entity<T>(name, new Vector3(x, 0f, z), tags.Length > 0 ? tags : new[] { "W1" });
+        action.duration = duration;
+        action.neededRes = new CallRes { workers = 1 };
+        return action;
+    }
+
+    // The level's tasks, each to be done that many times.
+    public static void Tasks(int need, params Task[] tasks)
+    {
+        UnityEngine.Object.FindObjectOfType<SceneSetup>().task = Array.ConvertAll(tasks, t => new TaskItem { type = t, need = need });
+    }
+
+    public static void Tasks(params Task[] tasks)
+    {
+        Tasks(1, tasks);
     }
 
     // Runs the commands; a command the host cannot carry out fails the test.

@@ -2,13 +2,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Build;
+using static Play;
 
 public class RescueTests
 {
     // Two workers wait beyond the rocks, cut off from the main house.
     private static void BlockedWorkers(int level)
     {
-        GameObject.Find("EntryPoint").GetComponent<SceneSetup>().task = new[] { new TaskItem { type = Task.liberateWorkers, need = 2 } };
+        Tasks(2, Task.liberateWorkers);
         for (int i = 0; i < 2; i++)
         {
             SpawnAgent spawn = Add<SpawnAgent>("BlockedWorker" + i);

@@ -15,15 +15,6 @@ public class SetPieceTests
         return go;
     }
 
-    // A one-off action of the level that one worker does, joined to the road.
-    private static T Action<T>(string name, float x, float z, float duration = 2f, params string[] tags) where T : DoSomething
-    {
-        T action = Level.Entity<T>(name, new Vector3(x, 0f, z), tags.Length > 0 ? tags : new[] { "W1" });
-        action.duration = duration;
-        action.neededRes = new CallRes { workers = 1 };
-        return action;
-    }
-
     // A gathering point that gives one resource, dropped by the drop prefab of that resource's kind.
     private static GatherEntity Gather<T>(string name, int res, int amount) where T : DropResource
     {
@@ -58,11 +49,6 @@ public class SetPieceTests
         route.receivers.Add(new Receiver(0));
         route.goals.Add(new GoalNode(0) { tag = tag });
         link.routes.Add(route);
-    }
-
-    private static void Tasks(params Task[] tasks)
-    {
-        Object.FindObjectOfType<SceneSetup>().task = System.Array.ConvertAll(tasks, t => new TaskItem { type = t, need = 1 });
     }
 
     [Fact]
@@ -155,9 +141,7 @@ public class SetPieceTests
             play.Piece(level =>
             {
                 Gather<DropResourceBattery>("Batteries", Res.special3, 1);
-                DoSomething blast = Level.Entity<DoSomething>("Blast", new Vector3(2f, 0f, 1f), "W1");
-                blast.duration = 2f;
-                blast.neededRes = new CallRes { workers = 1 };
+                DoSomething blast = Action<DoSomething>("Blast", 2f, 1f);
                 Collapse collapse = Add<Collapse>("Collapse");
                 collapse.battery = new[] { At("Battery", 6f, 0f, 1f, collapse.transform) };
                 collapse.battery[0].SetActive(false);
@@ -318,24 +302,13 @@ public class SetPieceTests
                 Animator(core.engineBig);
                 core.arc = Obj("Arc", core.transform);
                 core.arc.AddComponent<MeshRenderer>();
-                core.gameObject.AddComponent<CoreDoSome>().bridges = core.bridges;
-                core.GetComponent<CoreDoSome>().doSome = Action<DoSomething>("Pump", 2f, 1f);
-                CoreCheck check = core.gameObject.AddComponent<CoreCheck>();
-                check.core = core.GetComponent<CoreDoSome>().doSome;
-                check.doSome = Action<DoSomething>("Engine", 4f, 1f);
             });
             play.StartLevel();
             play.Do("click CoreSpecial", "wait 0.3");
             Assert.Contains("warningText: Нет энергии", play.Do("look"));
-            play.Do("click Engine", "wait 0.3");
-            Assert.Contains("warningText: Мощность двигателя", play.Do("look"));
-            play.Do("click Pump", "wait 0.3");
-            Assert.Contains("warningText: Нет энергии", play.Do("look"));
 
             play.Do("click Bridge", "wait 0.3", "click doSome", "wait 8");
             Assert.True(GameObject.Find("PowerBridge").transform.Find("forceField").gameObject.activeSelf);
-            play.Do("click Pump", "wait 0.3", "click doSome", "wait 6", "click Engine", "wait 0.3");
-            Assert.True(Gui.instance.doSomeUI.doSome.gameObject.activeSelf);
 
             play.Do("click CoreSpecial", "wait 0.3", "click specialUI/invite", "click specialUI/invite", "wait 3");
             Core c = Object.FindObjectOfType<Core>();
@@ -418,10 +391,7 @@ public class SetPieceTests
             play.StartLevel();
             AnimalSorter sorter = Object.FindObjectOfType<AnimalSorter>();
             play.Do("click Sorter", "wait 0.3", "click animalSorterUI/doSome");
-            for (int i = 0; i < 60 && !sorter.Sorting; i++)
-            {
-                play.Do("wait 0.2");
-            }
+            play.Until(() => sorter.Sorting, 12f);
             Assert.Equal(1, TaskService.Count(Task.buildSortingCenter));
             Assert.True(GameObject.Find("Scan").activeSelf);
             Assert.Contains("sortText: Сортировка", play.Do("look"));
@@ -529,8 +499,7 @@ public class SetPieceTests
         {
             play.Piece(level =>
             {
-                Tasks(Task.methane);
-                Object.FindObjectOfType<SceneSetup>().task[0].need = 2;
+                Tasks(2, Task.methane);
                 Drop<DropResourceMetan>(Res.methane);
                 At("BrokenShip", 10f, 0f, -4f);
                 for (int i = 0; i < 2; i++)

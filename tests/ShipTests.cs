@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static Build;
+using static Play;
 
 public class ShipTests
 {
@@ -13,7 +14,7 @@ public class ShipTests
     // Space seen from the side: the ship flies over a plane on layer 10; a rock comes at mid height, then one above.
     private static void Flight(int level)
     {
-        GameObject.Find("EntryPoint").GetComponent<SceneSetup>().task = new[] { new TaskItem { type = Task.holdOnLonger, need = 1 } };
+        Tasks(Task.holdOnLonger);
         GameObject.Find("MusicPlayer").GetComponent<MusicPlayer>().manualStart = true;
         Transform view = GameObject.Find("Main Camera").transform;
         view.position = new Vector3(60f, 96f, 65f);
@@ -79,10 +80,8 @@ public class ShipTests
     // A part of the ship to put together by the road; the camera turns to the ship once every part is done.
     private static void ShipParts(int level)
     {
-        DoSomething part = Level.Entity<DoSomething>("ShipPart", new Vector3(-10f, 0f, 10f), "W1");
+        DoSomething part = Action<DoSomething>("ShipPart", -10f, 10f);
         part.task = Task.shipPart;
-        part.duration = 2f;
-        part.neededRes = new CallRes { workers = 1 };
         part.tool = Agent.Tool.hammer;
         CameraTriger turn = GameObject.Find("Main Camera").AddComponent<CameraTriger>();
         turn.shipPart = new[] { part };

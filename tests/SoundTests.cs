@@ -1,14 +1,10 @@
 using UnityEngine;
 using Xunit;
 using static Build;
+using static Play;
 
 public class SoundTests
 {
-    private static T Player<T>(string entity) where T : SoundPlayerEntity
-    {
-        return GameObject.Find(entity).GetComponent<T>();
-    }
-
     [Fact]
     public void ButtonsAndIdleBuildingsSoundUnderThePointer()
     {
@@ -37,7 +33,7 @@ public class SoundTests
         using (Play play = new Play())
         {
             play.StartLevel();
-            AudioSource hire = Player<SPMainHouse>("MainHouse").aSource;
+            AudioSource hire = Find<SPMainHouse>("MainHouse").aSource;
             play.Do("click MainHouse", "wait 0.3", "click hireWorker", "wait 0.1");
             Assert.True(hire.isPlaying);
             Assert.Equal(0.8f, hire.volume, 2);
@@ -49,7 +45,7 @@ public class SoundTests
             play.Do("wait 3");
             Assert.False(hire.isPlaying);
 
-            AudioSource build = Player<SPPlace>("FreePlace").aSourceBuild;
+            AudioSource build = Find<SPPlace>("FreePlace").aSourceBuild;
             play.Do("click FreePlace", "wait 0.3", "click chooseHouse", "wait 0.3", "click researcherTent");
             Assert.True(play.Until(() => build.isPlaying));
             play.Do("wait 0.1");
@@ -57,7 +53,7 @@ public class SoundTests
             Assert.True(play.Until(() => !build.isPlaying));
             Assert.Equal(Place.Type.house1, GameObject.Find("FreePlace").GetComponent<Place>().currentBuild);
 
-            AudioSource gather = Player<SPGatherEntity>("Crystals").aSource;
+            AudioSource gather = Find<SPGatherEntity>("Crystals").aSource;
             play.Do("click Crystals");
             Assert.True(play.Until(() => gather.isPlaying));
             play.Do("wait 0.1");
@@ -73,7 +69,7 @@ public class SoundTests
         using (Play play = new Play())
         {
             play.StartLevel();
-            AudioSource factory = Player<SPSpecial>("Factory").aSource;
+            AudioSource factory = Find<SPSpecial>("Factory").aSource;
             play.Do("click Factory", "wait 0.3", "click invite");
             Assert.True(play.Until(() => factory.isPlaying));
             play.Do("wait 0.1");
@@ -81,13 +77,13 @@ public class SoundTests
             play.Do("click dismiss", "wait 0.3");
             Assert.False(factory.isPlaying);
 
-            AudioSource rocks = Player<SPDoSomething>("Rocks").aSource;
+            AudioSource rocks = Find<SPDoSomething>("Rocks").aSource;
             play.Do("click Rocks", "wait 0.3", "click doSome");
             Assert.True(play.Until(() => rocks.isPlaying));
             Assert.Equal("onActionSound", rocks.clip.name);
             Assert.True(play.Until(() => rocks.clip.name == "compliteSound"));
 
-            AudioSource mine = Player<SPMine>("GoldMine").aSource;
+            AudioSource mine = Find<SPMine>("GoldMine").aSource;
             play.Do("wait 2", "click GoldMine", "wait 0.3", "click build");
             Assert.True(play.Until(() => mine.isPlaying));
             Assert.Equal("buildSound", mine.clip.name);
@@ -99,15 +95,6 @@ public class SoundTests
             Assert.False(mine.isPlaying);
             Assert.DoesNotContain("Exception", play.Log);
         }
-    }
-
-    // A one-off action that one worker does, joined to the road, with the sound player T.
-    private static T Action<T>(string name, float x) where T : SPDoSomething
-    {
-        DoSomething action = Level.Entity<DoSomething>(name, new Vector3(x, 0f, 1f), "W1");
-        action.duration = 2f;
-        action.neededRes = new CallRes { workers = 1 };
-        return Level.Sounds<T>(action);
     }
 
     [Fact]
@@ -122,11 +109,11 @@ public class SoundTests
                 Level.Sounds<SPTrash>(GameObject.Find("TrashHeap").GetComponent<TrashContainer>());
             });
             play.StartLevel();
-            AudioSource truck = Player<SPTrashFactory>("Recycling").aSource;
+            AudioSource truck = Find<SPTrashFactory>("Recycling").aSource;
             Assert.True(truck.isPlaying && truck.loop);
             Assert.Equal("onMoveSound", truck.clip.name);
 
-            AudioSource heap = Player<SPTrash>("TrashHeap").aSource;
+            AudioSource heap = Find<SPTrash>("TrashHeap").aSource;
             Assert.True(play.Until(() => GameObject.Find("Recycling").GetComponent<WasteRecycling>().done, 10f));
             Assert.False(heap.isPlaying);
             play.Do("click TrashHeap");
@@ -149,20 +136,20 @@ public class SoundTests
             play.Piece(level =>
             {
                 Level.Sounds<SPRobotPlatform>(GameObject.Find("RobotPlatform").GetComponent<RobotPlatform>());
-                SPShipStart pad = Action<SPShipStart>("LaunchPad", 4f);
+                SPShipStart pad = Level.Sounds<SPShipStart>(Action<DoSomething>("LaunchPad", 4f, 1f));
                 pad.terminalPos = new[] { Obj("Terminal1", pad.transform).transform, Obj("Terminal2", pad.transform).transform };
                 pad.terminalPos[1].localPosition = new Vector3(8f, 0f, 0f);
-                Action<SPSwitch>("Lever", -2f);
+                Level.Sounds<SPSwitch>(Action<DoSomething>("Lever", -2f, 1f));
             });
             play.StartLevel();
-            AudioSource platform = Player<SPRobotPlatform>("RobotPlatform").aSource;
+            AudioSource platform = Find<SPRobotPlatform>("RobotPlatform").aSource;
             play.Do("click RobotPlatform", "wait 0.3", "click invite", "wait 0.2", "click invite");
             Assert.True(play.Until(() => platform.isPlaying));
             Assert.Equal("onCloseSound", platform.clip.name);
             play.Do("wait 0.1");
             Assert.Equal(0.8f, platform.volume, 2);
 
-            SPShipStart pad = Player<SPShipStart>("LaunchPad");
+            SPShipStart pad = Find<SPShipStart>("LaunchPad");
             play.Do("wait 2", "click LaunchPad", "wait 0.3", "click doSome");
             Assert.True(play.Until(() => pad.terminalSource.isPlaying));
             play.Do("hover Terminal2", "wait 0.1");
@@ -170,7 +157,7 @@ public class SoundTests
             Assert.True(play.Until(() => !pad.terminalSource.isPlaying));
             Assert.Equal("compliteSound", pad.aSource.clip.name);
 
-            AudioSource lever = Player<SPSwitch>("Lever").aSource;
+            AudioSource lever = Find<SPSwitch>("Lever").aSource;
             play.Do("click Lever", "wait 0.3", "click doSome");
             Assert.True(play.Until(() => lever.isPlaying));
             Assert.True(play.Until(() => GameObject.Find("Lever").GetComponent<DoSomething>().done));
