@@ -154,6 +154,11 @@ public static class Build
     // the ancestor that has it.
     public static void WireTree(GameObject go, bool deep = false)
     {
+        // A control of the editor's UI menu comes with the image that the pointer hits.
+        if (go.GetComponent<Selectable>() != null && go.GetComponentInChildren<Graphic>(true) == null)
+        {
+            go.AddComponent<Image>();
+        }
         foreach (Component c in go.GetComponents<Component>())
         {
             if (c.GetType().Assembly != typeof(Component).Assembly)

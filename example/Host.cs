@@ -36,6 +36,7 @@ public static class Host
             return;
         }
         string arg = parts.Length > 1 ? parts[1] : null;
+        string rest = line.Trim().Substring(parts[0].Length).Trim();
         switch (parts[0])
         {
             case "wait":
@@ -45,10 +46,10 @@ public static class Host
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
                 break;
             case "click":
-                Safe(() => Click(Find(arg, output)));
+                Safe(() => Click(Find(rest, output), output));
                 break;
             case "hover":
-                Safe(() => Hover(Find(arg, output)));
+                Safe(() => Hover(Hit(Find(rest, output), output)));
                 break;
             case "type":
                 GameObject field = Find(arg, output);
@@ -83,13 +84,36 @@ public static class Host
         }
     }
 
-    // The active object named name, or whose path ends with name.
+    // The active object named name, or whose path ends with name; name#N is the N-th of them.
     public static GameObject Find(string name, TextWriter output = null)
     {
-        GameObject go = GameObject.Find(name);
+        int hash = name.LastIndexOf('#'), n;
+        GameObject go;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n))
+        {
+            string named = name.Substring(0, hash);
+            GameObject[] all = System.Array.FindAll(UnityEngine.Object.FindObjectsOfType<GameObject>(), o => o.name == named || Path(o).EndsWith("/" + named));
+            go = n > 0 && n <= all.Length ? all[n - 1] : null;
+        }
+        else
+        {
+            go = GameObject.Find(name);
+        }
         if (go == null)
         {
             output?.WriteLine("No active object " + name);
+        }
+        return go;
+    }
+
+    // The object, if the pointer can hit it: a UI object only through an enabled graphic that is a raycast target,
+    // on it or below it.
+    private static GameObject Hit(GameObject go, TextWriter output)
+    {
+        if (go != null && go.transform is RectTransform && !System.Array.Exists(go.GetComponentsInChildren<Graphic>(), g => g.enabled && g.raycastTarget))
+        {
+            output.WriteLine("The pointer hits nothing at " + Path(go));
+            return null;
         }
         return go;
     }
@@ -99,18 +123,24 @@ public static class Host
         return go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
     }
 
-    private static void Click(GameObject go)
+    // Where the pointer hits nothing, the click reaches only Input.
+    private static void Click(GameObject go, TextWriter output)
     {
         if (go == null)
         {
             return;
         }
+        go = Hit(go, output);
         if (hovered != go)
         {
             Hover(go);
             Engine.Frame();
         }
         Input.ClickButton(0);
+        if (go == null)
+        {
+            return;
+        }
         Message(go, "OnMouseDown");
         PointerEventData data = new PointerEventData(EventSystem.current);
         Handler<IPointerDownHandler>(go)?.OnPointerDown(data);

@@ -417,6 +417,20 @@ public static class Level
             Press(gui.animalSorterUI, "type" + i, gui.animalSorterUI, "SetType" + i);
         }
         Press(gui.process, "cancel", gui, "CancelAction");
+        // The buttons are of the old mode: their one image is also the icon, and the new mode's image fields hold it,
+        // not images of their own; a buy button's count sits on its background. So Hide hides every graphic.
+        foreach (UIButton button in gui.GetComponentsInChildren<UIButton>(true))
+        {
+            foreach (UnityEngine.UI.Image part in new[] { button.background, button.icon, button.glass, button.detail })
+            {
+                Object.DestroyImmediate(part.gameObject);
+            }
+            button.background = button.icon = button.glass = button.detail = button.image;
+            if (button is BuyButton buy)
+            {
+                buy.countText.transform.SetParent(buy.countBg.transform, false);
+            }
+        }
     }
 
     private static void Press(Component panel, string button, Component target, string method)

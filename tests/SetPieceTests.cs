@@ -516,9 +516,9 @@ public class SetPieceTests
             play.Do("click Metan1", "wait 0.3", "click doSome");
             Vector3 ship = GameObject.Find("BrokenShip").transform.position;
             float closest = float.MaxValue;
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < 500; i++)
             {
-                play.Do("wait 0.1");
+                play.Do("wait 0.02");
                 foreach (DropResourceMetan drop in Object.FindObjectsOfType<DropResourceMetan>())
                 {
                     closest = Mathf.Min(closest, Vector3.Distance(drop.icon.position, ship));
