@@ -21,6 +21,8 @@ public static class Host
         {
             registered = true;
             Scenes.Register();
+            // The project's Screenshot folder (Assets/Screenshot in the Unity project), where F9 writes.
+            Directory.CreateDirectory(System.IO.Path.Combine(Application.dataPath, "Screenshot"));
         }
         hovered = null;
         Scenes.NewAssets();

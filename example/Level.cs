@@ -123,6 +123,8 @@ public static class Level
         gui.playerHelp.helpButton = Ui("helpButton", gui.transform).AddComponent<UnityEngine.UI.Button>();
         gui.saveScreen = Ui("saveScreen", gui.transform, false).AddComponent<UnityEngine.UI.Image>();
         gui.saveScreen.gameObject.AddComponent<BoxCollider>().enabled = false;
+        // The tutorial arrows, hidden until a hint shows them.
+        gui.arrows = new[] { Ui("arrow0", gui.transform, false).AddComponent<TutorArrow>(), Ui("arrow1", gui.transform, false).AddComponent<TutorArrow>() };
         WireTree(gui.gameObject, true);
         foreach (AnimatedWindow window in gui.GetComponentsInChildren<AnimatedWindow>(true))
         {
@@ -391,6 +393,7 @@ public static class Level
             for (int i = 0; i < buttons.Length; i++)
             {
                 WireTree(buttons[i].gameObject, true);
+                buttons[i].activeHintKey = "EXCHANGE_" + field.Replace("Buttons", "").ToUpper();
                 Link(buttons[i].onClick, place, "Exchange" + (i + 1));
             }
         }
@@ -497,7 +500,7 @@ public static class Level
         List<AnimationClip> clips = new List<AnimationClip>();
         exits = new Dictionary<string, string>();
         clips.Add(new AnimationClip { name = "Idle", length = 2f, loop = true });
-        clips.Add(Anim("Idle_hello", 2f));
+        clips.Add(Anim("Idle_hello", 2f, 1.9f, "IdleComplete"));
         exits["Idle_hello"] = "Idle";
         foreach (string tool in tools)
         {

@@ -11,7 +11,7 @@ public static class Scenes
 {
     public const int MainMenuIndex = 67;
 
-    // The mixer assets that every scene's sounds go through, new at each start of the program.
+    // The mixer assets of every scene's audio controller, new at each start of the program.
     private static AudioMixer musicMixer, sfxMixer;
     private static AudioMixerGroup musicGroup, sfxGroup;
 
@@ -19,8 +19,8 @@ public static class Scenes
     {
         musicMixer = new AudioMixer { name = "Music" };
         sfxMixer = new AudioMixer { name = "SFX" };
-        musicGroup = new AudioMixerGroup { name = "Music", audioMixer = musicMixer };
-        sfxGroup = new AudioMixerGroup { name = "SFX", audioMixer = sfxMixer };
+        musicGroup = new AudioMixerGroup { name = "Music" };
+        sfxGroup = new AudioMixerGroup { name = "SFX" };
     }
 
     public static AudioControler Audio(Transform parent)
@@ -39,7 +39,6 @@ public static class Scenes
         MusicPlayer music = Add<MusicPlayer>("MusicPlayer");
         music.manualStart = manualStart;
         music.aSource = music.gameObject.AddComponent<AudioSource>();
-        music.aSource.outputAudioMixerGroup = musicGroup;
         music.music = new AudioFile[3];
         for (int i = 0; i < music.music.Length; i++)
         {

@@ -18,9 +18,7 @@ public class DeveloperTests
                 shot.cross = Build.Obj("Cross");
             });
             play.StartLevel();
-            string folder = Path.Combine(Application.dataPath, "Screenshot");
-            Directory.CreateDirectory(folder);
-            string file = Path.Combine(folder, "3 Robot.png");
+            string file = Path.Combine(Application.dataPath, "Screenshot", "3 Robot.png");
             try
             {
                 play.Do("key F9");

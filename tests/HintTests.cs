@@ -5,13 +5,6 @@ using static Build;
 
 public class HintTests
 {
-    // The Gui's tutorial arrows, hidden until a hint shows them.
-    private static void Arrows()
-    {
-        Gui gui = Object.FindObjectOfType<Gui>();
-        gui.arrows = new[] { Ui("arrow0", gui.transform, false).AddComponent<TutorArrow>(), Ui("arrow1", gui.transform, false).AddComponent<TutorArrow>() };
-    }
-
     private static DialoguesSetup Line(string key, string arrows = null)
     {
         return new DialoguesSetup { side = DialoguesSetup.Side.right, textKey = key, characterIndx = 1, arrows = arrows };
@@ -19,7 +12,6 @@ public class HintTests
 
     private static T Hint<T>(GameEvent termination, params DialoguesSetup[] dialogs) where T : Hint
     {
-        Arrows();
         T hint = Add<T>(typeof(T).Name);
         hint.cdTimer = 0.5f;
         hint.terminationEvent = termination;

@@ -37,16 +37,17 @@ public class OptionsTests
             Assert.Equal(Mathf.Log(0.3f) * 20, Mixer(audio, "MusicValue"), 3);
 
             play.Restart();
-            play.Do("wait 3", "click ClickToStart", "wait 2", "click optionsButton", "wait 2");
+            play.Do("wait 3");
+            Assert.Equal(Mathf.Log(0.3f) * 20, Mixer(Options.instance.audioControler, "MusicValue"), 3);
+            play.Do("click ClickToStart", "wait 2", "click optionsButton", "wait 2");
             Assert.Equal(0.3f, Options.instance.musicSlider.value);
             Assert.False(Options.instance.specialCursorToggle.isOn);
-            Assert.Equal(Mathf.Log(0.3f) * 20, Mixer(Options.instance.audioControler, "MusicValue"), 3);
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
 
     [Fact]
-    public void MusicPlaysItsPlaylistThroughTheMusicMixer()
+    public void MusicPlaysItsPlaylistTrackAfterTrack()
     {
         using (Play play = new Play())
         {
@@ -59,7 +60,6 @@ public class OptionsTests
             play.Do("wait " + (first.length + 0.1f).ToString(System.Globalization.CultureInfo.InvariantCulture));
             Assert.NotSame(first, music.aSource.clip);
             Assert.True(music.aSource.isPlaying);
-            Assert.Same(Options.instance.audioControler.musicGroup, music.aSource.outputAudioMixerGroup);
         }
     }
 

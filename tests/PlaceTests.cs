@@ -58,6 +58,20 @@ public class PlaceTests
     }
 
     [Fact]
+    public void AStoreIsBuiltOnAFreePlaceByItsTwoWorkers()
+    {
+        using (Play play = new Play())
+        {
+            play.StartLevel();
+            play.Do("click FreePlace", "wait 0.3", "click chooseFactories", "wait 0.3", "click storeMetal", "wait 1");
+            Assert.Equal(2, AgentService.instance.GetList().Count(a => !a.Free));
+            play.Do("wait 15");
+            Assert.Equal(Place.Type.storeMetal, Find<Place>("FreePlace").currentBuild);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
+    [Fact]
     public void HousesAreRepairedUpgradedDefendedDestroyedAndPayRent()
     {
         using (Play play = new Play())
@@ -90,7 +104,8 @@ public class PlaceTests
         using (Play play = new Play())
         {
             play.StartLevel();
-            play.Do("click StorePlace", "wait 0.3", "click metalButtons0", "wait 1");
+            Assert.Contains("hint/text: Обменять кредиты на 10 металла", play.Do("click StorePlace", "wait 0.3", "hover metalButtons0", "wait 0.3", "look"));
+            play.Do("click metalButtons0", "wait 1");
             Assert.Equal(160, Res.instance.Amount(Res.credits));
             play.Do("wait 10");
             Assert.Equal(60, Res.instance.Amount(Res.metal));
@@ -105,6 +120,9 @@ public class PlaceTests
         {
             play.StartLevel();
             play.Do("click MainHouse", "wait 0.3", "click hireWorker", "wait 0.3");
+            Assert.Equal(150, Res.instance.Amount(Res.credits));
+            // While the hire runs, the hire button is hidden and takes no click.
+            play.Do("click hireWorker", "wait 0.3");
             Assert.Equal(150, Res.instance.Amount(Res.credits));
             play.Do("click cancel", "wait 0.3");
             Assert.Equal(200, Res.instance.Amount(Res.credits));
@@ -148,7 +166,7 @@ public class PlaceTests
             play.Do("wait 15");
             Assert.True(mine.ExistWay);
             Assert.Equal(1, TaskService.Count(Task.clearAllRoads));
-            Assert.True(worker.Free);
+            Assert.Equal(Agent.State.atBase, worker.state);
             Assert.False(doors.anim.GetBool("Opened"));
             Assert.DoesNotContain("Exception", play.Log);
         }

@@ -33,9 +33,7 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public float maxDistance = 500f;
-        public Audio.AudioMixerGroup outputAudioMixerGroup;
         private bool playing;
         private bool paused;
         private float position;
@@ -142,7 +140,6 @@ namespace UnityEngine.Audio
 
     public class AudioMixerGroup : Object
     {
-        public AudioMixer audioMixer;
     }
 
     public class AudioMixerSnapshot : Object

@@ -75,6 +75,8 @@ public class Options : AnimatedWindow {
         cancelButton.onClick.AddListener (OnClickCancel);
         difficultyButton.onClick.AddListener (OnClickDifficulty);
         SetupPositions ();
+        SetOptions ();
+        audioControler.StartCoroutine (SetupOnNextFrame ());
     }
 
     public void SetOptions () {
