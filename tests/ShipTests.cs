@@ -77,6 +77,22 @@ public class ShipTests
         }
     }
 
+    [Fact]
+    public void AReplayWithTheSameDamageShowsItAsTheLeastDamage()
+    {
+        using (Play play = new Play())
+        {
+            play.Piece(Flight);
+            play.StartLevel();
+            play.Do("hover Space", "wait 15", "click Gui", "wait 4", "click replayButton", "wait 3");
+            play.Do("click Gui", "wait 0.5", "click Gui", "wait 0.5", "click Gui", "wait 0.5", "hover Space", "wait 15", "click Gui", "wait 4");
+            string look = play.Do("look");
+            Assert.Contains("victoryWindow/time: Повреждение: 10", look);
+            Assert.Contains("victoryWindow/bestTime: Слабое повреждение: 10", look);
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
+
     // A part of the ship to put together by the road; the camera turns to the ship once every part is done.
     private static void ShipParts(int level)
     {

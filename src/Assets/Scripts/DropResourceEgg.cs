@@ -27,7 +27,10 @@ public class DropResourceEgg : DropResource
             foreach (var item in incubator.egg)
             {
                 if (item.activeInHierarchy == false)
+                {
                     p2 = item.transform.position;
+                    break;
+                }
             }
             Vector3 p1 = Vector3.Lerp(p0, p2,0.5f);
 

@@ -43,7 +43,7 @@ public class VictoryPanel : MovePlate
                 time.text = string.Format("{0}{1}", TimeT, Mathf.Floor(GameTime));
                 bestTime.text = string.Format("{0}{1}", BestTimeT, Mathf.Floor(GameTime));
             }
-            else if (bt > 0 && bt < GameTime)
+            else
             {
                 time.text = string.Format("{0}{1}", TimeT, Mathf.Floor(GameTime));
                 bestTime.text = string.Format("{0}{1}", BestTimeT, Mathf.Floor(bt));
@@ -60,7 +60,7 @@ public class VictoryPanel : MovePlate
                 time.text = string.Format("{0}{1}", TimeT, FloatToTime(GameTime));
                 bestTime.text = string.Format("{0}{1}", BestTimeT, FloatToTime(GameTime));
             }
-            else if (bt > 0 && bt < GameTime)
+            else
             {
                 time.text = string.Format("{0}{1}", TimeT, FloatToTime(GameTime));
                 bestTime.text = string.Format("{0}{1}", BestTimeT, FloatToTime(bt));
