@@ -1,3 +1,5 @@
+// Stand-in for the SavWav plug-in (not its code), written from its one caller in src: Save writes a clip as a
+// 16-bit WAV file; that caller passes trim false, so no trimming is done.
 using System;
 using System.IO;
 using UnityEngine;
@@ -6,7 +8,7 @@ public static class SavWav
 {
 	const int HeaderSize = 44;
 
-	// Записать клип в папку folder как 16-битный WAV; trim отрезает тишину в конце
+	// Записать клип в папку folder как 16-битный WAV
 	public static void Save(string folder, string name, AudioClip clip, bool trim)
 	{
 		Directory.CreateDirectory(folder);
@@ -15,13 +17,6 @@ public static class SavWav
 		float[] samples = new float[clip.samples * clip.channels];
 		clip.GetData(samples, 0);
 		int count = samples.Length;
-		if (trim)
-		{
-			while (count > 0 && Mathf.Abs(samples[count - 1]) < 0.0001f)
-			{
-				count--;
-			}
-		}
 
 		using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
 		{
