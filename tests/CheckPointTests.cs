@@ -46,7 +46,7 @@ public class CheckPointTests
     private static Agent Arrived(Play play, string slot)
     {
         Func<Agent, bool> there = a => a.state == Agent.State.atWork && Vector3.Distance(a.transform.position, Node("Finish", slot)) < 0.2f;
-        play.Until(() => AgentService.instance.GetList().Any(there), 20f);
+        Assert.True(play.Until(() => AgentService.instance.GetList().Any(there), 20f));
         return AgentService.instance.GetList().Single(there);
     }
 

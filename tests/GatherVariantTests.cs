@@ -4,7 +4,7 @@ using static Build;
 
 public class GatherVariantTests
 {
-    private static T Gather<T>(string name, Vector3 position, params string[] tags) where T : GatherEntity
+    public static T Gather<T>(string name, Vector3 position, params string[] tags) where T : GatherEntity
     {
         T gather = Level.Entity<T>(name, position, tags);
         gather.sendRes = new CallRes { workers = 1 };
@@ -64,6 +64,7 @@ public class GatherVariantTests
         Nenuphar lilies = Gather<Nenuphar>("Nenuphar", new Vector3(-6f, 0f, 6f), "W1");
         lilies.place = GameObject.Find("FreePlace").GetComponent<Place>();
         lilies.nenuphar = new[] { Add<MeshRenderer>("Leaf", lilies.transform) };
+        lilies.nenuphar[0].sharedMaterial.SetFloat("_Opacity", 1f);
         lilies.tool = Agent.Tool.vacuum;
         lilies.givesRes = new System.Collections.Generic.List<ResItem>();
     }

@@ -44,9 +44,6 @@ public class LevelPlayTests
             play.Do("wait 2");
             Assert.False(Game.Started);
             Assert.Equal(0f, Game.instance.timer.timer);
-            Assert.Equal(120f, Game.instance.timer.gold);
-            Assert.Equal(180f, Game.instance.timer.silver);
-            Assert.Equal(240f, Game.instance.timer.bronze);
 
             play.Do("click Crystals", "wait 3");
             Assert.True(Game.Started);

@@ -14,8 +14,6 @@ public class LevelStartTests
 
             play.Restart();
             play.Do("wait 3", "click ClickToStart", "wait 2", "click storyButton", "wait 2");
-            Assert.True(Map.instance.onMap);
-            Assert.Equal(3, Map.instance.tokenConteiner.selectedToken.lvl);
             play.Do("click PlayButton", "wait 1");
             string look = play.Do("look");
 

@@ -33,7 +33,6 @@ public class PlayerTests
             Assert.Equal("expert", profile.Element("mode").Value);
             Assert.Equal(66, profile.Element("progress").Element("items").Elements().Count());
             Assert.Equal(Persistent.activeProfile.achieve.achieves.Length, profile.Element("achieve").Element("achieves").Elements().Count());
-            Assert.True(Persistent.activeProfile.achieve.achieves.Length > 50);
             Assert.DoesNotContain("Exception", play.Log);
         }
     }

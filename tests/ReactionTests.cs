@@ -2,27 +2,19 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static Build;
+using static Play;
 
 // The scripts that react to a one-off action, each added to the level scene as the level that holds it would.
 public class ReactionTests
 {
-    public static T Action<T>(string name, Vector3 position) where T : DoSomething
-    {
-        T action = Level.Entity<T>(name, position, "W1");
-        Level.Outlined(action.gameObject);
-        action.neededRes = new CallRes { workers = 1, res = new List<ResItem> { new ResItem(Res.credits, 10) } };
-        action.duration = 2f;
-        action.tool = Agent.Tool.hammer;
-        return action;
-    }
-
     private static void TotemAndWell(int level)
     {
-        Totem totem = Action<Totem>("Totem", new Vector3(0f, 0f, 1f));
+        Totem totem = Action<Totem>("Totem", 0f, 1f);
+        totem.neededRes.res = new List<ResItem> { new ResItem(Res.credits, 10) };
         totem.connections = new[] { GameObject.Find("FreePlace").GetComponent<Place>() };
         totem.animator = Animator(Obj("Pole", totem.transform), Anim("Rise", 1f));
         totem.animator.enabled = false;
-        DoSomething well = Action<DoSomething>("Well", new Vector3(2f, 0f, 1f));
+        DoSomething well = Action<DoSomething>("Well", 2f, 1f);
         well.gameObject.AddComponent<DoSomeNoTotem>().totemConection = totem;
     }
 
@@ -54,7 +46,7 @@ public class ReactionTests
     // A power bridge feeds the core, and the core the engine.
     private static void PowerPlant(int level)
     {
-        DoSomething bridgeAction = Action<DoSomething>("PowerBridge", new Vector3(0f, 0f, 1f));
+        DoSomething bridgeAction = Action<DoSomething>("PowerBridge", 0f, 1f);
         bridgeAction.duration = 4f;
         GameObject bridgeObject = bridgeAction.gameObject;
         bridgeObject.AddComponent<MeshFilter>();
@@ -65,11 +57,11 @@ public class ReactionTests
         bridge.newMaterial = new Material { name = "Powered" };
         bridge.tube = Obj("tube", bridgeObject.transform, false);
         bridge.forceField = Obj("forceField", bridgeObject.transform, false);
-        DoSomething core = Action<DoSomething>("Core", new Vector3(2f, 0f, 1f));
+        DoSomething core = Action<DoSomething>("Core", 2f, 1f);
         CoreDoSome power = core.gameObject.AddComponent<CoreDoSome>();
         power.doSome = core;
         power.bridges = new[] { bridge };
-        DoSomething engine = Action<DoSomething>("Engine", new Vector3(-2f, 0f, 10f));
+        DoSomething engine = Action<DoSomething>("Engine", -2f, 10f);
         CoreCheck check = engine.gameObject.AddComponent<CoreCheck>();
         check.core = core;
         check.doSome = engine;
@@ -107,18 +99,20 @@ public class ReactionTests
     // A bridge, a talk with a character and a boulder: the gate's pass to the mine opens once all three are done.
     private static void Gate(int level)
     {
-        Bridge bridge = Action<Bridge>("Bridge", new Vector3(0f, 0f, 1f));
+        Bridge bridge = Action<Bridge>("Bridge", 0f, 1f);
+        bridge.neededRes.res = new List<ResItem> { new ResItem(Res.credits, 10) };
         BridgeConstructionSequence sequence = bridge.gameObject.AddComponent<BridgeConstructionSequence>();
         sequence.anim = Animator(Obj("Span", bridge.transform), Anim("Open", 2f));
         sequence.plane = Add<MeshRenderer>("plane", bridge.transform);
         sequence.fx1 = Obj("fx1", bridge.transform, false);
         bridge.sequence = sequence;
-        CharacterObs character = Action<CharacterObs>("Character", new Vector3(2f, 0f, 1f));
+        CharacterObs character = Action<CharacterObs>("Character", 2f, 1f);
         character.tool = Agent.Tool.talk;
+        character.neededRes.res = new List<ResItem> { new ResItem(Res.credits, 10) };
         character.anim = Animator(Obj("Body", character.transform), new AnimationClip { name = "Idle", length = 1f, loop = true }, Anim("Wave", 1f), Anim("Talk", 1f));
         character.idleAnim = new[] { "Wave" };
         character.hideOnComplete = new Renderer[] { Add<MeshRenderer>("Skin", character.transform) };
-        Action<RockObstacle>("Boulder", new Vector3(-2f, 0f, 10f));
+        Action<RockObstacle>("Boulder", -2f, 10f);
         GameObject gate = Obj("Gate");
         gate.transform.position = new Vector3(7f, 0f, 5f);
         RoadLink link = gate.AddComponent<RoadLink>();
@@ -164,7 +158,7 @@ public class ReactionTests
     // mole below and fades the roots around it.
     private static void Wreck(int level)
     {
-        DoSomething wreck = Action<DoSomething>("Wreck", new Vector3(0f, 0f, 1f));
+        DoSomething wreck = Action<DoSomething>("Wreck", 0f, 1f);
         wreck.gameObject.AddComponent<HideOnComplete>().toHide = new[] { Obj("Hull", wreck.transform) };
         wreck.gameObject.AddComponent<DropResAfterDone>().givesRes = new List<ResItem> { new ResItem(Res.metal, 15) };
         Falling falling = wreck.gameObject.AddComponent<Falling>();
@@ -185,6 +179,7 @@ public class ReactionTests
         RootsAndMashroom roots = wreck.gameObject.AddComponent<RootsAndMashroom>();
         roots.doSome = wreck;
         roots.meshRenderer = Add<MeshRenderer>("Roots", wreck.transform);
+        roots.meshRenderer.sharedMaterial.SetFloat("_Opacity", 1f);
     }
 
     [Fact]
@@ -227,7 +222,7 @@ public class ReactionTests
         cave.timeCountdown = new TimeCountdown[2];
         for (int i = 0; i < 2; i++)
         {
-            DoSomething station = Action<DoSomething>("Station" + i, new Vector3(2f * i, 0f, 1f));
+            DoSomething station = Action<DoSomething>("Station" + i, 2f * i, 1f);
             cave.timeCountdown[i] = station.gameObject.AddComponent<TimeCountdown>();
             cave.timeCountdown[i].doSomething = station;
             cave.timeCountdown[i].timer = 3f;
@@ -269,7 +264,7 @@ public class ReactionTests
     // A lighthouse, a ship part and a springboard, each built in stages, and a moat whose pier is built once it is dug.
     private static void Works(int level)
     {
-        DoSomething lighthouse = Action<DoSomething>("Lighthouse", new Vector3(0f, 0f, 1f));
+        DoSomething lighthouse = Action<DoSomething>("Lighthouse", 0f, 1f);
         BuildLighthouse light = lighthouse.gameObject.AddComponent<BuildLighthouse>();
         light.states = new[] { new Mesh { name = "Base" }, new Mesh { name = "Tower" }, new Mesh { name = "Lamp" } };
         light.colliderState = new BuildLighthouse.ColliderSizeCenter[3];
@@ -281,17 +276,17 @@ public class ReactionTests
         light.cCollider = lighthouse.gameObject.AddComponent<CapsuleCollider>();
         light.cCollider.enabled = false;
         light.finalState = Obj("Lit", lighthouse.transform, false);
-        DoSomething shipPart = Action<DoSomething>("ShipPart", new Vector3(2f, 0f, 1f));
+        DoSomething shipPart = Action<DoSomething>("ShipPart", 2f, 1f);
         shipPart.gameObject.AddComponent<BuildShipPart>().states = new List<GameObject>(Parts(shipPart, "Scrap", 3, true));
-        DoSomething springboard = Action<DoSomething>("Springboard", new Vector3(-2f, 0f, 10f));
+        DoSomething springboard = Action<DoSomething>("Springboard", -2f, 10f);
         BuildSpringboard board = springboard.gameObject.AddComponent<BuildSpringboard>();
         board.states = Parts(springboard, "Board", 3, false);
         board.colliderState = new[] { new ColliderSizeCenter { size = Vector3.one }, new ColliderSizeCenter { size = new Vector3(1f, 2f, 3f) } };
-        DoSomething moat = Action<DoSomething>("Moat", new Vector3(0f, 0f, 10f));
+        DoSomething moat = Action<DoSomething>("Moat", 0f, 10f);
         moat.gameObject.AddComponent<MoatBuild>().states = new List<GameObject>(Parts(moat, "Earth", 3, true));
         Moat water = moat.gameObject.AddComponent<Moat>();
         water.waterSecondPos = new Vector3(0f, 1f, 10f);
-        water.entities = new Entity[] { Action<DoSomething>("Pier", new Vector3(2f, 0f, 10f)) };
+        water.entities = new Entity[] { Action<DoSomething>("Pier", 2f, 10f) };
         MeshBuildSystem pier = water.entities[0].gameObject.AddComponent<MeshBuildSystem>();
         pier.states = new[] { new Mesh { name = "Piles" }, new Mesh { name = "Deck" } };
     }

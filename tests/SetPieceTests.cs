@@ -19,10 +19,8 @@ public class SetPieceTests
     private static GatherEntity Gather<T>(string name, int res, int amount) where T : DropResource
     {
         Drop<T>(res);
-        GatherEntity gather = Level.Entity<GatherEntity>(name, new Vector3(0f, 0f, 1f), "W1");
+        GatherEntity gather = GatherVariantTests.Gather<GatherEntity>(name, new Vector3(0f, 0f, 1f), "W1");
         gather.givesRes = new List<ResItem> { new ResItem(res, amount) };
-        gather.sendRes = new CallRes { workers = 1 };
-        gather.duration = 2f;
         return gather;
     }
 
@@ -391,7 +389,7 @@ public class SetPieceTests
             play.StartLevel();
             AnimalSorter sorter = Object.FindObjectOfType<AnimalSorter>();
             play.Do("click Sorter", "wait 0.3", "click animalSorterUI/doSome");
-            play.Until(() => sorter.Sorting, 12f);
+            Assert.True(play.Until(() => sorter.Sorting, 12f));
             Assert.Equal(1, TaskService.Count(Task.buildSortingCenter));
             Assert.True(GameObject.Find("Scan").activeSelf);
             Assert.Contains("sortText: Сортировка", play.Do("look"));
