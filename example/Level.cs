@@ -246,6 +246,7 @@ public static class Level
         Sounds<SPMine>(mine);
         Sounds<SPGatherEntity>(crystals);
         Sounds<SPSpecial>(special);
+        Sounds<SPDoSomething>(rocks);
 
         SimpleHint hint = Add<SimpleHint>("Hint");
         hint.startEvent = GameEvent.onStart;

@@ -64,7 +64,7 @@ public class SoundTests
     }
 
     [Fact]
-    public void FactoryAndMineSoundWhileWorkedAndGoQuietWhenStopped()
+    public void FactoryObstacleAndMineSoundWhileWorkedAndGoQuietWhenStopped()
     {
         using (Play play = new Play())
         {
@@ -77,8 +77,11 @@ public class SoundTests
             play.Do("click dismiss", "wait 0.3");
             Assert.False(factory.isPlaying);
 
+            AudioSource rocks = Find<SPDoSomething>("Rocks").aSource;
             play.Do("click Rocks", "wait 0.3", "click doSome");
-            Assert.True(play.Until(() => Find<DoSomething>("Rocks").done));
+            Assert.True(play.Until(() => rocks.isPlaying));
+            Assert.Equal("onActionSound", rocks.clip.name);
+            Assert.True(play.Until(() => rocks.clip.name == "compliteSound"));
 
             AudioSource mine = Find<SPMine>("GoldMine").aSource;
             play.Do("wait 2", "click GoldMine", "wait 0.3", "click build");
@@ -125,7 +128,7 @@ public class SoundTests
     }
 
     [Fact]
-    public void APlatformClosesAndALaunchPadsTerminalsSoundAsTheyWork()
+    public void APlatformClosesALaunchPadsTerminalsAndALeverSoundAsTheyWork()
     {
         using (Play play = new Play())
         {
@@ -136,6 +139,7 @@ public class SoundTests
                 SPShipStart pad = Level.Sounds<SPShipStart>(Action<DoSomething>("LaunchPad", 4f, 1f));
                 pad.terminalPos = new[] { Obj("Terminal1", pad.transform).transform, Obj("Terminal2", pad.transform).transform };
                 pad.terminalPos[1].localPosition = new Vector3(8f, 0f, 0f);
+                Level.Sounds<SPSwitch>(Action<DoSomething>("Lever", -2f, 1f));
             });
             play.StartLevel();
             AudioSource platform = Find<SPRobotPlatform>("RobotPlatform").aSource;
@@ -151,6 +155,13 @@ public class SoundTests
             play.Do("hover Terminal2", "wait 0.1");
             Assert.Equal(0.8f, pad.terminalSource.volume, 2);
             Assert.True(play.Until(() => !pad.terminalSource.isPlaying));
+            Assert.Equal("compliteSound", pad.aSource.clip.name);
+
+            AudioSource lever = Find<SPSwitch>("Lever").aSource;
+            play.Do("click Lever", "wait 0.3", "click doSome");
+            Assert.True(play.Until(() => lever.isPlaying));
+            Assert.True(play.Until(() => GameObject.Find("Lever").GetComponent<DoSomething>().done));
+            Assert.False(lever.isPlaying);
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
