@@ -172,7 +172,7 @@ public class SetPieceTests
                 heat.fakeTask = Task.buildHeatGenerator;
                 heat.heatGenerator = Action<DoSomething>("HeatGenerator", 0f, 1f);
                 heat.heatGenerator.gameObject.AddComponent<OnOutLine>();
-                heat.heatGenerator.gameObject.AddComponent<SPDoSomething>();
+                Level.Sounds<SPDoSomething>(heat.heatGenerator);
                 heat.SuperHeatGenerator = Action<DoSomething>("SuperGenerator", 2f, 1f);
                 heat.SuperHeatGenerator.task = Task.buildSuperHeatGenerator;
                 heat.tabletCollider = At("Tablet", 0f, 0f, 0f).AddComponent<FreeCollider>();
@@ -817,7 +817,7 @@ public class SetPieceTests
             play.Piece(level =>
             {
                 DoSomething track = Action<DoSomething>("Track", 0f, 1f, 3f);
-                track.gameObject.AddComponent<SPDoSomething>();
+                Level.Sounds<SPDoSomething>(track);
                 MeshBuildSystem build = track.gameObject.AddComponent<MeshBuildSystem>();
                 build.states = new[] { new Mesh(), new Mesh(), new Mesh() };
                 build.finalState = Obj("Final", track.transform, false);
