@@ -13,14 +13,11 @@ public static class Scenes
 
     // The mixer assets of every scene's audio controller, new at each start of the program.
     private static AudioMixer musicMixer, sfxMixer;
-    private static AudioMixerGroup musicGroup, sfxGroup;
 
     public static void NewAssets()
     {
         musicMixer = new AudioMixer { name = "Music" };
         sfxMixer = new AudioMixer { name = "SFX" };
-        musicGroup = new AudioMixerGroup { name = "Music" };
-        sfxGroup = new AudioMixerGroup { name = "SFX" };
     }
 
     public static AudioControler Audio(Transform parent)
@@ -28,8 +25,6 @@ public static class Scenes
         AudioControler audio = Add<AudioControler>("AudioControler", parent);
         audio.music = musicMixer;
         audio.SVX = sfxMixer;
-        audio.musicGroup = musicGroup;
-        audio.SFXGroup = sfxGroup;
         return audio;
     }
 
