@@ -75,6 +75,13 @@ public class PlayerTests
             play.Do("click changePlayerButton", "wait 2");
             Assert.Contains("ChangePlayer/Player1/playerName: Вася", play.Do("look"));
             Assert.True(ChangePlayer.instance.playerList[0].selectBG.activeSelf);
+
+            string broken = File.ReadAllText(play.ProfilesFile).Substring(0, 300);
+            File.WriteAllText(play.ProfilesFile, broken);
+            play.Restart();
+            play.CreatePlayer("Петя");
+            Assert.Equal(broken, File.ReadAllText(play.ProfilesFile + ".bak"));
+            Assert.Equal("Петя", Profiles(play).Single().Element("name").Value);
         }
     }
 }

@@ -73,11 +73,19 @@ public class Persistent : MonoBehaviour
                     noProfile = true;
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 noProfile = true;
                 profile = new ProfileList();
-                Debug.Log("first load");
+                if (reader.BaseStream.Length > 0)
+                {
+                    File.Copy(profilePath, profilePath + ".bak", true);
+                    Debug.LogError("Profiles can't be read, kept in " + profilePath + ".bak: " + e.Message);
+                }
+                else
+                {
+                    Debug.Log("first load");
+                }
             }
         }
         if (!noProfile)
