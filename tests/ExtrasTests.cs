@@ -64,6 +64,10 @@ public class ExtrasTests
             Assert.False(plate.audioSource.isPlaying);
             play.Do("set musicShift 1.5");
             Assert.Equal(1.5f, plate.audioSource.time, 2);
+            play.Do("click MusicPlayerPlate/playButton", "wait 2");
+            Assert.Contains("musicName: Space Walk", play.Do("look"));
+            Assert.True(plate.audioSource.isPlaying);
+            play.Do("click MusicPlayerPlate/playButton");
 
             play.Do("hover MusicItem(Clone)/saveButton");
             Assert.Contains("descText: Сохранить мелодию в папку Music", play.Do("look"));

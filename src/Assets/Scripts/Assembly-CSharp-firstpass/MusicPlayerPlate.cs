@@ -78,7 +78,7 @@ public class MusicPlayerPlate : AnimatedWindow
 		{
 			musicShift.value = audioSource.time;
 		}
-		if (audioSource.clip != null && audioSource.time == audioSource.clip.length && played && !onShift)
+		if (audioSource.clip != null && !audioSource.isPlaying && played && !onShift)
 		{
 			SwitchMusic();
 		}
