@@ -170,11 +170,11 @@ public class TokenConteiner : MonoBehaviour
     {
         bool isAllComplite = false;
 
-        if (show) // all previously showed locations must disappear
+        if (show) // all other previously showed locations must disappear
         {
             foreach (var tokenAccessory in tokensAccessories)
             {
-                if (tokenAccessory.IShowTokens)
+                if (tokenAccessory.IShowTokens && location != tokenAccessory.location)
                 {
                     tokenAccessory.IShowTokens = false;
                     StartCoroutine(Show(false, hideTime, tokenAccessory));
