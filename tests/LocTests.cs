@@ -30,5 +30,9 @@ public class LocTests
         Assert.Equal("a\nb", dict["TWO"]);
         Assert.Contains("Error in line: 5. Current line have no ;", console.ToString());
         Assert.Contains("Error in line: 6. Current key already have value.", console.ToString());
+
+        Loc.LoadData(Language.Rus);
+        Assert.Equal("Собрать 5 кварца", Loc.GetTextFormat("2", 5));
+        Assert.Null(Loc.GetTextFormat("NO_SUCH_KEY", 5));
     }
 }

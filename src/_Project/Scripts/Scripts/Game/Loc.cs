@@ -30,7 +30,8 @@ public class Loc
             Debug.Log("Empty id");
             return null;
         }
-        return String.Format(GetText(id), args);
+        string text = GetText(id);
+        return text == null ? null : String.Format(text, args);
     }
 
     public static void LoadData(Language lang)
