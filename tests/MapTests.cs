@@ -62,7 +62,7 @@ public class MapTests
             play.CreatePlayer("Вася");
             play.Restart(SceneManager.sceneCountInBuildSettings - 1);
             Assert.Equal("GoodbyeComix", SceneManager.GetActiveScene().name);
-            play.Do("wait 2.5");
+            play.Do("wait 0.5", "click Canvas", "wait 2");
             Assert.Contains("Frame1/Cloud1/cloud/text: Мы нашли новый дом.", play.Do("look"));
             for (int i = 0; i < 22; i++)
             {

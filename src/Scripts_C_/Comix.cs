@@ -56,7 +56,7 @@ public abstract class Comix : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetMouseButtonUp(0) && switchTime <= 0 && !onSkip)
+        if (Input.GetMouseButtonUp(0) && switchTime <= 0 && !onSkip && step > 0)
         {
             SetNecessaryActions(step);
             step++;
