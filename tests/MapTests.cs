@@ -14,6 +14,8 @@ public class MapTests
             play.Do("wait 3", "click ClickToStart", "wait 2", "click storyButton", "wait 2");
 
             Assert.True(Map.instance.onMap);
+            UnityEngine.Texture render = MainMenu.instance.BGRender.texture;
+            Assert.True(render != null);
             Assert.Contains("Canvas/Map/planetName: Кларк", play.Do("look"));
             Token[] tokens = Map.instance.tokenConteiner.tokens;
             Assert.Equal(66, tokens.Length);
@@ -32,6 +34,7 @@ public class MapTests
             play.Do("key Escape", "wait 2");
             Assert.False(Map.instance.onMap);
             Assert.True(MenuButtons.instance.showing);
+            Assert.True(render == null);
             Assert.DoesNotContain("Exception", play.Log);
         }
     }

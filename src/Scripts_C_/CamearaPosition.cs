@@ -461,6 +461,7 @@ public class CameraPosition : MonoBehaviour
 
     void CleanRenderTexture()
     {       
+        Destroy(toTextureCamera.targetTexture);
         toTextureCamera.targetTexture = null;
         MainMenu.instance.BGRender.texture = null;
     }
