@@ -211,7 +211,7 @@ public class Token : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, I
 
         while (dir <= 1)
         {
-            oldBestTime.color = new Color(newBestTime.color.r, newBestTime.color.g, newBestTime.color.b, Mathf.Clamp01(1 - dir * 1.5f));
+            oldBestTime.color = new Color(oldBestTime.color.r, oldBestTime.color.g, oldBestTime.color.b, Mathf.Clamp01(1 - dir * 1.5f));
             newBestTime.color = new Color(newBestTime.color.r, newBestTime.color.g, newBestTime.color.b, dir);
             newBestTime.transform.localScale = Vector3.Lerp(Vector3.one * 1.4f, Vector3.one, dir);
             dir += speed * Time.deltaTime;
