@@ -27,18 +27,18 @@ public class OptionsTests
             Assert.Equal("false", options.Element("cursor").Value);
             Assert.Equal("true", options.Element("disableTips").Value);
             AudioControler audio = Options.instance.audioControler;
-            Assert.Equal(Mathf.Log(0.3f) * 20, Mixer(audio, "MusicValue"), 3);
-            Assert.Equal(Mathf.Log(0.5f) * 20, Mixer(audio, "SFXValue"), 3);
+            Assert.Equal(Mathf.Log10(0.3f) * 20, Mixer(audio, "MusicValue"), 3);
+            Assert.Equal(Mathf.Log10(0.5f) * 20, Mixer(audio, "SFXValue"), 3);
             Assert.False(Screen.fullScreen);
             Assert.Null(Cursor.current);
 
             play.Do("click optionsButton", "wait 2", "set musicSlider 0.9", "click Options/cancelButton", "wait 2");
             Assert.Equal(0.3f, Persistent.activeProfile.options.music);
-            Assert.Equal(Mathf.Log(0.3f) * 20, Mixer(audio, "MusicValue"), 3);
+            Assert.Equal(Mathf.Log10(0.3f) * 20, Mixer(audio, "MusicValue"), 3);
 
             play.Restart();
             play.Do("wait 3");
-            Assert.Equal(Mathf.Log(0.3f) * 20, Mixer(Options.instance.audioControler, "MusicValue"), 3);
+            Assert.Equal(Mathf.Log10(0.3f) * 20, Mixer(Options.instance.audioControler, "MusicValue"), 3);
             play.Do("click ClickToStart", "wait 2", "click optionsButton", "wait 2");
             Assert.Equal(0.3f, Options.instance.musicSlider.value);
             Assert.False(Options.instance.specialCursorToggle.isOn);

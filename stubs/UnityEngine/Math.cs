@@ -729,7 +729,7 @@ namespace UnityEngine
         public static float Cos(float f) => MathF.Cos(f);
         public static float Atan(float f) => MathF.Atan(f);
         public static float Tan(float f) => MathF.Tan(f);
-        public static float Log(float f) => MathF.Log(f);
+        public static float Log10(float f) => MathF.Log10(f);
         public static float Floor(float f) => MathF.Floor(f);
         public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
         public static float Min(float a, float b) => a < b ? a : b;

@@ -13,11 +13,11 @@ public class AudioControler : MonoBehaviour
 
     public void SetSFXGroup(float value)
     {
-        SVX.SetFloat("SFXValue", Mathf.Log(value) * 20);
+        SVX.SetFloat("SFXValue", Mathf.Log10(value) * 20);
     }
 
     public void SetMusicGroup(float value)
     {
-        music.SetFloat("MusicValue", Mathf.Log(value) * 20);
+        music.SetFloat("MusicValue", Mathf.Log10(value) * 20);
     }
 }
