@@ -91,7 +91,7 @@ public abstract class AnimatedWindow : MonoBehaviour
             OnAnimationEnd();
         }
 
-        if (!show)
+        if (!show && !this.show)
         {
             gameObject.SetActive(false);
         }
