@@ -25,13 +25,13 @@ public class VertexColor : MonoBehaviour
         Color[] allColors = new Color[allVector.Length];
         for (int i = 0; i < allVector.Length; i++)
         {
-            allColors[i] = ColorFilter(allVector[i], go.transform.position, go.transform.lossyScale);
+            allColors[i] = ColorFilter(allVector[i], go.transform.position, go.transform.rotation, go.transform.lossyScale);
         }
         mesh.colors = allColors;
     }
-    private Color ColorFilter(Vector3 v3, Vector3 goPos, Vector3 scale)
+    private Color ColorFilter(Vector3 v3, Vector3 goPos, Quaternion rotation, Vector3 scale)
     {
-        v3 = goPos + new Vector3(v3.x * scale.x, v3.y * scale.y, v3.z * scale.z);
+        v3 = goPos + rotation * new Vector3(v3.x * scale.x, v3.y * scale.y, v3.z * scale.z);
         if (v3.z >= UpDowon.x || v3.z <= UpDowon.y || v3.x <= LeftRigth.x || v3.x >= LeftRigth.y)
             return new Color(0.5f, 0.5f, 0.5f, 0);
         float t = 0;
