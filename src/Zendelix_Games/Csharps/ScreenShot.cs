@@ -42,6 +42,7 @@ public class ScreenShot : MonoBehaviour
         RenderTexture.active = null;
         byte[] bytes = Image.EncodeToPNG();
         DestroyImmediate(Image);
+        DestroyImmediate(myRenderTexture);
         if (model != null)
             System.IO.File.WriteAllBytes(Application.dataPath + "/Screenshot/" + (MeetLevel + " " + model.name + ".png"), bytes);
         else
