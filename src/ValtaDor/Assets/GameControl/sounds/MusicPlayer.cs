@@ -56,7 +56,7 @@ public class MusicPlayer : MonoBehaviour
 
     private void Update()
     {
-        if (!onPause && !manualStart)
+        if (!onPause && !manualStart && music.Length != 0)
         {
             if (aSource.clip.length <= aSource.time || !aSource.isPlaying)
             {
@@ -95,7 +95,6 @@ public class MusicPlayer : MonoBehaviour
 
     void NextComposition()
     {
-        playList.Remove(playList[0]);
         if (playList.Count > 0)
         {
             aSource.clip = music[playList[0]].clip;
@@ -108,6 +107,7 @@ public class MusicPlayer : MonoBehaviour
             aSource.volume = music[playList[0]].maxVolume;
         }
         aSource.Play();
+        playList.Remove(playList[0]);
     }
 
     public IEnumerator SlowdownVolume(Action onEnd)
