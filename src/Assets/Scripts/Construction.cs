@@ -65,7 +65,7 @@ public class Construction
 				preBuildPlace.SetActive(false);
 			}
 
-			if (state >= 0)
+			if (state >= (preBuildPlace != null ? 0 : 1))
 			{
 				mesh.mesh = states[state - 1 + (preBuildPlace != null ? 1 : 0)];
 			}
