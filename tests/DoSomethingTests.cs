@@ -34,4 +34,19 @@ public class DoSomethingTests
             Assert.DoesNotContain("Exception", play.Log);
         }
     }
+
+    [Fact]
+    public void AnActionTheLevelGaveNoPolicyShowsThePanelsOwnInfo()
+    {
+        using (Play play = new Play())
+        {
+            play.StartLevel();
+            GameObject.Find("Rocks").GetComponent<DoSomething>().uiPolicy = null;
+            Gui.instance.doSomeUI.info.name = "ROCKS";
+            Assert.Contains("buildingInfo/title: Завал", play.Do("click Rocks", "wait 0.3", "look"));
+            play.Do("click doSome", "wait 0.3");
+            Assert.Equal(180, Res.instance.Amount(Res.credits));
+            Assert.DoesNotContain("Exception", play.Log);
+        }
+    }
 }

@@ -166,7 +166,10 @@ public class DoSomething : SelectableEntity {
         EventManager.Add(this, triggeringEvent);
 
         buildGui.HideIcon();
-        buildGui.SetDoIcon(uiPolicy.icon);
+        if (uiPolicy != null && uiPolicy.icon != null)
+        {
+            buildGui.SetDoIcon(uiPolicy.icon);
+        }
     }
 
     public virtual void Cancel()

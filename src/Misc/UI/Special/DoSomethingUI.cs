@@ -14,7 +14,8 @@ public class DoSomethingUI : EntityUI {
 		if (special.uiPolicy == null) {
 			special.uiPolicy = new DoSomethingPolicy {
 				hint = doSome.activeHintKey,
-				icon = doSome.icon.sprite
+				icon = doSome.icon.sprite,
+				info = info
 			};
 		}
 		doSome.SetSelector(new ResSelector(special.uiPolicy.hint, doSome.AnchoredX, special.neededRes));
