@@ -80,6 +80,7 @@ public class SetPieceTests
             play.Do("wait 7");
             Assert.True(Find<Place>("HousePlace").active.broken);
             Assert.True(Find<Place>("StorePlace").active.broken);
+            Assert.Equal(0, TaskService.Count(Task.house1) + TaskService.Count(Task.metalStore));
             Assert.True(mine.broken);
             Assert.Null(GameObject.Find("CaveIn0"));
             Assert.Equal(new Vector3(0f, 0f, 10f), GameObject.Find("FallingRock").transform.position);

@@ -224,6 +224,11 @@ public class Place : SelectableEntity
     {
         if (!free)
         {
+            if (!active.broken)
+            {
+                UpdateBuildTask(-1);
+                UpdateHouseUpDefTask(-1);
+            }
             active.broken = true;
         }
 
