@@ -308,7 +308,6 @@ public class Place : SelectableEntity
         else if (action == Action.destroy)
         {
             list[(int)currentBuild].OnCompleteDestroyPS();
-            SetPositionUI();
         }
         else if (action == Action.repair)
         {
@@ -359,6 +358,7 @@ public class Place : SelectableEntity
             list[(int)currentBuild].OnCompleteDestroyPS();
 
             SetActiveBuild(Type.free);
+            SetPositionUI();
             freePlace.UpdatePlaceState();
             SetInfoIcon();
             var col = new ColliderSizeCenter();
