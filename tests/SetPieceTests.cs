@@ -347,8 +347,10 @@ public class SetPieceTests
             play.Do("click Dam", "wait 0.3", "click specialUI/invite", "click specialUI/invite", "click specialUI/invite", "wait 0.3");
             Assert.Equal(2, d.FilledSlots);
             Assert.False(Gui.instance.specialUI.invite.Interactable);
+            Assert.True(play.Until(() => d.waitList.come == 2));
             play.Do("click specialUI/dismiss", "wait 0.3");
             Assert.Equal(1, d.FilledSlots);
+            Assert.Equal(1, d.waitList.come);
             Assert.Equal(2, AgentService.instance.freeWorkersNum);
 
             play.Do("wait 20");

@@ -61,6 +61,7 @@ public class WaitingList
     public void Remove(Agent agent)
     {
         list.Remove(agent);
+        arrived.Remove(agent);
     }
 
     /// <summary>
