@@ -5,7 +5,6 @@ using UnityEngine;
 public class Trash : GatherEntity
 {
     public WasteRecycling factory;
-    TruckSpot spot;
 
     protected override void SendWorkers()
     {
@@ -19,11 +18,11 @@ public class Trash : GatherEntity
 
         foreach (var item in waitList.GetEnumerable())
         {
-            spot = factory.GetMySpot();
+            TruckSpot spot = factory.GetMySpot();
             spot.holding = item;
 
             AgentService.instance.FindPathToNode(spot.goal.realNode, item);
-            item.DoWork(a => StartCoroutine(TakeOutTrash(a)), Agent.Tool.trashBox, spot.goal);
+            item.DoWork(a => StartCoroutine(TakeOutTrash(a, spot)), Agent.Tool.trashBox, spot.goal);
 
             if (state <= 0)
                 GetComponent<MeshRenderer>().enabled = false;
@@ -34,7 +33,7 @@ public class Trash : GatherEntity
         CompleteParticleSystem();
     }
 
-    private IEnumerator TakeOutTrash(Agent agent)
+    private IEnumerator TakeOutTrash(Agent agent, TruckSpot spot)
     {
         agent.ToWorkState();
         factory.dustbinAnim[spot.id].Play("Take");
