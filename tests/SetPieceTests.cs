@@ -234,6 +234,7 @@ public class SetPieceTests
                 }
                 Garden garden = Add<Garden>("Garden");
                 garden.growTime = 2f;
+                garden.transform.localScale = new Vector3(2f, 2f, 2f);
                 garden.water = At("Water", 0f, 0f, 10f, garden.transform);
                 garden.waterStartPos = new Vector3(0f, -1f, 10f);
                 garden.gardenPart = new[] { new GardenPart { tree = new[] { Obj("Tree", garden.transform) }, bush = new GameObject[0], grassFloor = Obj("GrassFloor", garden.transform), grass = Obj("Grass", garden.transform) } };

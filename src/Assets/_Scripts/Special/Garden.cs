@@ -25,13 +25,13 @@ public class Garden : MonoBehaviour
 
             for (int i = 0; i < gardenParts.tree.Length; i++)
             {
-                gardenParts.treeScale[i] = gardenParts.tree[i].transform.lossyScale;
+                gardenParts.treeScale[i] = gardenParts.tree[i].transform.localScale;
                 gardenParts.tree[i].transform.localScale = Vector3.zero;
             }
 
             for (int i = 0; i < gardenParts.bush.Length; i++)
             {
-                gardenParts.bushScale[i] = gardenParts.bush[i].transform.lossyScale;
+                gardenParts.bushScale[i] = gardenParts.bush[i].transform.localScale;
                 gardenParts.bush[i].transform.localScale = Vector3.zero;
             }
 
