@@ -368,6 +368,7 @@ public class Mine : SelectableEntity
 	{
 		Doing = true;
 		timer = 0;
+		onBuildOrRepair = false;
 		usedRes = res;
 		usedRes.Spend();
 		SendInNodes(usedRes.workers, Agent.Tool.hammer,  defaultTags);
