@@ -162,7 +162,7 @@ public class Special : SelectableEntity, ISpecial
         {
             OnStartWork += () =>
              {
-                 if (onStartPS.Length > buildSystem.State)
+                 if (buildSystem != null && onStartPS.Length > buildSystem.State)
                      if (onStartPS[buildSystem.State] != null)
                      {
                          var ma = onStartPS[buildSystem.State].main;
@@ -210,7 +210,7 @@ public class Special : SelectableEntity, ISpecial
             float progressPerWorker = 1f / maxWorkers;
             timer += Time.deltaTime * progressPerWorker * waitList.come;
 
-            float progress = (curCycle + timer / durationForMaxWorkersIn) / maxCycles;
+            float progress = maxCycles > 0 ? (curCycle + timer / durationForMaxWorkersIn) / maxCycles : ActivityProgress;
 
             buildGui.ProgressBarVisible = true;
             buildGui.ProgressBar(progress);
