@@ -222,6 +222,7 @@ public class OldTree : MonoBehaviour {
 				}
 				brush[brushNumber].brush[i].transform.localScale = Vector3.Lerp(startVector, endVector, grow);
 			}
+			brush[brushNumber].currentGrow += 1/speedChangeState * Time.deltaTime;
 		}
 		else
 			brush[brushNumber].delay -= Time.deltaTime;
