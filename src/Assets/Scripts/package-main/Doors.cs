@@ -37,7 +37,7 @@ public class Doors : MonoBehaviour {
         if(open != isOpen) {
             //reacting only on a change 
             isOpen = open;
-            if(!playSoundOnce) {
+            if(!playSoundOnce || !alreadyPlayed) {
                 if(isOpen) {
                     SamplePlayer.Instance.PlaySample(openDoorSound);
                 }
