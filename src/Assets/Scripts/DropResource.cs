@@ -54,6 +54,7 @@ public class DropResource : MonoBehaviour
             if (waitTimer < 0f)
             {
                 MouseIsEnter();
+                return;
             }
             
             var ray = Gui.mouseRay;

@@ -9,6 +9,7 @@ public class DropResourceBattery : DropResource
     {
         collapse = FindObjectOfType<Collapse>();
         pickedUp = true;
+        StopAllCoroutines();
         Res.instance.Add(type, amount);
         StartCoroutine(FlyIcon());
     }

@@ -9,6 +9,7 @@ public class DropResourceEgg : DropResource
     {
         incubator = FindObjectOfType<Incubator>();
         pickedUp = true;
+        StopAllCoroutines();
         Res.instance.Add(type, amount);
         StartCoroutine(FlyIcon());
     }

@@ -7,6 +7,7 @@ public class DropResourceFish : DropResource
     public override void MouseIsEnter()
     {
         pickedUp = true;
+        StopAllCoroutines();
         Res.instance.Add(type, amount);
         StartCoroutine(FlyIcon());
     }

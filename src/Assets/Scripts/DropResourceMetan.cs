@@ -8,6 +8,7 @@ public class DropResourceMetan : DropResource
     {
         BrokenShip = GameObject.Find("BrokenShip");
         pickedUp = true;
+        StopAllCoroutines();
         Res.instance.Add(type, amount);
         StartCoroutine(FlyIcon());
     }
@@ -22,12 +23,11 @@ public class DropResourceMetan : DropResource
         if (BrokenShip != null)
         {
             Vector3 p0 = icon.position;
-            Vector3 p2 = Vector3.zero;
+            Vector3 p2 = BrokenShip.transform.position;
             Vector3 p1 = Vector3.Lerp(p0, p2, 0.5f);
 
 
             p1 = new Vector3(p1.x, p1.y + 10f, p1.z);
-            p2 = BrokenShip.transform.position;
 
             float t = 0;
             float speed = 2f;

@@ -42,16 +42,16 @@ public class DropService : MonoBehaviour
 
 		for (int i = 0; i < dropRes.Count; i++)
 		{
-			distance += Random.Range(-0.8f, 0.8f);
+			float itemDistance = distance + Random.Range(-0.8f, 0.8f);
 
 			if (dropRes[i].amount > 0)
 			{
 				float degree = (degreeShift*i - degreeShift/2 * (dropRes.Count-1))*Mathf.Deg2Rad;
 
 				DropResource res = CreateItem(dropRes[i], burstPos);
-				Vector3 pos = new Vector3(burstPos.x + Mathf.Cos(degree) * distance,
+				Vector3 pos = new Vector3(burstPos.x + Mathf.Cos(degree) * itemDistance,
 										  floorY,
-										  burstPos.z + Mathf.Sin(degree) * distance);
+										  burstPos.z + Mathf.Sin(degree) * itemDistance);
 				posList.Add(pos);
 				itemList.Add(res);
 
