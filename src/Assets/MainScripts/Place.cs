@@ -308,6 +308,7 @@ public class Place : SelectableEntity
         else if (action == Action.destroy)
         {
             list[(int)currentBuild].OnCompleteDestroyPS();
+            SetPositionUI();
         }
         else if (action == Action.repair)
         {
