@@ -80,6 +80,7 @@ public class SetPieceTests
             play.Do("wait 7");
             Assert.True(Find<Place>("HousePlace").active.broken);
             Assert.True(Find<Place>("StorePlace").active.broken);
+            Assert.Equal(0, TaskService.Count(Task.house1) + TaskService.Count(Task.metalStore));
             Assert.True(mine.broken);
             Assert.Null(GameObject.Find("CaveIn0"));
             Assert.Equal(new Vector3(0f, 0f, 10f), GameObject.Find("FallingRock").transform.position);
@@ -233,6 +234,7 @@ public class SetPieceTests
                 }
                 Garden garden = Add<Garden>("Garden");
                 garden.growTime = 2f;
+                garden.transform.localScale = new Vector3(2f, 2f, 2f);
                 garden.water = At("Water", 0f, 0f, 10f, garden.transform);
                 garden.waterStartPos = new Vector3(0f, -1f, 10f);
                 garden.gardenPart = new[] { new GardenPart { tree = new[] { Obj("Tree", garden.transform) }, bush = new GameObject[0], grassFloor = Obj("GrassFloor", garden.transform), grass = Obj("Grass", garden.transform) } };
@@ -346,8 +348,10 @@ public class SetPieceTests
             play.Do("click Dam", "wait 0.3", "click specialUI/invite", "click specialUI/invite", "click specialUI/invite", "wait 0.3");
             Assert.Equal(2, d.FilledSlots);
             Assert.False(Gui.instance.specialUI.invite.Interactable);
+            Assert.True(play.Until(() => d.waitList.come == 2));
             play.Do("click specialUI/dismiss", "wait 0.3");
             Assert.Equal(1, d.FilledSlots);
+            Assert.Equal(1, d.waitList.come);
             Assert.Equal(2, AgentService.instance.freeWorkersNum);
 
             play.Do("wait 20");

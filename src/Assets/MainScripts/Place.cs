@@ -224,6 +224,11 @@ public class Place : SelectableEntity
     {
         if (!free)
         {
+            if (!active.broken)
+            {
+                UpdateBuildTask(-1);
+                UpdateHouseUpDefTask(-1);
+            }
             active.broken = true;
         }
 
@@ -354,6 +359,7 @@ public class Place : SelectableEntity
             list[(int)currentBuild].OnCompleteDestroyPS();
 
             SetActiveBuild(Type.free);
+            SetPositionUI();
             freePlace.UpdatePlaceState();
             SetInfoIcon();
             var col = new ColliderSizeCenter();
