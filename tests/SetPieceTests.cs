@@ -595,15 +595,20 @@ public class SetPieceTests
             Assert.Equal(0.8f, curves.saturation);
             Assert.Same(thunder.channelCurve, curves.redChannel);
             Light sun = Find<Light>("Sun");
-            float saturation = 1f, intensity = 0f;
+            float saturation = 1f, intensity = 0f, last = sun.intensity;
+            int flashes = 0;
             for (int i = 0; i < 200; i++)
             {
                 play.Do("wait 0.02");
                 saturation = Mathf.Min(saturation, curves.saturation);
                 intensity = Mathf.Max(intensity, sun.intensity);
+                // Each flash of the show brightens from the default light.
+                flashes += sun.intensity > last && last == thunder.defIntensity ? 1 : 0;
+                last = sun.intensity;
             }
             Assert.True(saturation < 0.3f);
             Assert.True(intensity > 3f);
+            Assert.True(flashes >= 2);
             Assert.Equal("Thunder1", thunder.aSourceThunder.clip.name);
             Assert.True(thunder.havyRainPS.isPlaying && thunder.cloudPS.isPlaying);
             Assert.True(thunder.aSourceRain.isPlaying && thunder.aSourceRain.loop);

@@ -149,6 +149,7 @@ public class Thunder : MonoBehaviour
             correctionCurves.saturation = defSaturation;
             light.color = defColor;
             light.intensity = defIntensity;
+            dir = 0f;
         }
 
         aSourceThunder.clip = thunderSound[Random.Range(0, thunderSound.Length)];
