@@ -76,6 +76,9 @@ public class SetPieceTests
             Assert.False(mine.GetComponent<Collider>().enabled);
             Assert.True(Object.FindObjectOfType<CollapseCreate>().aSource.isPlaying);
             Assert.False(MusicPlayer.instance.aSource.isPlaying);
+            // The camera still shakes while the rocks fall.
+            Assert.True(play.Until(() => GameObject.Find("CaveIn0").transform.position.y < 50f, 2f));
+            Assert.True(play.Until(() => Mathf.Abs(Camera.main.transform.position.y - 20f) > 0.1f, 1f));
 
             play.Do("wait 7");
             Assert.True(Find<Place>("HousePlace").active.broken);

@@ -262,7 +262,7 @@ public class CollapseCreate : MonoBehaviour
 
             degree += speed * Time.deltaTime;
 
-            if (multipler >= 0)
+            if (multipler <= 0)
             {
                 cameraShake.transform.position = camPos;
             }
