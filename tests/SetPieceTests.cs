@@ -437,6 +437,7 @@ public class SetPieceTests
             });
             play.StartLevel();
             Incubator incubator = Object.FindObjectOfType<Incubator>();
+            incubator.centerIncubator.transform.localRotation = Quaternion.Euler(20f, 0f, 0f);
             play.Do("click Nest", "wait 12");
             Assert.Equal(2, Res.instance.Amount(Res.egg));
             Assert.True(incubator.egg[0].activeSelf && incubator.egg[1].activeSelf);
@@ -444,6 +445,8 @@ public class SetPieceTests
             play.Do("click IncubatorSpecial", "wait 0.3", "click specialUI/invite", "wait 4");
             Assert.True(incubator.needMove);
             Assert.NotEqual(Quaternion.identity, incubator.centerIncubator.transform.localRotation);
+            // It turns about its own axis and keeps its tilt.
+            Assert.InRange(incubator.centerIncubator.transform.localEulerAngles.x, 19.9f, 20.1f);
             play.Do("wait 6");
             Assert.False(incubator.eggCompliteTop[1].activeSelf);
             Assert.Equal(0, Res.instance.Amount(Res.egg));

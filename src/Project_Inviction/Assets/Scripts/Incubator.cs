@@ -85,7 +85,7 @@ public class Incubator : MonoBehaviour
 
         zRot += curSpeed * Time.deltaTime;
 
-        centerIncubator.transform.localRotation = Quaternion.Euler(centerIncubator.transform.localRotation.x, centerIncubator.transform.localRotation.y, zRot);
+        centerIncubator.transform.localRotation = Quaternion.Euler(centerIncubator.transform.localRotation.eulerAngles.x, centerIncubator.transform.localRotation.eulerAngles.y, zRot);
         
     }
 
