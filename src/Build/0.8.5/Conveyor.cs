@@ -158,7 +158,7 @@ public class Conveyor : SelectableEntity, ISpecial
 		}
 
 		float step = matOffset.speed * Time.deltaTime;
-		for (int i = 0; i < items.Count; i++)
+		for (int i = items.Count - 1; i >= 0; i--)
 		{
 			items[i].MUpdate(step);
 		}
@@ -206,7 +206,7 @@ public class Conveyor : SelectableEntity, ISpecial
 		moveId = matOffset.GetCurrentPathId();
 		foreach (var item in items)
 		{
-			if (item.routeId != -1)
+			if (item.routeId != -1 && !spawnQueue.Contains(item))
 			{
 				if (moveId.Contain(item.routeId))
 					item.Start();
@@ -578,8 +578,8 @@ public class MatOffset : MonoBehaviour
 			{
 				Material lmat = lineMesh[ID[i]].materials[0];
 				matOffset[ID[i]] = new Vector2(lmat.mainTextureOffset.x, lmat.mainTextureOffset.y - speed * Time.deltaTime);
-				lmat.mainTextureOffset = matOffset[0];
-				lmat.SetTextureOffset("_BumpMap", matOffset[0]);
+				lmat.mainTextureOffset = matOffset[ID[i]];
+				lmat.SetTextureOffset("_BumpMap", matOffset[ID[i]]);
 			}
 		}
 	}
