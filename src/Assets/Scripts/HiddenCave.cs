@@ -10,6 +10,7 @@ public class HiddenCave : MonoBehaviour
 
 	List<Material> materials = new List<Material>();
 	[SerializeField] public List<ParticleSystem> particleSystem = null;
+	Dictionary<ParticleSystem, GradientAlphaKey[]> alphaKeys = new Dictionary<ParticleSystem, GradientAlphaKey[]>();
 
 	float invisTime = 1;
 
@@ -90,7 +91,9 @@ public class HiddenCave : MonoBehaviour
 				if (p != null)
 				{
 					var col = p.colorOverLifetime;
-					GradientAlphaKey[] keys = col.color.gradient.alphaKeys;
+					if (!alphaKeys.ContainsKey(p))
+						alphaKeys[p] = col.color.gradient.alphaKeys;
+					GradientAlphaKey[] keys = (GradientAlphaKey[])alphaKeys[p].Clone();
 					for (int i = 0; i < keys.Length; i++)
 					{
 						keys[i].alpha *= invisTime;

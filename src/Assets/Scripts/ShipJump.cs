@@ -13,6 +13,7 @@ public class ShipJump : MonoBehaviour
     public ParticleSystem[] downDust;
 
     public AudioFile shipJumpComplete;
+    IEnumerator sailFade;
 
     // Start is called before the first frame update
     void Start()
@@ -38,8 +39,10 @@ public class ShipJump : MonoBehaviour
             ps.Play();
         }
 
-        StopCoroutine(sailState(false));
-        StartCoroutine(sailState(false));
+        if (sailFade != null)
+            StopCoroutine(sailFade);
+        sailFade = sailState(false);
+        StartCoroutine(sailFade);
     }
 
     public void ThisIsEnd()

@@ -45,7 +45,7 @@ public class FlyRock : MonoBehaviour
         rotY += speedRot * 360 * Time.deltaTime;
 
         rock.transform.position = new Vector3(rock.transform.position.x, Mathf.Cos(degreeUp * Mathf.Deg2Rad), rock.transform.position.z);
-        rock.transform.rotation = Quaternion.Euler(rock.transform.rotation.y, rotY, rock.transform.rotation.z);
+        rock.transform.rotation = Quaternion.Euler(rock.transform.eulerAngles.x, rotY, rock.transform.eulerAngles.z);
 
 
     }

@@ -19,7 +19,7 @@ public class Asteroid : MonoBehaviour
     public IEnumerator Move(float delay, Vector3 dir, float speed) {
 
         float angle = Random.Range(0, 360);
-        Vector3 axis = new Vector3(Random.Range(-1, 1), Random.Range(-1, 1), Random.Range(-1, 1));
+        Vector3 axis = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f));
         axis = axis.normalized;
         float angleSpeed = Random.Range(0, 360);
 

@@ -184,7 +184,7 @@ public class CheckPoint : MonoBehaviour
 
         ring.SetActive(false);
 
-        number.gameObject.SetActive(true);
+        number.gameObject.SetActive(false);
         iShowWay = false;
         onCompliteShowWay();
     }
