@@ -76,6 +76,9 @@ public class SetPieceTests
             Assert.False(mine.GetComponent<Collider>().enabled);
             Assert.True(Object.FindObjectOfType<CollapseCreate>().aSource.isPlaying);
             Assert.False(MusicPlayer.instance.aSource.isPlaying);
+            // The camera still shakes while the rocks fall.
+            Assert.True(play.Until(() => GameObject.Find("CaveIn0").transform.position.y < 50f, 2f));
+            Assert.True(play.Until(() => Mathf.Abs(Camera.main.transform.position.y - 20f) > 0.1f, 1f));
 
             play.Do("wait 7");
             Assert.True(Find<Place>("HousePlace").active.broken);
@@ -438,6 +441,7 @@ public class SetPieceTests
             });
             play.StartLevel();
             Incubator incubator = Object.FindObjectOfType<Incubator>();
+            incubator.centerIncubator.transform.localRotation = Quaternion.Euler(20f, 0f, 0f);
             play.Do("click Nest", "wait 12");
             Assert.Equal(2, Res.instance.Amount(Res.egg));
             Assert.True(incubator.egg[0].activeSelf && incubator.egg[1].activeSelf);
@@ -445,6 +449,8 @@ public class SetPieceTests
             play.Do("click IncubatorSpecial", "wait 0.3", "click specialUI/invite", "wait 4");
             Assert.True(incubator.needMove);
             Assert.NotEqual(Quaternion.identity, incubator.centerIncubator.transform.localRotation);
+            // It turns about its own axis and keeps its tilt.
+            Assert.InRange(incubator.centerIncubator.transform.localEulerAngles.x, 19.9f, 20.1f);
             play.Do("wait 6");
             Assert.False(incubator.eggCompliteTop[1].activeSelf);
             Assert.Equal(0, Res.instance.Amount(Res.egg));
@@ -599,15 +605,20 @@ public class SetPieceTests
             Assert.Equal(0.8f, curves.saturation);
             Assert.Same(thunder.channelCurve, curves.redChannel);
             Light sun = Find<Light>("Sun");
-            float saturation = 1f, intensity = 0f;
+            float saturation = 1f, intensity = 0f, last = sun.intensity;
+            int flashes = 0;
             for (int i = 0; i < 200; i++)
             {
                 play.Do("wait 0.02");
                 saturation = Mathf.Min(saturation, curves.saturation);
                 intensity = Mathf.Max(intensity, sun.intensity);
+                // Each flash of the show brightens from the default light.
+                flashes += sun.intensity > last && last == thunder.defIntensity ? 1 : 0;
+                last = sun.intensity;
             }
             Assert.True(saturation < 0.3f);
             Assert.True(intensity > 3f);
+            Assert.True(flashes >= 2);
             Assert.Equal("Thunder1", thunder.aSourceThunder.clip.name);
             Assert.True(thunder.havyRainPS.isPlaying && thunder.cloudPS.isPlaying);
             Assert.True(thunder.aSourceRain.isPlaying && thunder.aSourceRain.loop);
