@@ -99,16 +99,18 @@ public class HintTests
         }
     }
 
-    [Fact]
-    public void ABuildHintFollowsThePlaceMenusToTheHouseButton()
+    [Theory]
+    [InlineData(Place.Type.house1, GameEvent.sendToBuildHouse1, "researcherTent")]
+    [InlineData(Place.Type.house2, GameEvent.sendToBuildHouse2, "touristHouse")]
+    public void ABuildHintFollowsThePlaceMenusToTheHouseButton(Place.Type type, GameEvent built, string button)
     {
         using (Play play = new Play())
         {
             play.Piece(level =>
             {
-                BuildPlaceHint hint = Hint<BuildPlaceHint>(GameEvent.sendToBuildHouse1, Line("H_PLACE", "0"), Line("H_HOUSE_OR_STORE", "1"), Line("H_TENT", "0"), Line("H_STORES", "1"));
+                BuildPlaceHint hint = Hint<BuildPlaceHint>(built, Line("H_PLACE", "0"), Line("H_HOUSE_OR_STORE", "1"), Line("H_TENT", "0"), Line("H_STORES", "1"));
                 hint.places = new List<Place> { GameObject.Find("FreePlace").GetComponent<Place>() };
-                hint.buildType = Place.Type.house1;
+                hint.buildType = type;
             });
             play.StartLevel();
             play.Do("wait 1");
@@ -124,11 +126,13 @@ public class HintTests
             play.Do("click back", "wait 0.3", "click chooseHouse", "wait 0.3");
             Assert.Contains("content: Постройте палатку.", play.Do("look"));
 
-            play.Do("click researcherTent", "wait 0.3");
+            play.Do("hover " + button, "wait 0.1");
+            Assert.False(Arrow(0).gameObject.activeSelf);
+            play.Do("click " + button, "wait 0.3");
             Assert.True(Object.FindObjectOfType<BuildPlaceHint>().Done);
             Assert.False(Gui.instance.rightDialog.Showed);
             play.Do("wait 12");
-            Assert.Equal(Place.Type.house1, GameObject.Find("FreePlace").GetComponent<Place>().currentBuild);
+            Assert.Equal(type, GameObject.Find("FreePlace").GetComponent<Place>().currentBuild);
             Assert.DoesNotContain("Exception", play.Log);
         }
     }

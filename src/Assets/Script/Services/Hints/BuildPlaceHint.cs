@@ -16,6 +16,18 @@ public class BuildPlaceHint : Hint
         else
             if (buildType == Place.Type.storeQuartz)
             btn = Gui.instance.placeUI.storeQuartz;
+        else
+            if (buildType == Place.Type.house2)
+            btn = Gui.instance.placeUI.touristHouse;
+        else
+            if (buildType == Place.Type.house3)
+            btn = Gui.instance.placeUI.planetaryHotel;
+        else
+            if (buildType == Place.Type.house4)
+            btn = Gui.instance.placeUI.spaceMansion;
+        else
+            if (buildType == Place.Type.university)
+            btn = Gui.instance.placeUI.university;
 
         if (places.Find(p => p.haveFocus && p.free && p.ExistWay) == null)
             ToState(0);
