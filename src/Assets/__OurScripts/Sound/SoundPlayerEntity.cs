@@ -26,7 +26,7 @@ public abstract class SoundPlayerEntity : SoundPlayer
         if (entity != null)
         {
             entity.actionOnMouseDown += ActionMouseDown;
-            entity.actionOnMouseEnter += ActionMouseDown;
+            entity.actionOnMouseEnter += ActionMouseEnter;
             entity.actionOnMouseExit += ActionMouseExit;
         }
     }
