@@ -95,8 +95,6 @@ public class AchieveListener : MonoBehaviour
             AddAchieveAmount(AchievementList.Types.firstStart);
         if (LevelsOrder.GetLevelsRange(LevelsOrder.Location.earth).y == ss.level)
             AddAchieveAmount(AchievementList.Types.loc1);
-        if (LevelsOrder.GetLevelsRange(LevelsOrder.Location.earth).y == ss.level)
-            AddAchieveAmount(AchievementList.Types.loc1);
         if(LevelsOrder.GetLevelsRange(LevelsOrder.Location.clark).y == ss.level)
             AddAchieveAmount(AchievementList.Types.loc2);
         if(LevelsOrder.GetLevelsRange(LevelsOrder.Location.yefremov).y == ss.level)

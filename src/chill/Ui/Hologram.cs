@@ -7,7 +7,7 @@ public class Hologram : MonoBehaviour
     public GameObject hologramObject;
     public Image nameplateIcon;
 
-    private float curPositionXZ = 0;
+    private float curPositionXZ = 0.1f;
     private float minPositionXZ = 0.1f;
     private float maxPositionXZ = 1;
 
@@ -170,7 +170,7 @@ public class Hologram : MonoBehaviour
             curPositionXZ = minPositionXZ;
             curPositionY = minPositionY;
 
-            hologramObject.transform.localScale = Scale(true, curPositionXZ, hologramObject.transform.localScale, minPositionXZ, maxPositionXZ);
+            hologramObject.transform.localScale = Scale(true, 0f, hologramObject.transform.localScale, minPositionXZ, maxPositionXZ);
             hologramObject.transform.localScale = Scale(false, curPositionY, hologramObject.transform.localScale, minPositionY, maxPositionY);
 
             hologramObject.SetActive(false);

@@ -66,5 +66,6 @@ public class RebuildTask : MonoBehaviour
             Gui.instance.taskPanel.transform.localPosition = Vector3.Lerp(startPos, hidePos, signal);
             yield return null;
         }
+        Gui.instance.taskPanel.transform.localPosition = startPos;
     }
 }

@@ -165,6 +165,7 @@ public abstract class Hint : MonoBehaviour, Skipable
                     if (id >= this.arrowInfo.Length)
                     {
                         Debug.LogError("Wrong arrow id: " + id);
+                        id = -1;
                     }
                     else
                     {

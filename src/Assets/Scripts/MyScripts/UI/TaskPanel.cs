@@ -83,7 +83,7 @@ public class TaskPanel : MonoBehaviour
         foreach (var item in items)
         {
             float width = item.text.preferredWidth;
-            if (width > maxWidth)
+            if (width + 60f > maxWidth)
             {
                 maxWidth = width + 60f;
             }

@@ -29,6 +29,8 @@ public abstract class MovePlate : MonoBehaviour {
 
             yield return null;
         }
+        transform.localPosition = pEnd;
+        canvasGroup.alpha = show ? 1 : 0;
 
         onEndMove ();
     }

@@ -135,6 +135,7 @@ public class SPPlace : SoundPlayerEntity
 
     void OnStartExchange()
     {
+        SetExchangeSound();
         working = true;
         aSourceFactories.Play();
         aSourceFactories.volume = 0;
