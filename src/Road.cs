@@ -259,7 +259,9 @@ public class Road : MonoBehaviour
                 return null;
             }
 
-            if (optimized)
+            if (next == target)
+                Trace(target);
+            else if (optimized)
                 ProcessNodeOpt(next);
             else
                 ProcessNode(next);
@@ -301,7 +303,7 @@ public class Road : MonoBehaviour
 
             if (adj == target)
             {
-                Trace(target);
+                AddToHeap(adj);
                 return;
             }
 

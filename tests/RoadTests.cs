@@ -33,6 +33,13 @@ public class RoadTests
             road.SetObstacle(1);
             Assert.Equal(new List<int> { 0, 2, 3 }, road.FindPath(0, 3));
             Assert.Equal(new List<int> { 0, 1, 3 }, road.FindPathIgnoreObstacles(0, 3));
+
+            // A node f one unit past c, with a long edge from b: b is closer to a, yet the way over c is shorter.
+            int f = road.AddNode(new Vector3(1, 0, -4));
+            road.AddEdge(1, f);
+            road.AddEdge(2, f);
+            road.Initialize();
+            Assert.Equal(new List<int> { 0, 2, f }, road.FindPath(0, f));
         }
         finally
         {
