@@ -193,7 +193,7 @@ public class Road : MonoBehaviour
     public List<Vector3> FindPathV3(int source, int target)
     {
         List<int> path = FindPath(target, new PathPosition(source, source, Vector3.zero));
-        return PathIdToV3(path);
+        return path == null ? null : PathIdToV3(path);
     }
 
     public List<int> FindPath(int source, int target)

@@ -29,6 +29,7 @@ public class RoadTests
             Assert.Equal(new List<int> { 0, 1, 3 }, road.FindPath(0, 3));
             Assert.Equal(new List<Vector3> { road[0], road[1], road[3] }, road.FindPathV3(0, 3));
             Assert.Null(road.FindPath(0, 4));
+            Assert.Null(road.FindPathV3(0, 4));
 
             road.SetObstacle(1);
             Assert.Equal(new List<int> { 0, 2, 3 }, road.FindPath(0, 3));
