@@ -616,6 +616,7 @@ public class SetPieceTests
     {
         using (Play play = new Play())
         {
+            bool parkedDone = false;
             play.Piece(level =>
             {
                 WasteRecycling recycling = Action<WasteRecycling>("Recycling", 2f, 1f, 2f, "Spot1", "Spot2", "Spot3", "Spot4");
@@ -629,8 +630,15 @@ public class SetPieceTests
                 launcher.endNode = "TruckStop";
                 launcher.link = Level.Route(At("TruckRoad", -10f, 0f, 4f), "TruckStart");
                 Branch(launcher.link, 14f, "TruckStop");
+                // A second truck that already stands at its stop.
+                MoverLauncher parked = Add<MoverLauncher>("ParkedLauncher");
+                parked.mover = At("Parked", 4f, 0f, 4f).AddComponent<Mover>();
+                parked.mover.OnComplete = () => parkedDone = true;
+                parked.link = launcher.link;
+                parked.startNode = parked.endNode = "TruckStop";
             });
             play.StartLevel();
+            Assert.True(parkedDone);
             WasteRecycling recycling = Object.FindObjectOfType<WasteRecycling>();
             Assert.NotEqual(new Vector3(-10f, 0f, 3f), recycling.mover.transform.position);
             Assert.False(recycling.done);

@@ -22,6 +22,12 @@ public class Mover : MonoBehaviour
     {
         this.path = path;
         next = 0;
+        if (path.Count < 2)
+        {
+            if (OnComplete != null)
+                OnComplete();
+            return;
+        }
         SetNext();
         moving = true;
     }
