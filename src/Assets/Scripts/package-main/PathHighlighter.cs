@@ -46,6 +46,9 @@ public class PathHighlighter : MonoBehaviour {
         for(int c = 0; c <= i && c < path.Count; c++) {
             points.Add(Road.instance[path[c]] + offset);
         }
+        if(points.Count == 0) {
+            points.Add(Road.instance[to] + offset);
+        }
         
         this.passed = 0.0f;
         var start = Instantiate(walkablePrefab, points[0], walkablePrefab.rotation);
