@@ -15,7 +15,7 @@ public class Road : MonoBehaviour
     public List<Edge> edges = new List<Edge>();
 
     public FindNode[] findNodes;
-    private List<int> way;
+    private List<int> way = new List<int>();
     private List<int> heap = new List<int>();
     private int target;
     private bool isFind;

@@ -23,9 +23,12 @@ public class RoadTests
     [Fact]
     public void FindPathTakesTheShortestWayAndNoneToAnUnlinkedNode()
     {
-        try
+        using (Play play = new Play())
         {
             Road road = TwoWays();
+            road.drawInPlayMode = true;
+            play.Do("wait 0.1");
+            Assert.DoesNotContain("Exception", play.Log);
             Assert.Equal(new List<int> { 0, 1, 3 }, road.FindPath(0, 3));
             Assert.Equal(new List<Vector3> { road[0], road[1], road[3] }, road.FindPathV3(0, 3));
             Assert.Null(road.FindPath(0, 4));
@@ -41,10 +44,6 @@ public class RoadTests
             road.AddEdge(2, f);
             road.Initialize();
             Assert.Equal(new List<int> { 0, 2, f }, road.FindPath(0, f));
-        }
-        finally
-        {
-            Engine.Reset();
         }
     }
 }
