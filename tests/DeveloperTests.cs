@@ -89,9 +89,10 @@ public class DeveloperTests
                 Build.Add<SmoothMove>("SmoothMove");
             });
             play.StartLevel();
-            play.Do("key A", "wait 0.1", "key G", "wait 2", "key L", "wait 0.1", "key L", "wait 0.1", "click Ground", "wait 0.5", "wait 2");
+            play.Do("key A", "wait 0.1", "key G", "wait 2", "key L", "wait 0.1", "key L", "wait 0.1", "click Ground", "wait 0.5", "wait 2", "wait 1");
 
             Assert.True(Vector3.Distance(robot.transform.position, robot.p2.position) < 1f);
+            Assert.True(Vector3.Distance(Road.instance[53], Object.FindObjectOfType<SmoothMove>().transform.position) < 0.1f);
             Assert.True(GameObject.Find("Door").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Open"));
             Assert.Contains("WaitAndPrint", play.Log);
             Assert.Contains("Time=", play.Log);

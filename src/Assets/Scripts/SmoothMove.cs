@@ -90,7 +90,7 @@ public class SmoothMove : MonoBehaviour
     void SetNext()
     {
         cur++;
-        if(cur >= path.Count-1)
+        if(cur >= path.Count)
         {
             moving = false;
             return;
