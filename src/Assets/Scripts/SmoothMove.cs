@@ -49,7 +49,7 @@ public class SmoothMove : MonoBehaviour
 
                     if(currentD + d >= dist)
                     {
-                        t -= Mathf.InverseLerp(currentD, currentD + d, dist) * .005f;
+                        t -= (1 - Mathf.InverseLerp(currentD, currentD + d, dist)) * .005f;
                         Vector3 pos = Bezier.GetPoint(p0, p1, p2, t);
                         var bezDir = Bezier.GetFirstDerivative(p0, p1, p2, t);
                         transform.position = pos;
