@@ -100,7 +100,7 @@ public class MoveStrategy
             else if (accel == -1)
                 A = -deceleration;
             
-            float distance = Mathf.Min(curSpeed * dt + 0.5f * acceleration * dt * dt, maxSpeed * dt);
+            float distance = Mathf.Min(curSpeed * dt + 0.5f * A * dt * dt, maxSpeed * dt);
 
             curSpeed = Mathf.Clamp(curSpeed + A * dt, 0, maxSpeed);
 
