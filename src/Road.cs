@@ -20,7 +20,7 @@ public class Road : MonoBehaviour
     private int target;
     private bool isFind;
 
-    private int testFrom;
+    private int testFrom = -1;
 
     public Vector3 this[int id] { get { return nodes[id].position; } }
 
@@ -430,7 +430,9 @@ public class Road : MonoBehaviour
 
     public static Vector3 PreciseGroundPosition(Vector3 position)
     {
-        MyRaycast(new Ray(new Vector3(position.x, 30f, position.z), Vector3.down), out position);
+        Vector3 point;
+        if (MyRaycast(new Ray(new Vector3(position.x, 30f, position.z), Vector3.down), out point))
+            position = point;
         return position;
     }
 
@@ -588,6 +590,7 @@ public class Road : MonoBehaviour
                 || (edges[i].node1 == node2 && edges[i].node2 == node1))
             {
                 edges.RemoveAt(i);
+                i--;
             }
         }
     }
