@@ -15,12 +15,12 @@ public class Road : MonoBehaviour
     public List<Edge> edges = new List<Edge>();
 
     public FindNode[] findNodes;
-    private List<int> way;
+    private List<int> way = new List<int>();
     private List<int> heap = new List<int>();
     private int target;
     private bool isFind;
 
-    private int testFrom;
+    private int testFrom = -1;
 
     public Vector3 this[int id] { get { return nodes[id].position; } }
 
@@ -193,7 +193,7 @@ public class Road : MonoBehaviour
     public List<Vector3> FindPathV3(int source, int target)
     {
         List<int> path = FindPath(target, new PathPosition(source, source, Vector3.zero));
-        return PathIdToV3(path);
+        return path == null ? null : PathIdToV3(path);
     }
 
     public List<int> FindPath(int source, int target)
@@ -259,7 +259,9 @@ public class Road : MonoBehaviour
                 return null;
             }
 
-            if (optimized)
+            if (next == target)
+                Trace(target);
+            else if (optimized)
                 ProcessNodeOpt(next);
             else
                 ProcessNode(next);
@@ -301,7 +303,7 @@ public class Road : MonoBehaviour
 
             if (adj == target)
             {
-                Trace(target);
+                AddToHeap(adj);
                 return;
             }
 
@@ -428,7 +430,9 @@ public class Road : MonoBehaviour
 
     public static Vector3 PreciseGroundPosition(Vector3 position)
     {
-        MyRaycast(new Ray(new Vector3(position.x, 30f, position.z), Vector3.down), out position);
+        Vector3 point;
+        if (MyRaycast(new Ray(new Vector3(position.x, 30f, position.z), Vector3.down), out point))
+            position = point;
         return position;
     }
 
@@ -586,6 +590,7 @@ public class Road : MonoBehaviour
                 || (edges[i].node1 == node2 && edges[i].node2 == node1))
             {
                 edges.RemoveAt(i);
+                i--;
             }
         }
     }
