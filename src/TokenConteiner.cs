@@ -76,7 +76,7 @@ public class TokenConteiner : MonoBehaviour
         tokens = new Token[levelIDs.Length];
         for (int i = 0; i < levelIDs.Length; i++)
         {
-            tokens[i] = Instantiate(tokenPrefub) as Token;
+            tokens[i] = Instantiate(tokenPrefub);
 
             if (Map.instance.itemChanged != null && Map.instance.itemChanged.level - 1 == i)
             {
