@@ -64,7 +64,7 @@ public class TokenConteiner : MonoBehaviour
 
     private void CreatTokens()
     {
-        int[] levelIDs = new int[66];
+        int[] levelIDs = new int[LevelsOrder.MaxLevel];
 
         for (int i = 0; i < levelIDs.Length; i++)
         {
@@ -99,7 +99,7 @@ public class TokenConteiner : MonoBehaviour
     {
         tokensAccessories = new List<TokensAccessory>();
 
-        for (var location = LevelsOrder.Location.earth; (int)location < 8; location++)
+        for (var location = LevelsOrder.Location.earth; location < LevelsOrder.Location.last; location++)
         {
             if (Enum.IsDefined(typeof(LevelsOrder.Location), location))
             {
