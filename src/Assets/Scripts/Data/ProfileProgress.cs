@@ -9,9 +9,9 @@ public class ProfileProgress
 
 	public ProfileProgress()
 	{
-		items = new ProfileProgressItem[66];
+		items = new ProfileProgressItem[LevelsOrder.MaxLevel];
 
-		for (int i = 0; i < 66; i++)
+		for (int i = 0; i < LevelsOrder.MaxLevel; i++)
 		{
 			items[i] = new ProfileProgressItem();
 			items[i].level = i+1;
@@ -20,9 +20,9 @@ public class ProfileProgress
 
 	public void ProgressVerification()
 	{
-		if (items.Length < 66)
+		if (items.Length < LevelsOrder.MaxLevel)
 		{
-			ProfileProgressItem[] itemNew = new ProfileProgressItem[66];
+			ProfileProgressItem[] itemNew = new ProfileProgressItem[LevelsOrder.MaxLevel];
 			for (int i = 0; i < itemNew.Length; i++)
 			{
 				if (i < items.Length)
