@@ -222,11 +222,11 @@ public class TokenConteiner : MonoBehaviour
 
     public void ShowTokens(float hideTime, LevelsOrder.Location location, ProfileProgressItem itemChanged)
     {
-        Action end_2 = () =>
+        Action onTokensShown = () =>
         {
             PreparingPlay(itemChanged.level);
 
-            Action end_1 = () =>
+            Action onStateChanged = () =>
             {
                 AllTokensBlock(false);
 
@@ -248,7 +248,7 @@ public class TokenConteiner : MonoBehaviour
 
             };
 
-            tokens[itemChanged.level - 1].ChangeState(Persistent.activeProfile.progress.GetLevelData(itemChanged.level), hideTime, end_1);
+            tokens[itemChanged.level - 1].ChangeState(Persistent.activeProfile.progress.GetLevelData(itemChanged.level), hideTime, onStateChanged);
         };
 
 
@@ -258,7 +258,7 @@ public class TokenConteiner : MonoBehaviour
             {
                 tokenAccessory.IShowTokens = true;
 
-                StartCoroutine(Show(hideTime + 0.5f, tokenAccessory, end_2));
+                StartCoroutine(Show(hideTime + 0.5f, tokenAccessory, onTokensShown));
             }
         }
 
