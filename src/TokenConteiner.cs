@@ -311,11 +311,11 @@ public class TokenConteiner : MonoBehaviour
             endAlpha = 1f;
 
             float shift = 50f;
-            float pos_1 = tokensAccessories.tokens[0].showPosition.y + shift;
-            float pos_2 = tokensAccessories.tokens[tokensAccessories.tokens.Count - 1].showPosition.y - shift;
+            float slashTopY = tokensAccessories.tokens[0].showPosition.y + shift;
+            float slashBottomY = tokensAccessories.tokens[tokensAccessories.tokens.Count - 1].showPosition.y - shift;
 
-            slashTop.transform.localPosition = new Vector3(slashTop.transform.localPosition.x, pos_1, slashTop.transform.localPosition.z);
-            slashBottom.transform.localPosition = new Vector3(slashBottom.transform.localPosition.x, pos_2, slashBottom.transform.localPosition.z);
+            slashTop.transform.localPosition = new Vector3(slashTop.transform.localPosition.x, slashTopY, slashTop.transform.localPosition.z);
+            slashBottom.transform.localPosition = new Vector3(slashBottom.transform.localPosition.x, slashBottomY, slashBottom.transform.localPosition.z);
 
             slashTop.gameObject.SetActive(true);
             slashBottom.gameObject.SetActive(true);
