@@ -71,8 +71,8 @@ public class MusicPlayerPlate : AnimatedWindow
 			{
 				OnClickOk();
 			}
-			float num = Input.mouseScrollDelta.y * 20f * -1f;
-			sliderLeft.value += num;
+			float scroll = Input.mouseScrollDelta.y * 20f * -1f;
+			sliderLeft.value += scroll;
 		}
 		if (played && !onShift)
 		{

@@ -51,8 +51,8 @@ public class WallpaperPlate : AnimatedWindow
 			{
 				OnClickOk();
 			}
-			float num = Input.mouseScrollDelta.y * 20f * -1f;
-			sliderLeft.value += num;
+			float scroll = Input.mouseScrollDelta.y * 20f * -1f;
+			sliderLeft.value += scroll;
 		}
 		if (CameraPosition.instance != null && blockImage.activeSelf != CameraPosition.instance.animator.enabled)
 		{

@@ -33,8 +33,8 @@ public class LogbookPlate : AnimatedWindow
                 OnClickOk();
             }
 
-            float value = Input.mouseScrollDelta.y * 20 * -1;
-            sliderLeft.value += value;
+            float scroll = Input.mouseScrollDelta.y * 20 * -1;
+            sliderLeft.value += scroll;
         }
 
         if (CameraPosition.instance != null && blockImage.activeSelf != CameraPosition.instance.animator.enabled)
