@@ -190,18 +190,18 @@ public class MusicPlayerPlate : AnimatedWindow
 	private void CreateMusicSet()
 	{
 		musicItems = new MusicItem[musics.Length];
-		RectTransform component = musicItemPrefab.GetComponent<RectTransform>();
+		RectTransform itemRect = musicItemPrefab.GetComponent<RectTransform>();
 		for (int i = 0; i < musics.Length; i++)
 		{
 			musicItems[i] = UnityEngine.Object.Instantiate<MusicItem>(musicItemPrefab);
 			musicItems[i].transform.SetParent(musicArea.transform);
 			musicItems[i].transform.localScale = Vector3.one;
-			musicItems[i].transform.localPosition = new Vector3(0f, (component.rect.height + component.rect.height / 20f) * (float)i * -1f - component.rect.height / 2f, 0f);
+			musicItems[i].transform.localPosition = new Vector3(0f, (itemRect.rect.height + itemRect.rect.height / 20f) * (float)i * -1f - itemRect.rect.height / 2f, 0f);
 			musicItems[i].Initialize(musics[i]);
 			musicItems[i].number = i;
 			if (i == musics.Length - 1)
 			{
-				listHeight = (component.rect.height + component.rect.height / 20f) * (float)i - 6f * component.rect.height - component.rect.height / 2f;
+				listHeight = (itemRect.rect.height + itemRect.rect.height / 20f) * (float)i - 6f * itemRect.rect.height - itemRect.rect.height / 2f;
 			}
 		}
 		SetSliders();

@@ -105,18 +105,18 @@ public class WallpaperPlate : AnimatedWindow
 	private void CreateWallpaperSet()
 	{
 		WallpaperItems = new WallpaperItem[wallpapers.Length];
-		RectTransform component = WallpaperItemPrefab.GetComponent<RectTransform>();
+		RectTransform itemRect = WallpaperItemPrefab.GetComponent<RectTransform>();
 		for (int i = 0; i < WallpaperItems.Length; i++)
 		{
 			WallpaperItems[i] = UnityEngine.Object.Instantiate<WallpaperItem>(WallpaperItemPrefab);
 			WallpaperItems[i].transform.SetParent(wallArea.transform);
 			WallpaperItems[i].transform.localScale = Vector3.one;
-			WallpaperItems[i].transform.localPosition = new Vector3(0f, (component.rect.height + component.rect.height / 20f) * (float)i * -1f - component.rect.height / 2f, 0f);
+			WallpaperItems[i].transform.localPosition = new Vector3(0f, (itemRect.rect.height + itemRect.rect.height / 20f) * (float)i * -1f - itemRect.rect.height / 2f, 0f);
 			WallpaperItems[i].Initialize(wallpapers[i]);
 			WallpaperItems[i].number = i;
 			if (i == wallpapers.Length - 1)
 			{
-				listHeight = (component.rect.height + component.rect.height / 20f) * (float)i;
+				listHeight = (itemRect.rect.height + itemRect.rect.height / 20f) * (float)i;
 			}
 		}
 		SetSliders();
