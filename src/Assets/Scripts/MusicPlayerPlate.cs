@@ -196,12 +196,12 @@ public class MusicPlayerPlate : AnimatedWindow
 			musicItems[i] = UnityEngine.Object.Instantiate<MusicItem>(musicItemPrefab);
 			musicItems[i].transform.SetParent(musicArea.transform);
 			musicItems[i].transform.localScale = Vector3.one;
-			musicItems[i].transform.localPosition = new Vector3(0f, (itemRect.rect.height + itemRect.rect.height / 20f) * (float)i * -1f - itemRect.rect.height / 2f, 0f);
+			musicItems[i].transform.localPosition = new Vector3(0f, (itemRect.rect.height + itemRect.rect.height / 20f) * i * -1f - itemRect.rect.height / 2f, 0f);
 			musicItems[i].Initialize(musics[i]);
 			musicItems[i].number = i;
 			if (i == musics.Length - 1)
 			{
-				listHeight = (itemRect.rect.height + itemRect.rect.height / 20f) * (float)i - 6f * itemRect.rect.height - itemRect.rect.height / 2f;
+				listHeight = (itemRect.rect.height + itemRect.rect.height / 20f) * i - 6f * itemRect.rect.height - itemRect.rect.height / 2f;
 			}
 		}
 		SetSliders();

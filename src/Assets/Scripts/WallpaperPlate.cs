@@ -111,12 +111,12 @@ public class WallpaperPlate : AnimatedWindow
 			WallpaperItems[i] = UnityEngine.Object.Instantiate<WallpaperItem>(WallpaperItemPrefab);
 			WallpaperItems[i].transform.SetParent(wallArea.transform);
 			WallpaperItems[i].transform.localScale = Vector3.one;
-			WallpaperItems[i].transform.localPosition = new Vector3(0f, (itemRect.rect.height + itemRect.rect.height / 20f) * (float)i * -1f - itemRect.rect.height / 2f, 0f);
+			WallpaperItems[i].transform.localPosition = new Vector3(0f, (itemRect.rect.height + itemRect.rect.height / 20f) * i * -1f - itemRect.rect.height / 2f, 0f);
 			WallpaperItems[i].Initialize(wallpapers[i]);
 			WallpaperItems[i].number = i;
 			if (i == wallpapers.Length - 1)
 			{
-				listHeight = (itemRect.rect.height + itemRect.rect.height / 20f) * (float)i;
+				listHeight = (itemRect.rect.height + itemRect.rect.height / 20f) * i;
 			}
 		}
 		SetSliders();
