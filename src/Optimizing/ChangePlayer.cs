@@ -28,10 +28,10 @@ public class ChangePlayer : AnimatedWindow
             {
                 if (currenProfile != Persistent.activeProfile)
                 {
-                    int num = Persistent.profileList.FindProfileNumber(currenProfile);
-                    if (num >= 0)
+                    int profileNumber = Persistent.profileList.FindProfileNumber(currenProfile);
+                    if (profileNumber >= 0)
                     {
-                        Persistent.profileList.active = num;
+                        Persistent.profileList.active = profileNumber;
                         currenProfile = Persistent.activeProfile;
                         BuildPlayerList();
                     }
