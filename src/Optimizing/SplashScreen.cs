@@ -16,11 +16,11 @@ public class SplashScreen : MonoBehaviour
         textures = new List<Texture2D>();
         string datapath = Application.dataPath + "/Splash/splash_";
         Debug.Log("data path = " + datapath);
-        int num = 0;
+        int splashNumber = 0;
         bool exist = true;
         while(exist)
         {
-            string path = datapath + num.ToString() + ".jpg";
+            string path = datapath + splashNumber.ToString() + ".jpg";
             Debug.Log("splash path = " + path);
             if (File.Exists(path))
             {
@@ -34,7 +34,7 @@ public class SplashScreen : MonoBehaviour
             else
                 exist = false;
 
-            num++;
+            splashNumber++;
         }
         textures.Add(ourLogo);
         StartCoroutine(ShowSplash());
