@@ -25,8 +25,7 @@ public class SplashScreen : MonoBehaviour
             if (File.Exists(path))
             {
                 Debug.Log("file exist");
-                Texture2D tex = null;
-                tex = new Texture2D(1024, 768);
+                Texture2D tex = new Texture2D(1024, 768);
                 var bytes = File.ReadAllBytes(path);
                 tex.LoadImage(bytes);
                 textures.Add(tex);
