@@ -150,8 +150,7 @@ public class MainMenu : MonoBehaviour
 
 	public void OnEnterNameClickOk()
 	{
-		string text = enterUserName.inputName.text;
-		CreateNewPlayer(text);
+		CreateNewPlayer(enterUserName.inputName.text);
 		changePlayer.BuildPlayerList();
 		Persistent.Instance.noProfile = false;
 	}
