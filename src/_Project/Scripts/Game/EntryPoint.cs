@@ -45,10 +45,10 @@ public class EntryPoint : MonoBehaviour
         taskService.Initialize(setup.task, gui.taskPanel.items);
         taskService.OnMissionIsAccomplished = completion.OnTasksComplete;
 
-        Res.instance.Set(0, setup.credits);
-        Res.instance.Set(1, setup.quartz);
-        Res.instance.Set(2, setup.metal);
-        Res.instance.Set(3, setup.crystal);
+        Res.instance.Set(Res.credits, setup.credits);
+        Res.instance.Set(Res.quartz, setup.quartz);
+        Res.instance.Set(Res.metal, setup.metal);
+        Res.instance.Set(Res.crystal, setup.crystal);
         foreach (ResItem item in setup.specRes)
         {
             Res.instance.Set(item);
