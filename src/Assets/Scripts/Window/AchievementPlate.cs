@@ -98,9 +98,9 @@ public class AchievementPlate : AnimatedWindow
         achieveItems = new List<AchieveItem>();
         RectTransform rect = AchieveItemPrefab.GetComponent<RectTransform>();
 
-        int g = 0;
-        int k = 0;
-        int d = -1;
+        int column = 0;
+        int row = 0;
+        int side = -1;
 
 
         for (int i = 0; i < listLength; i++)
@@ -111,22 +111,22 @@ public class AchievementPlate : AnimatedWindow
 
             newItem.transform.localScale = Vector3.one;
 
-            newItem.transform.localPosition = new Vector3( rect.sizeDelta.x * g - rect.sizeDelta.x /2 + rect.sizeDelta.y/16 * d,
-                (rect.sizeDelta.y + rect.sizeDelta.y / 8) * -1 * (k) - rect.sizeDelta.y / 2);
+            newItem.transform.localPosition = new Vector3( rect.sizeDelta.x * column - rect.sizeDelta.x /2 + rect.sizeDelta.y/16 * side,
+                (rect.sizeDelta.y + rect.sizeDelta.y / 8) * -1 * (row) - rect.sizeDelta.y / 2);
 
             newItem.SetItem(allAchieves.achieves[i]);
             achieveItems.Add(newItem);
 
-            g++;
-            if(g > 1)
+            column++;
+            if(column > 1)
             {
-                g = 0;
-                k++;
+                column = 0;
+                row++;
             }
-            d = d * -1;
+            side = side * -1;
             if(i == listLength - 1)
             {
-                listHeight = (rect.sizeDelta.y + rect.sizeDelta.y / 8) * (k) - rect.sizeDelta.y / 2 - 4 * (rect.sizeDelta.y);
+                listHeight = (rect.sizeDelta.y + rect.sizeDelta.y / 8) * (row) - rect.sizeDelta.y / 2 - 4 * (rect.sizeDelta.y);
             }
         }
 
