@@ -119,9 +119,9 @@ public class DifficultyChoice : AnimatedWindow
                 Persistent.activeProfile.mode = choiceMode;
                 Persistent.Instance.SaveProfile();
                 Time.timeScale = 1;
-                int i = SceneManager.GetActiveScene().buildIndex;
+                int buildIndex = SceneManager.GetActiveScene().buildIndex;
                 LoadScreen.Instance.ShowLoadScreen(true);
-                SceneManager.LoadSceneAsync(i);
+                SceneManager.LoadSceneAsync(buildIndex);
             };
 
             Action onNo = () =>
