@@ -35,15 +35,15 @@ public class ComixFrame : MonoBehaviour
         StartCoroutine(DoIt(AnimByTan, speed / 1000, false));
     }
 
-    public void HideTextCloud(TextCloud textClouds)
+    public void HideTextCloud(TextCloud textCloud)
     {
-        StartCoroutine(DoIt(textClouds.SetAlpha, 2, true));
+        StartCoroutine(DoIt(textCloud.SetAlpha, 2, true));
     }
 
-    public void ShowTextCloud(TextCloud textClouds, string textID)
+    public void ShowTextCloud(TextCloud textCloud, string textID)
     {
-        textClouds.SetText(textID);
-        StartCoroutine(DoIt(textClouds.SetAlpha, 2, false));
+        textCloud.SetText(textID);
+        StartCoroutine(DoIt(textCloud.SetAlpha, 2, false));
     }
 
     public void HideEndFrame()
