@@ -224,24 +224,24 @@ public class Map : MonoBehaviour {
 		float a = 0;
 		float angleSpeed = 180 / showTime;
 		float timer = 0f;
-		Vector3 startPos;
-		Vector3 endPos;
+		Vector3 startScale;
+		Vector3 endScale;
 		if (show) {
-			startPos = Vector3.one * 1.2f;
-			endPos = Vector3.one;
+			startScale = Vector3.one * 1.2f;
+			endScale = Vector3.one;
 			buttons.SetActive(true);
 			image.color = new Color(image.color.r, image.color.g, image.color.b, 0);
 			EndAlpha = 1;
 		} else {
-			startPos = Vector3.one;
-			endPos = Vector3.one * 1.5f;
+			startScale = Vector3.one;
+			endScale = Vector3.one * 1.5f;
 			image.color = new Color(image.color.r, image.color.g, image.color.b, 1);
 			startAlpha = 1;
 			EndAlpha = 0;
 		}
 		while (angle <= 360) {
 			a = Mathf.InverseLerp(-1, 1, Mathf.Cos(angle * Mathf.Deg2Rad));
-			buttons.transform.localScale = Vector3.Lerp(startPos, endPos, a);
+			buttons.transform.localScale = Vector3.Lerp(startScale, endScale, a);
 			image.color = new Color(image.color.r, image.color.g, image.color.b, Mathf.Lerp(startAlpha, EndAlpha, a));
 			buttonAnnex.SetAllColor(Mathf.Lerp(startAlpha, EndAlpha, a));
 			angle += angleSpeed * Time.deltaTime;
