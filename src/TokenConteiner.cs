@@ -64,7 +64,7 @@ public class TokenConteiner : MonoBehaviour
 
     private void CreatTokens()
     {
-        int[] levelIDs = new int[66];
+        int[] levelIDs = new int[LevelsOrder.MaxLevel];
 
         for (int i = 0; i < levelIDs.Length; i++)
         {
@@ -76,7 +76,7 @@ public class TokenConteiner : MonoBehaviour
         tokens = new Token[levelIDs.Length];
         for (int i = 0; i < levelIDs.Length; i++)
         {
-            tokens[i] = Instantiate(tokenPrefub) as Token;
+            tokens[i] = Instantiate(tokenPrefub);
 
             if (Map.instance.itemChanged != null && Map.instance.itemChanged.level - 1 == i)
             {
@@ -99,7 +99,7 @@ public class TokenConteiner : MonoBehaviour
     {
         tokensAccessories = new List<TokensAccessory>();
 
-        for (var location = LevelsOrder.Location.earth; (int)location < 8; location++)
+        for (var location = LevelsOrder.Location.earth; location < LevelsOrder.Location.last; location++)
         {
             if (Enum.IsDefined(typeof(LevelsOrder.Location), location))
             {
@@ -222,11 +222,11 @@ public class TokenConteiner : MonoBehaviour
 
     public void ShowTokens(float hideTime, LevelsOrder.Location location, ProfileProgressItem itemChanged)
     {
-        Action end_2 = () =>
+        Action onTokensShown = () =>
         {
             PreparingPlay(itemChanged.level);
 
-            Action end_1 = () =>
+            Action onStateChanged = () =>
             {
                 AllTokensBlock(false);
 
@@ -248,7 +248,7 @@ public class TokenConteiner : MonoBehaviour
 
             };
 
-            tokens[itemChanged.level - 1].ChangeState(Persistent.activeProfile.progress.GetLevelData(itemChanged.level), hideTime, end_1);
+            tokens[itemChanged.level - 1].ChangeState(Persistent.activeProfile.progress.GetLevelData(itemChanged.level), hideTime, onStateChanged);
         };
 
 
@@ -258,7 +258,7 @@ public class TokenConteiner : MonoBehaviour
             {
                 tokenAccessory.IShowTokens = true;
 
-                StartCoroutine(Show(hideTime + 0.5f, tokenAccessory, end_2));
+                StartCoroutine(Show(hideTime + 0.5f, tokenAccessory, onTokensShown));
             }
         }
 
@@ -311,11 +311,11 @@ public class TokenConteiner : MonoBehaviour
             endAlpha = 1f;
 
             float shift = 50f;
-            float pos_1 = tokensAccessories.tokens[0].showPosition.y + shift;
-            float pos_2 = tokensAccessories.tokens[tokensAccessories.tokens.Count - 1].showPosition.y - shift;
+            float slashTopY = tokensAccessories.tokens[0].showPosition.y + shift;
+            float slashBottomY = tokensAccessories.tokens[tokensAccessories.tokens.Count - 1].showPosition.y - shift;
 
-            slashTop.transform.localPosition = new Vector3(slashTop.transform.localPosition.x, pos_1, slashTop.transform.localPosition.z);
-            slashBottom.transform.localPosition = new Vector3(slashBottom.transform.localPosition.x, pos_2, slashBottom.transform.localPosition.z);
+            slashTop.transform.localPosition = new Vector3(slashTop.transform.localPosition.x, slashTopY, slashTop.transform.localPosition.z);
+            slashBottom.transform.localPosition = new Vector3(slashBottom.transform.localPosition.x, slashBottomY, slashBottom.transform.localPosition.z);
 
             slashTop.gameObject.SetActive(true);
             slashBottom.gameObject.SetActive(true);

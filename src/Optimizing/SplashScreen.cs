@@ -16,17 +16,16 @@ public class SplashScreen : MonoBehaviour
         textures = new List<Texture2D>();
         string datapath = Application.dataPath + "/Splash/splash_";
         Debug.Log("data path = " + datapath);
-        int num = 0;
+        int splashNumber = 0;
         bool exist = true;
         while(exist)
         {
-            string path = datapath + num.ToString() + ".jpg";
+            string path = datapath + splashNumber.ToString() + ".jpg";
             Debug.Log("splash path = " + path);
             if (File.Exists(path))
             {
                 Debug.Log("file exist");
-                Texture2D tex = null;
-                tex = new Texture2D(1024, 768);
+                Texture2D tex = new Texture2D(1024, 768);
                 var bytes = File.ReadAllBytes(path);
                 tex.LoadImage(bytes);
                 textures.Add(tex);
@@ -34,7 +33,7 @@ public class SplashScreen : MonoBehaviour
             else
                 exist = false;
 
-            num++;
+            splashNumber++;
         }
         textures.Add(ourLogo);
         StartCoroutine(ShowSplash());
