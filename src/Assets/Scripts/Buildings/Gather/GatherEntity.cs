@@ -171,11 +171,11 @@ public class GatherEntity : Entity
         EventManager.Add(this, GameEvent.sendToGather);
         if (givesRes.Count > 0)
         {
-            if (givesRes[0].type == 1)
+            if (givesRes[0].type == Res.quartz)
             {
                 EventManager.Add(this, GameEvent.sendToGatherQuartz);
             }
-            else if (givesRes[0].type == 2)
+            else if (givesRes[0].type == Res.metal)
             {
                 EventManager.Add(this, GameEvent.sendToGatherMetal);
             }
