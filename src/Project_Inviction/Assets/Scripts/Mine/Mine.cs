@@ -39,11 +39,11 @@ public class Mine : SelectableEntity
 	{
 		get
 		{
-			if(miningResource == 0)
+			if(miningResource == Res.credits)
 				return SceneSetup.instance.goldMineBuildCost;
-			if (miningResource == 2)
+			if (miningResource == Res.metal)
 				return SceneSetup.instance.metalMineBuildCost;
-			if (miningResource == 1)
+			if (miningResource == Res.quartz)
 				return SceneSetup.instance.quartzMineBuildCost;
 			return null;
 		}
@@ -275,11 +275,11 @@ public class Mine : SelectableEntity
             waitList.SendEveryoneToBase(0.33f);
             onStopWork();
             StartCoroutine(ShowClose(waitList));
-            if (miningResource == 0)
+            if (miningResource == Res.credits)
                 AchieveListener.instance.AddAchieveAmount(AchievementList.Types.mineGold);
-            else if (miningResource == 1)
+            else if (miningResource == Res.quartz)
                 AchieveListener.instance.AddAchieveAmount(AchievementList.Types.mineQuartz);
-            else if (miningResource == 2)
+            else if (miningResource == Res.metal)
                 AchieveListener.instance.AddAchieveAmount(AchievementList.Types.mineMetal);
         }
     }
