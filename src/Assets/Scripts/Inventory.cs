@@ -18,7 +18,7 @@ public class Inventory
     public AgentTool tablet;
     public AgentTool fishingRod;
 
-    public AgentTool[] all = new AgentTool[18];
+    public AgentTool[] all = new AgentTool[(int)Agent.Tool.Count];
 
     public void SetupAllArray()
     {
