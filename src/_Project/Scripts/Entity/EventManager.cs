@@ -17,7 +17,7 @@ public class EventManager : MonoBehaviour
     // Необходимо вызавать каждый раз при совершении действия в игре
     public static void Add(Entity entity, GameEvent ev)
     {
-        if ((int)ev < 99 && !Game.Started)
+        if (ev < GameEvent.onStart && !Game.Started)
         {
             Game.StartGame();
         }
@@ -48,7 +48,7 @@ public class EventManager : MonoBehaviour
     {
         for (int i = 0; i < instance.events.Count; i++)
         {
-            if ((int)instance.events[i] < 99)
+            if (instance.events[i] < GameEvent.onStart)
             {
                 return true;
             }
