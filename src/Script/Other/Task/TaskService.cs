@@ -4,7 +4,7 @@ using UnityEngine;
 public class TaskService : MonoBehaviour
 {
     public static TaskService instance;
-    int[] t = new int[150];
+    int[] counts = new int[150];
     TaskItem[] items;
     TaskView[] views;
 
@@ -27,7 +27,7 @@ public class TaskService : MonoBehaviour
     // Вернуть, сколько раз была выполнена задача type
     public static int Count(Task type)
     {
-        return instance.t[(int)type];
+        return instance.counts[(int)type];
     }
 
     // EXP - fake complete task
@@ -73,13 +73,13 @@ public class TaskService : MonoBehaviour
 
     public static void Set(int type, int count)
     {
-        instance.t[type] = count;
+        instance.counts[type] = count;
         instance.Check();
     }
 
     public static void Add(int type, int count)
     {
-        instance.t[type] += count;
+        instance.counts[type] += count;
         instance.Check();
         instance.taskListener(type, count);
     }
@@ -108,7 +108,7 @@ public class TaskService : MonoBehaviour
         for (int i = 0; i < views.Length; i++)
         {
             int type = (int)items[i].type;
-            int rest = items[i].need - t[type];
+            int rest = items[i].need - counts[type];
             string wt = views[i].usedText;
             if (type > 4 && rest != items[i].need && rest > 0)
             {
@@ -145,16 +145,16 @@ public class TaskService : MonoBehaviour
         // Обнуляем все задачи
         for (int i = 0; i < 4; i++)
         {
-            t[32 + i] = 0;
-            t[42 + i] = 0;
+            counts[32 + i] = 0;
+            counts[42 + i] = 0;
         }
 
         // Считаем сколько посадили плантов на все дома
         for (int i = 0; i < 4; i++)
         {
-            t[42] += t[20 + i];
-            t[43] += t[24 + i];
-            t[44] += t[28 + i];
+            counts[42] += counts[20 + i];
+            counts[43] += counts[24 + i];
+            counts[44] += counts[28 + i];
         }
 
         // Считаем все домики на карте
@@ -163,16 +163,16 @@ public class TaskService : MonoBehaviour
             House house = places[i].currentHouse;
             if (house != null && !house.broken && house.upgrade && house.defence)
             {
-                t[45]++;
-                t[32 + (int)places[i].currentBuild - 1]++;
+                counts[45]++;
+                counts[32 + (int)places[i].currentBuild - 1]++;
             }
         }
 
         bool ok = true;
         for (int i = 0; i < 4; i++)
-            if (t[32 + i] == 0)
+            if (counts[32 + i] == 0)
                 ok = false;
 
-        t[41] = ok ? 1 : 0;
+        counts[41] = ok ? 1 : 0;
     }
 }
