@@ -145,16 +145,16 @@ public class TaskService : MonoBehaviour
         // Обнуляем все задачи
         for (int i = 0; i < 4; i++)
         {
-            counts[32 + i] = 0;
-            counts[42 + i] = 0;
+            counts[(int)Task.house1UpDef + i] = 0;
+            counts[(int)Task.anyHouse + i] = 0;
         }
 
         // Считаем сколько посадили плантов на все дома
         for (int i = 0; i < 4; i++)
         {
-            counts[42] += counts[20 + i];
-            counts[43] += counts[24 + i];
-            counts[44] += counts[28 + i];
+            counts[(int)Task.anyHouse] += counts[(int)Task.house1 + i];
+            counts[(int)Task.anyHouseUp] += counts[(int)Task.house1Up + i];
+            counts[(int)Task.anyHouseDef] += counts[(int)Task.house1Def + i];
         }
 
         // Считаем все домики на карте
@@ -163,16 +163,16 @@ public class TaskService : MonoBehaviour
             House house = places[i].currentHouse;
             if (house != null && !house.broken && house.upgrade && house.defence)
             {
-                counts[45]++;
-                counts[32 + (int)places[i].currentBuild - 1]++;
+                counts[(int)Task.anyHouseUpDef]++;
+                counts[(int)Task.house1UpDef + (int)places[i].currentBuild - 1]++;
             }
         }
 
         bool ok = true;
         for (int i = 0; i < 4; i++)
-            if (counts[32 + i] == 0)
+            if (counts[(int)Task.house1UpDef + i] == 0)
                 ok = false;
 
-        counts[41] = ok ? 1 : 0;
+        counts[(int)Task.allHouseTypeUpDef] = ok ? 1 : 0;
     }
 }
