@@ -109,12 +109,12 @@ public class TaskService : MonoBehaviour
         {
             int type = (int)items[i].type;
             int rest = items[i].need - counts[type];
-            string wt = views[i].usedText;
+            string text = views[i].usedText;
             if (type > 4 && rest != items[i].need && rest > 0)
             {
-                wt += Loc.GetTextFormat("NEED", rest);
+                text += Loc.GetTextFormat("NEED", rest);
             }
-            views[i].text.text = wt;
+            views[i].text.text = text;
             if (rest <= 0)
             {
                 if (!views[i].complete)
