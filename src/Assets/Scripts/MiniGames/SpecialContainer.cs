@@ -56,7 +56,7 @@ public class SpecialContainer : MonoBehaviour
     {
         if (Condition() && list[0].ExistWay)
         {
-            var done = 0;
+            var remaining = 0;
             var doing = 0;
 
             buildGui.HideIcon();
@@ -67,16 +67,16 @@ public class SpecialContainer : MonoBehaviour
             foreach (var item in list)
             {
                 if (item.state > 0)
-                    done++;
+                    remaining++;
 
                 if (item.Doing)
                     doing++;
             }
 
-            if (done > 0)
+            if (remaining > 0)
             {
                 buildGui.ProgressBarVisible = true;
-                buildGui.ProgressBar((float)(gatherCount - done) / gatherCount);
+                buildGui.ProgressBar((float)(gatherCount - remaining) / gatherCount);
             }
             else
             {
