@@ -80,9 +80,9 @@ public class DropService : MonoBehaviour
 	DropResource CreateItem(ResItem res, Vector3 burstPos)
 	{
 		DropResource prefab = prefabs[res.type];
-		DropResource res1 = Instantiate(prefab, burstPos, prefab.transform.rotation);
-		res1.Setup(res);
-		res1.waitTimer = waitTime;
-		return res1;
+		DropResource item = Instantiate(prefab, burstPos, prefab.transform.rotation);
+		item.Setup(res);
+		item.waitTimer = waitTime;
+		return item;
 	}
 }
