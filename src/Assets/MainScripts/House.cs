@@ -41,9 +41,9 @@ public class House : PlaceBuild
 
     public void OnCompleteDefencePS()
     {
-        foreach (var upgradePS in onStartDefencePS)
+        foreach (var defencePS in onStartDefencePS)
         {
-            var main = upgradePS.main;
+            var main = defencePS.main;
             main.loop = false;
         }
         foreach (var ps in onCompleteBuildPS)
