@@ -57,9 +57,9 @@ public class MainHouse : SelectableEntity
 		Doing = false;
         AgentService.instance.AddAgent(goal);
         SetupGui();
-		Transform lvl = Gui.instance.worker.transform;
-		lvl.localScale += Vector3.one * 0.3f;
-		lvl.localScale = new Vector3(Mathf.Clamp(lvl.localScale.x, 1, 1.5f), Mathf.Clamp(lvl.localScale.y, 1, 1.5f), Mathf.Clamp(lvl.localScale.z, 1, 1.5f));
+		Transform worker = Gui.instance.worker.transform;
+		worker.localScale += Vector3.one * 0.3f;
+		worker.localScale = new Vector3(Mathf.Clamp(worker.localScale.x, 1, 1.5f), Mathf.Clamp(worker.localScale.y, 1, 1.5f), Mathf.Clamp(worker.localScale.z, 1, 1.5f));
 		AchieveListener.instance.TaskCheck(19, 1);
 	
 	}
