@@ -49,7 +49,7 @@ public class Place : SelectableEntity
     }
     public bool IsHouse
     {
-        get { return (int) currentBuild >= 1 && (int)currentBuild <= 4; }
+        get { return currentBuild >= Type.house1 && currentBuild <= Type.house4; }
     }
     public House currentHouse
     {
@@ -156,7 +156,7 @@ public class Place : SelectableEntity
 
     public void SetPositionUI()
     {
-        if ((int) currentBuild > 0)
+        if (currentBuild > Type.free)
             buildGui.transform.localPosition = list[(int) currentBuild].positionUI;
         else
             buildGui.transform.localPosition = guiPosition;
@@ -471,26 +471,26 @@ public class Place : SelectableEntity
 
     void UpdateBuildTask(int v)
     {
-        if ((int)currentBuild >= 1 && (int)currentBuild <= 4)
+        if (currentBuild >= Type.house1 && currentBuild <= Type.house4)
         {
-            TaskService.Add(Task.house1 + ((int)currentBuild - 1), v);
+            TaskService.Add(Task.house1 + (currentBuild - Type.house1), v);
         }
-        else if ((int)currentBuild >= 5 && (int)currentBuild <= 7)
+        else if (currentBuild >= Type.storeMetal && currentBuild <= Type.university)
         {
-            TaskService.Add(Task.metalStore + ((int)currentBuild - 5), v);
+            TaskService.Add(Task.metalStore + (currentBuild - Type.storeMetal), v);
         }
     }
 
     void UpdateAchieve()
     {
         var task = Task.none;
-        if ((int)currentBuild >= 1 && (int)currentBuild <= 4)
+        if (currentBuild >= Type.house1 && currentBuild <= Type.house4)
         {
-            task = Task.house1 + ((int)currentBuild - 1);
+            task = Task.house1 + (currentBuild - Type.house1);
         }
-        else if ((int)currentBuild >= 5 && (int)currentBuild <= 7)
+        else if (currentBuild >= Type.storeMetal && currentBuild <= Type.university)
         {
-            task = Task.metalStore + ((int)currentBuild - 5);
+            task = Task.metalStore + (currentBuild - Type.storeMetal);
         }
         AchieveListener.instance.OnBuildPlace(task);
     }
@@ -512,11 +512,11 @@ public class Place : SelectableEntity
 
     void UpdateUpTask(int v)
     {
-        TaskService.Add(Task.house1Up + ((int)currentBuild - 1), v);
+        TaskService.Add(Task.house1Up + (currentBuild - Type.house1), v);
     }
     void UpdateDefTask(int v)
     {
-        TaskService.Add(Task.house1Def + ((int)currentBuild - 1), v);
+        TaskService.Add(Task.house1Def + (currentBuild - Type.house1), v);
     }
 
     public override void WayIsClear()
