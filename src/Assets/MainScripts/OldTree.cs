@@ -175,22 +175,16 @@ public class OldTree : MonoBehaviour {
 
 	void MaterialInst()
 	{
-		Material mat;
-
-		mat = new Material(treeMat);
-		treeMat = mat;
+		treeMat = new Material(treeMat);
 		oldTree.material = treeMat;
 
-		mat = new Material(leave3Mat);
-		leave3Mat = mat;
+		leave3Mat = new Material(leave3Mat);
 		leaves3.material = leave3Mat;
 
-		mat = new Material(leave4Mat);
-		leave4Mat = mat;
+		leave4Mat = new Material(leave4Mat);
 		leaves4.material = leave4Mat;
 
-		mat = new Material(flowersMat);
-		flowersMat = mat;
+		flowersMat = new Material(flowersMat);
 		floawers.material = flowersMat;
 	}
 
