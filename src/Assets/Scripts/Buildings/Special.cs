@@ -337,7 +337,7 @@ public class Special : SelectableEntity, ISpecial
     {
         for (int i = 0; i < resPerCycle.Count; i++)
         {
-            if (resPerCycle[i].type < 3)
+            if (resPerCycle[i].type < Res.crystal)
             {
                 Vector3 target = Gui.instance.GetResTarget(resPerCycle[i].type);
                 DropResource prefab = DropService.instance.prefabs[resPerCycle[i].type];
