@@ -49,9 +49,9 @@ public class RobotPlatform : SelectableEntity, ISpecial
 	{
 		if (incomingWorkers > 0 && !allWorkersIn)
 		{
-			float p = (float)incomingWorkers / (float)maxWorkers;
+			float progress = (float)incomingWorkers / (float)maxWorkers;
 			buildGui.ProgressBarVisible = true;
-			buildGui.ProgressBar(p);
+			buildGui.ProgressBar(progress);
 		}
 		else
 		{
