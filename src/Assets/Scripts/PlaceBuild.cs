@@ -153,7 +153,7 @@ public class PlaceBuild : MonoBehaviour
 
 	protected void DropRes(List<ResItem> res)
 	{
-		DropService.Drop(res, transform.position + new Vector3(1.7f, 1.2f, 0), transform.position.y + (-0.5f), dropResDistance);
+		DropService.Drop(res, transform.position + new Vector3(1.7f, 1.2f, 0), transform.position.y - 0.5f, dropResDistance);
 	}
 
 	public virtual void OnSetActive() { }
