@@ -110,7 +110,7 @@ public class Res : MonoBehaviour
     public void Set(int id, int val)
     {
         res[id] = val;
-        TaskService.Set(1 + id, val);
+        TaskService.Set((int)Task.credits + id, val);
         for (int i = 0; i < listener.Count; i++)
             listener[i]();
     }
