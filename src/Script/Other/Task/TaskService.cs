@@ -110,7 +110,7 @@ public class TaskService : MonoBehaviour
             int type = (int)items[i].type;
             int rest = items[i].need - counts[type];
             string text = views[i].usedText;
-            if (type > 4 && rest != items[i].need && rest > 0)
+            if (type > (int)Task.crystals && rest != items[i].need && rest > 0)
             {
                 text += Loc.GetTextFormat("NEED", rest);
             }
