@@ -76,8 +76,8 @@ public class Dam : SelectableEntity, ISpecial
         {
             foreach (Agent a in waitList.GetEnumerable())
             {
-                DamSpot _as = SpotByAgent(a);
-                if (_as.state == DamSpot.State.goingToGather || _as.state == DamSpot.State.goingToThrow)
+                DamSpot spot = SpotByAgent(a);
+                if (spot.state == DamSpot.State.goingToGather || spot.state == DamSpot.State.goingToThrow)
                 {
                     agent = a;
                     break;
