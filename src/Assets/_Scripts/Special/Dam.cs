@@ -21,14 +21,14 @@ public class Dam : SelectableEntity, ISpecial
     {
         get
         {
-            int leftTrash = 0;
+            int gatheredTrash = 0;
             int allTrash = 0;
             for (int i = 0; i < spots.Length; i++)
             {
-                leftTrash += spots[i].trash.Length - spots[i].left;
+                gatheredTrash += spots[i].trash.Length - spots[i].left;
                 allTrash += spots[i].trash.Length;
             }
-            return (float)leftTrash / (float)allTrash;
+            return (float)gatheredTrash / (float)allTrash;
         }
     }
     public int FilledSlots
