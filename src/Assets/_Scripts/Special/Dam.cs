@@ -28,7 +28,7 @@ public class Dam : SelectableEntity, ISpecial
                 gatheredTrash += spots[i].trash.Length - spots[i].left;
                 allTrash += spots[i].trash.Length;
             }
-            return (float)gatheredTrash / (float)allTrash;
+            return (float)gatheredTrash / allTrash;
         }
     }
     public int FilledSlots
