@@ -25,7 +25,7 @@ public class Core : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        stepCycle = (float)special.maxCycles / (float)stepCount;
+        stepCycle = (float)special.maxCycles / stepCount;
         special.warnText = Loc.GetText("NO_POWER");
         special.warnCondition = WarnCondition;
 
