@@ -264,7 +264,7 @@ public class Conveyor : SelectableEntity, ISpecial
 				spawnQueue.Add(item);
 			}
 			else
-				queueTimer = miningTime / (float)waitList.come;
+				queueTimer = miningTime / waitList.come;
 		}
 		else
 		{
