@@ -274,14 +274,14 @@ public class Conveyor : SelectableEntity, ISpecial
 				{
 					if (i == 2)
 					{
-						int index2 = moveId[i] - 3;
-						if (loaded[index2] < needed[index2])
+						int lineIndex = moveId[i] - 3;
+						if (loaded[lineIndex] < needed[lineIndex])
 						{
-							loaded[index2]++;
+							loaded[lineIndex]++;
 
-							if (loaded[index2] == needed[index2])
+							if (loaded[lineIndex] == needed[lineIndex])
 							{
-								LineIsLoaded(index2);
+								LineIsLoaded(lineIndex);
 							}
 						}
 						Destroy(item.transform.gameObject);
@@ -289,8 +289,8 @@ public class Conveyor : SelectableEntity, ISpecial
 					}
 					else
 					{
-						int index2 = moveId[i + 1];
-						item.MoveOnPath(routes[index2].path, index2);
+						int nextRouteId = moveId[i + 1];
+						item.MoveOnPath(routes[nextRouteId].path, nextRouteId);
 					}
 					break;
 				}
