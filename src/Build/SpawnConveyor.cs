@@ -262,8 +262,8 @@ public class SpawnConveyor : Entity
                 }
                 else
                 {
-                    int index2 = moveId[i + 1];
-                    item.MoveOnPath(routes[index2].path, index2);
+                    int nextRouteId = moveId[i + 1];
+                    item.MoveOnPath(routes[nextRouteId].path, nextRouteId);
                 }
                 break;
             }
