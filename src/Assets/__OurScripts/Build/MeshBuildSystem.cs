@@ -9,10 +9,10 @@ public class MeshBuildSystem : BuildSystem
     public BoxCollider boxCollider;
     protected override int GetStatesNum()
     {
-        int num = states.Length;
+        int statesNum = states.Length;
         if (finalState == null)
-            num--;
-        return num;
+            statesNum--;
+        return statesNum;
     }
 
     protected override void ChangeState()
