@@ -108,7 +108,7 @@ public class Thunder : MonoBehaviour
         int circle = Random.Range(3, 6);
         float t = 0f;
         float dir = 0f;
-        float mi = 0f;
+        float peakIntensity = 0f;
 
         while(circle != 0)
         {
@@ -117,14 +117,14 @@ public class Thunder : MonoBehaviour
             t = Random.Range(0.03f, 0.05f);
 
             if(circle == 1)
-                mi = maxIntensity;
+                peakIntensity = maxIntensity;
             else
-                mi = Random.Range(defIntensity + maxIntensity * 0.3f, maxIntensity * 0.8f);
+                peakIntensity = Random.Range(defIntensity + maxIntensity * 0.3f, maxIntensity * 0.8f);
 
             while (dir <= 1f)
             {
                 light.color = Color.Lerp(defColor, thunderColor, dir);
-                light.intensity = Mathf.Lerp(defIntensity, mi, dir);
+                light.intensity = Mathf.Lerp(defIntensity, peakIntensity, dir);
                 correctionCurves.saturation = Mathf.Lerp(defSaturation, 0f, dir);
 
                 dir += Time.deltaTime / t;
@@ -139,7 +139,7 @@ public class Thunder : MonoBehaviour
             while (dir <= 1f)
             {
                 light.color = Color.Lerp(thunderColor, defColor, dir);
-                light.intensity = Mathf.Lerp(mi, defIntensity, dir);
+                light.intensity = Mathf.Lerp(peakIntensity, defIntensity, dir);
                 correctionCurves.saturation = Mathf.Lerp(0f, defSaturation, dir);
 
                 dir += Time.deltaTime / t;
