@@ -44,9 +44,9 @@ public class Sunset : MonoBehaviour
 
         Quaternion sunStart = sun.transform.rotation;
 
-        Color32 sc = (Color32)RenderSettings.ambientSkyColor;
-        Color32 ac = (Color32)RenderSettings.ambientEquatorColor;
-        Color32 gc = (Color32)RenderSettings.ambientGroundColor;
+        Color32 sc = RenderSettings.ambientSkyColor;
+        Color32 ac = RenderSettings.ambientEquatorColor;
+        Color32 gc = RenderSettings.ambientGroundColor;
 
         float sunInt = sun.intensity;
         float shadowStr = sun.shadowStrength;
