@@ -25,11 +25,11 @@ public class WasteRecycling : DoSomething
         if (found == null)
         {
             Debug.LogWarning("Garbage truck can't find free spot. Assign spot with nearest distance from agent to spot.");
-            float longestDistance = float.PositiveInfinity;
+            float nearestDistance = float.PositiveInfinity;
             foreach (var spot in spots)
-                if (spot.holding.pass.remainsDist < longestDistance)
+                if (spot.holding.pass.remainsDist < nearestDistance)
                 {
-                    longestDistance = spot.holding.pass.remainsDist;
+                    nearestDistance = spot.holding.pass.remainsDist;
                     found = spot;
                 }
         }
