@@ -73,9 +73,9 @@ public class WasteRecycling : DoSomething
         {
             foreach (var v in onStartPS)
             {
-                var ma = v.main;
-                ma.loop = false;
-                ma.stopAction = ParticleSystemStopAction.Destroy;
+                var main = v.main;
+                main.loop = false;
+                main.stopAction = ParticleSystemStopAction.Destroy;
             }
         };
     }
