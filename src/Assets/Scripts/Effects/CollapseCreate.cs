@@ -108,29 +108,29 @@ public class CollapseCreate : MonoBehaviour
 
     void ToBrokenState()
     {
-        System.Action a = delegate
+        System.Action onTarget = delegate
         {
             place[0].ToBrokenState();
         };
-        StartCoroutine(PlayBroken(0, place[0].transform.position, 4, rockPlace1, a));
+        StartCoroutine(PlayBroken(0, place[0].transform.position, 4, rockPlace1, onTarget));
 
-        a = delegate
+        onTarget = delegate
         {
             place[1].ToBrokenState();
         };
-        StartCoroutine(PlayBroken(1, place[1].transform.position, 4, rockPlace2, a));
+        StartCoroutine(PlayBroken(1, place[1].transform.position, 4, rockPlace2, onTarget));
 
-        a = delegate
+        onTarget = delegate
         {
             place[2].ToBrokenState();
         };
-        StartCoroutine(PlayBroken(2, place[2].transform.position, 4, rockPlace3, a));
+        StartCoroutine(PlayBroken(2, place[2].transform.position, 4, rockPlace3, onTarget));
 
-        a = delegate
+        onTarget = delegate
         {
             goldMine.ToBrokenState();
         };
-        StartCoroutine(PlayBroken(2, goldMine.transform.position, 4, rockGoldMine, a));
+        StartCoroutine(PlayBroken(2, goldMine.transform.position, 4, rockGoldMine, onTarget));
     }
 
     IEnumerator PlayFalling(float delay, GameObject rock, Vector3 endPos, ParticleSystem smoke, float speed)
