@@ -20,9 +20,9 @@ public class CheckPointRun : MonoBehaviour
             {
                 GoalNode mainHouse = this.mainHouse.Link.FirstWithTag("Main");
                 GoalNode first = cheackPoint.cheackPoints[i].roadLink.FirstWithTag("Main");
-                List<int> l = Road.instance.FindPath(mainHouse.realNode, first.realNode);
-                l.RemoveAt(l.Count - 1);
-                foreach (int j in l)
+                List<int> pathPart = Road.instance.FindPath(mainHouse.realNode, first.realNode);
+                pathPart.RemoveAt(pathPart.Count - 1);
+                foreach (int j in pathPart)
                 {
                     Path.Add(j);
                 }
@@ -32,9 +32,9 @@ public class CheckPointRun : MonoBehaviour
             {
                 GoalNode prev = cheackPoint.cheackPoints[i - 1].roadLink.FirstWithTag("Main");
                 GoalNode curr = cheackPoint.cheackPoints[i].roadLink.FirstWithTag("Main");
-                List<int> l = Road.instance.FindPath(prev.realNode,curr.realNode);
-                l.RemoveAt(l.Count - 1);
-                foreach (int j in l)
+                List<int> pathPart = Road.instance.FindPath(prev.realNode,curr.realNode);
+                pathPart.RemoveAt(pathPart.Count - 1);
+                foreach (int j in pathPart)
                 {
                     Path.Add(j);
                 }
