@@ -12,13 +12,13 @@ public class FinishPoint : MonoBehaviour
 
     public string GetEmptySlot(bool SwitchToNext)
     {
-        string _emptySlot = "W" + emptySlot;
+        string slot = "W" + emptySlot;
         emptySlot++;
 
         if (emptySlot > 4)
             emptySlot = 1;
 
-        return _emptySlot;
+        return slot;
     }
 
     private int emptySlot = 1;
