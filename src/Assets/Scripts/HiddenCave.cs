@@ -5,7 +5,7 @@ public class HiddenCave : MonoBehaviour
 {
     public TimeCountdown[] timeCountdown;
 	public GameObject[] objectToHide;
-    private int reserchDone;
+    private int reserchLeft;
 	private bool doInvis;
 
 	List<Material> materials = new List<Material>();
@@ -16,8 +16,8 @@ public class HiddenCave : MonoBehaviour
 
 	void CountDownReserchStation()
     {
-        reserchDone -= 1;
-        if (reserchDone == 0)
+        reserchLeft -= 1;
+        if (reserchLeft == 0)
         {
 			doInvis = true;
         }
@@ -33,7 +33,7 @@ public class HiddenCave : MonoBehaviour
 
     private void Start()
     {
-        reserchDone = timeCountdown.Length;
+        reserchLeft = timeCountdown.Length;
 		foreach (GameObject goj in objectToHide)
 		{
 			GrabNecessary(goj.GetComponent<Transform>());
