@@ -23,16 +23,16 @@ public class Totem : DoSomething
         OnActionStart += () => { animator.enabled = true; };
         OnActionComplete += () =>
         {
-            foreach (var i in connections)
-                i.TotemIsBuilt();
+            foreach (var place in connections)
+                place.TotemIsBuilt();
         };
         if (build)
             coll.enabled = false;
         else
-            foreach (var i in connections)
+            foreach (var place in connections)
             {
-                i.TotemIsMissing();
-                i.freePlace.UpdatePlaceState(false);
+                place.TotemIsMissing();
+                place.freePlace.UpdatePlaceState(false);
             }
     }
 
