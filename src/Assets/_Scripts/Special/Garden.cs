@@ -18,28 +18,28 @@ public class Garden : MonoBehaviour
     
     private void Preparation()
     {
-        foreach (GardenPart gardenParts in gardenPart)
+        foreach (GardenPart part in gardenPart)
         {
-            gardenParts.treeScale = new Vector3[gardenParts.tree.Length];
-            gardenParts.bushScale = new Vector3[gardenParts.bush.Length];
+            part.treeScale = new Vector3[part.tree.Length];
+            part.bushScale = new Vector3[part.bush.Length];
 
-            for (int i = 0; i < gardenParts.tree.Length; i++)
+            for (int i = 0; i < part.tree.Length; i++)
             {
-                gardenParts.treeScale[i] = gardenParts.tree[i].transform.localScale;
-                gardenParts.tree[i].transform.localScale = Vector3.zero;
+                part.treeScale[i] = part.tree[i].transform.localScale;
+                part.tree[i].transform.localScale = Vector3.zero;
             }
 
-            for (int i = 0; i < gardenParts.bush.Length; i++)
+            for (int i = 0; i < part.bush.Length; i++)
             {
-                gardenParts.bushScale[i] = gardenParts.bush[i].transform.localScale;
-                gardenParts.bush[i].transform.localScale = Vector3.zero;
+                part.bushScale[i] = part.bush[i].transform.localScale;
+                part.bush[i].transform.localScale = Vector3.zero;
             }
 
-            gardenParts.grassFloorPos = gardenParts.grassFloor.transform.position;
-            gardenParts.grassFloor.transform.position = new Vector3(gardenParts.grassFloorPos.x, gardenParts.grassFloorPos.y - 0.31f, gardenParts.grassFloorPos.z);
+            part.grassFloorPos = part.grassFloor.transform.position;
+            part.grassFloor.transform.position = new Vector3(part.grassFloorPos.x, part.grassFloorPos.y - 0.31f, part.grassFloorPos.z);
 
-            gardenParts.grassPos = gardenParts.grass.transform.position;
-            gardenParts.grass.transform.position = new Vector3(gardenParts.grassPos.x, gardenParts.grassPos.y - 1, gardenParts.grassPos.z);
+            part.grassPos = part.grass.transform.position;
+            part.grass.transform.position = new Vector3(part.grassPos.x, part.grassPos.y - 1, part.grassPos.z);
         }
         waterEndPos = water.transform.position;
         water.transform.position = waterStartPos;
