@@ -21,14 +21,14 @@ public class Dam : SelectableEntity, ISpecial
     {
         get
         {
-            int leftTrash = 0;
+            int gatheredTrash = 0;
             int allTrash = 0;
             for (int i = 0; i < spots.Length; i++)
             {
-                leftTrash += spots[i].trash.Length - spots[i].left;
+                gatheredTrash += spots[i].trash.Length - spots[i].left;
                 allTrash += spots[i].trash.Length;
             }
-            return (float)leftTrash / (float)allTrash;
+            return (float)gatheredTrash / allTrash;
         }
     }
     public int FilledSlots
@@ -76,8 +76,8 @@ public class Dam : SelectableEntity, ISpecial
         {
             foreach (Agent a in waitList.GetEnumerable())
             {
-                DamSpot _as = SpotByAgent(a);
-                if (_as.state == DamSpot.State.goingToGather || _as.state == DamSpot.State.goingToThrow)
+                DamSpot spot = SpotByAgent(a);
+                if (spot.state == DamSpot.State.goingToGather || spot.state == DamSpot.State.goingToThrow)
                 {
                     agent = a;
                     break;
