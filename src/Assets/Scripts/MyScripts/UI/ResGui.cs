@@ -53,15 +53,15 @@ public class ResGui : MonoBehaviour
 
     private Sprite GetIcon(int resType)
     {
-        return specIcon[resType - 4];
+        return specIcon[resType - Res.startSpecId];
     }
 
     public void SetResources()
     {
-        credits.text = Res.instance.Amount(0).ToString();
-        quartz.text = Res.instance.Amount(1).ToString();
-        metal.text = Res.instance.Amount(2).ToString();
-        crystal.text = Res.instance.Amount(3).ToString();
+        credits.text = Res.instance.Amount(Res.credits).ToString();
+        quartz.text = Res.instance.Amount(Res.quartz).ToString();
+        metal.text = Res.instance.Amount(Res.metal).ToString();
+        crystal.text = Res.instance.Amount(Res.crystal).ToString();
 
         for (int i = 0; i < map.Count; i++)
         {
