@@ -78,19 +78,19 @@ public class Gui : MonoBehaviour {
     }
 
     public Transform GetResTransformBy (int type) {
-        if (type == 0) return credit.transform;
-        if (type == 1) return quartz.transform;
-        if (type == 2) return metal.transform;
-        if (type == 3) return sPoint.transform;
+        if (type == Res.credits) return credit.transform;
+        if (type == Res.quartz) return quartz.transform;
+        if (type == Res.metal) return metal.transform;
+        if (type == Res.crystal) return sPoint.transform;
         return null;
     }
 
     public Vector3 GetResTarget (int type) {
         float distance = 1;
-        if (type == 0) return GetPointCanvasElement (credit.transform.position, distance);
-        if (type == 1) return GetPointCanvasElement (quartz.transform.position, distance);
-        if (type == 2) return GetPointCanvasElement (metal.transform.position, distance);
-        if (type == 3) return GetPointCanvasElement (sPoint.transform.position, distance);
+        if (type == Res.credits) return GetPointCanvasElement (credit.transform.position, distance);
+        if (type == Res.quartz) return GetPointCanvasElement (quartz.transform.position, distance);
+        if (type == Res.metal) return GetPointCanvasElement (metal.transform.position, distance);
+        if (type == Res.crystal) return GetPointCanvasElement (sPoint.transform.position, distance);
         return Vector3.zero;
     }
 
