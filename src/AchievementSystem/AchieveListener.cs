@@ -80,8 +80,8 @@ public class AchieveListener : MonoBehaviour
             AddAchieveAmount(AchievementList.Types.bestHouses);
         if (AllUniversity())
             AddAchieveAmount(AchievementList.Types.allUniversity);
-        float a = DateTime.Now.Hour;
-        if ((a > 24 || a >= 0) && (a < 6 || a <= 5))
+        float hour = DateTime.Now.Hour;
+        if ((hour > 24 || hour >= 0) && (hour < 6 || hour <= 5))
             AddAchieveAmount(AchievementList.Types.noSleep);
         if(!buildMetalStore)
             AddAchieveAmount(AchievementList.Types.noMetalStore);
