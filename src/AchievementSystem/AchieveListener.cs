@@ -220,7 +220,7 @@ public class AchieveListener : MonoBehaviour
     {
         Persistent.activeProfile.achieve.findingCoint.Add(location);
         AddAchieveAmount(AchievementList.Types.keenEye);
-        if ((int) location <= 5)
+        if (location <= LevelsOrder.Location.wells)
             AddAchieveAmount(AchievementList.Types.allCoin);
         else if (location == LevelsOrder.Location.WhereIsPratt)
             AddAchieveAmount(AchievementList.Types.prattCoin);
