@@ -29,9 +29,9 @@ public class LosePanel : MovePlate {
     void OnClickReplay () {
         if (!blockedButtons) {
             Time.timeScale = 1;
-            int num = SceneManager.GetActiveScene ().buildIndex;
+            int sceneId = SceneManager.GetActiveScene ().buildIndex;
             LoadScreen.Instance.ShowLoadScreen (true);
-            SceneManager.LoadSceneAsync (num);
+            SceneManager.LoadSceneAsync (sceneId);
         }
     }
 
