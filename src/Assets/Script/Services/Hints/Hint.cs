@@ -155,7 +155,7 @@ public abstract class Hint : MonoBehaviour, Skipable
         {
             string ids = entry.arrows;
             int id = -1;
-            int u = 0;
+            int arrowIndex = 0;
             for (int i = 0; i < ids.Length; i++)
             {
                 if (ids[i] == ',' || ids[i] == ' ')
@@ -169,8 +169,8 @@ public abstract class Hint : MonoBehaviour, Skipable
                     }
                     else
                     {
-                        Gui.instance.ShowArrow(u, this.arrowInfo[id]);
-                        u++;
+                        Gui.instance.ShowArrow(arrowIndex, this.arrowInfo[id]);
+                        arrowIndex++;
                         id = -1;
                     }
                 }
@@ -194,7 +194,7 @@ public abstract class Hint : MonoBehaviour, Skipable
                 }
                 else
                 {
-                    Gui.instance.ShowArrow(u, this.arrowInfo[id]);
+                    Gui.instance.ShowArrow(arrowIndex, this.arrowInfo[id]);
                 }
             }
         }
