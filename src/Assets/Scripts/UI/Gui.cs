@@ -176,12 +176,12 @@ public class Gui : MonoBehaviour {
 
     #region PUBLIC ARROWS METHADS
 
-    public void ShowArrow (int num, ArrowInfo info) {
-        if (num >= arrows.Length) {
+    public void ShowArrow (int arrowIndex, ArrowInfo info) {
+        if (arrowIndex >= arrows.Length) {
             Debug.LogError ("Too many arrows. I don't expect this. Ask Alex to add more arrows");
             return;
         }
-        arrows [num].Show (info);
+        arrows [arrowIndex].Show (info);
     }
 
     public void HideAllArrows () {
