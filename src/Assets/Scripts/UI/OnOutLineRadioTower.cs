@@ -3,8 +3,8 @@ using UnityEngine;
 public class OnOutLineRadioTower : OnOutLine {
     public override void Start () {
         OnOffLine (false);
-        SelectableEntity[] se0 = GetComponents<SelectableEntity> ();
-        foreach (SelectableEntity se in se0) {
+        SelectableEntity[] entities = GetComponents<SelectableEntity> ();
+        foreach (SelectableEntity se in entities) {
             if (se != null) {
                 se.OnGetFocus += () => {
                     OnOffLine (true, 1);
