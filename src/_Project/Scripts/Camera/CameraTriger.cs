@@ -70,9 +70,9 @@ public class CameraTriger : MonoBehaviour
     {
         startPoint = transform.position;
 
-        foreach(DoSomething shipPa in shipPart)
+        foreach(DoSomething ship in shipPart)
         {
-            shipPa.OnActionComplete += shipPartCheck;
+            ship.OnActionComplete += shipPartCheck;
         }
     }
 }
