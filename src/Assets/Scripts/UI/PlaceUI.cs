@@ -221,11 +221,11 @@ public class PlaceUI : EntityUI
             else
             {
                 ResList[] rr = place.currentStore.exchangeResult;
-                BuyButton[] disBy = GetStoreButtons();
-                for (int i=0; i<disBy.Length; ++i)
+                BuyButton[] bb = GetStoreButtons();
+                for (int i=0; i<bb.Length; ++i)
                 {
-                    disBy[i].SetCount(rr[i].res.Amount());
-                    disBy[i].Show();
+                    bb[i].SetCount(rr[i].res.Amount());
+                    bb[i].Show();
                 }
             }
         }
