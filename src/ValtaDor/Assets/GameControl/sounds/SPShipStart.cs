@@ -49,10 +49,10 @@ public class SPShipStart : SPDoSomething
             float mouseProx = 0;
             for (int i = 0; i < terminalPos.Length; i++)
             {
-                float temp = VolumeLerp(terminalPos[i].position, terminalCamDistance[i], terminalSoundDistacne);
-                if (temp > mouseProx)
+                float proximity = VolumeLerp(terminalPos[i].position, terminalCamDistance[i], terminalSoundDistacne);
+                if (proximity > mouseProx)
                 {
-                    mouseProx = temp;
+                    mouseProx = proximity;
                 }
             }
             terminalSource.volume = Mathf.Lerp(0f, terminalMaxVolume, mouseProx);
