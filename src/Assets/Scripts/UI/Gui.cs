@@ -71,9 +71,9 @@ public class Gui : MonoBehaviour {
     #region PUBLIC
     public Vector2 WorldToUIPoint (Vector3 pos, Vector2 offset) {
         float difCanvasAndScreen = (canvasRect.sizeDelta.x - 1440) * 0.5f; /*Key constant*/
-        Vector2 tempVector = cam.WorldToViewportPoint (pos);
-        Vector2 uiPos = new Vector2 (tempVector.x * canvasRect.sizeDelta.x - difCanvasAndScreen,
-            tempVector.y * canvasRect.sizeDelta.y) + offset;
+        Vector2 viewportPoint = cam.WorldToViewportPoint (pos);
+        Vector2 uiPos = new Vector2 (viewportPoint.x * canvasRect.sizeDelta.x - difCanvasAndScreen,
+            viewportPoint.y * canvasRect.sizeDelta.y) + offset;
         return uiPos;
     }
 
