@@ -29,7 +29,7 @@ public abstract class AnimatedWindow : MonoBehaviour
             canvasGroup = GetComponent<CanvasGroup>();
         }
 
-        AnimatedFunc = new System.Action(CustomUpdate);
+        AnimatedFunc = CustomUpdate;
         SetupAnimation();
     }
 
