@@ -38,7 +38,7 @@ public class EscMenu : AnimatedWindow
         upHidePosition = showPosition;
         downHidePosition = showPosition;
 
-        AnimatedFunc = new Action(AlphaUpdateWithScale);
+        AnimatedFunc = AlphaUpdateWithScale;
 
         showAnimSpeed = 4.7f;
         hideAnimSpeed = 4.5f;
@@ -130,8 +130,8 @@ public class EscMenu : AnimatedWindow
     {
         inOtherPanel = true;
 
-        Options.instance.onOk = new Action(HideOtherPanel);
-        Options.instance.onCancel = new Action(HideOtherPanel);
+        Options.instance.onOk = HideOtherPanel;
+        Options.instance.onCancel = HideOtherPanel;
         Options.instance.ShowOptions(true);
 
         HideAnimation(showPosition, downHidePosition);
