@@ -35,7 +35,7 @@ public class Blackout : MonoBehaviour
         }
         else
         {
-            StartCoroutine(Show(false, new System.Action(()=> { Destroy(gameObject); onEnd(); })));
+            StartCoroutine(Show(false, ()=> { Destroy(gameObject); onEnd(); }));
         }
 
         Cursor.visible = !show;
