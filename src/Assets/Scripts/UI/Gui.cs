@@ -71,26 +71,26 @@ public class Gui : MonoBehaviour {
     #region PUBLIC
     public Vector2 WorldToUIPoint (Vector3 pos, Vector2 offset) {
         float difCanvasAndScreen = (canvasRect.sizeDelta.x - 1440) * 0.5f; /*Key constant*/
-        Vector2 tempVector = cam.WorldToViewportPoint (pos);
-        Vector2 uiPos = new Vector2 (tempVector.x * canvasRect.sizeDelta.x - difCanvasAndScreen,
-            tempVector.y * canvasRect.sizeDelta.y) + offset;
+        Vector2 viewportPoint = cam.WorldToViewportPoint (pos);
+        Vector2 uiPos = new Vector2 (viewportPoint.x * canvasRect.sizeDelta.x - difCanvasAndScreen,
+            viewportPoint.y * canvasRect.sizeDelta.y) + offset;
         return uiPos;
     }
 
     public Transform GetResTransformBy (int type) {
-        if (type == 0) return credit.transform;
-        if (type == 1) return quartz.transform;
-        if (type == 2) return metal.transform;
-        if (type == 3) return sPoint.transform;
+        if (type == Res.credits) return credit.transform;
+        if (type == Res.quartz) return quartz.transform;
+        if (type == Res.metal) return metal.transform;
+        if (type == Res.crystal) return sPoint.transform;
         return null;
     }
 
     public Vector3 GetResTarget (int type) {
         float distance = 1;
-        if (type == 0) return GetPointCanvasElement (credit.transform.position, distance);
-        if (type == 1) return GetPointCanvasElement (quartz.transform.position, distance);
-        if (type == 2) return GetPointCanvasElement (metal.transform.position, distance);
-        if (type == 3) return GetPointCanvasElement (sPoint.transform.position, distance);
+        if (type == Res.credits) return GetPointCanvasElement (credit.transform.position, distance);
+        if (type == Res.quartz) return GetPointCanvasElement (quartz.transform.position, distance);
+        if (type == Res.metal) return GetPointCanvasElement (metal.transform.position, distance);
+        if (type == Res.crystal) return GetPointCanvasElement (sPoint.transform.position, distance);
         return Vector3.zero;
     }
 
@@ -176,12 +176,12 @@ public class Gui : MonoBehaviour {
 
     #region PUBLIC ARROWS METHADS
 
-    public void ShowArrow (int num, ArrowInfo info) {
-        if (num >= arrows.Length) {
+    public void ShowArrow (int arrowIndex, ArrowInfo info) {
+        if (arrowIndex >= arrows.Length) {
             Debug.LogError ("Too many arrows. I don't expect this. Ask Alex to add more arrows");
             return;
         }
-        arrows [num].Show (info);
+        arrows [arrowIndex].Show (info);
     }
 
     public void HideAllArrows () {
