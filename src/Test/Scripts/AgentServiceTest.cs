@@ -13,22 +13,22 @@ public class AgentServiceTest : MonoBehaviour
                 out hit, 999, LayerMask.GetMask("Ground")))
             {
                 int id = Road.instance.NearestNode(hit.point);
-                var tmp = AgentService.instance.FindNearest(id);
-                if (tmp == null)
+                var agent = AgentService.instance.FindNearest(id);
+                if (agent == null)
                     return;
 
                 List<Vector3> path = new List<Vector3>();
-                path.Add(tmp.transform.position);
-                for (int i = 0; i < tmp.findInfo.path.Count; i++)
+                path.Add(agent.transform.position);
+                for (int i = 0; i < agent.findInfo.path.Count; i++)
                 {
-                    path.Add(Road.instance[tmp.findInfo.path[i]]);
+                    path.Add(Road.instance[agent.findInfo.path[i]]);
                 }
                 var line = new VectorLine("PathLine", new List<Vector3>(301), 2.0f, LineType.Continuous);
                 line.MakeSpline(path.ToArray(), 300, false);
                 line.Draw3D();
 
-                if (tmp != null)
-                    tmp.DoWork(OnAgentCome, Agent.Tool.none, null);
+                if (agent != null)
+                    agent.DoWork(OnAgentCome, Agent.Tool.none, null);
             }
         }
 	}
