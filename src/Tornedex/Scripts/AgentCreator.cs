@@ -19,18 +19,18 @@ public class AgentCreator : MonoBehaviour
 
     public Agent Create(AgentHome home, GoalNode spot)
     {
-        var obj = Instantiate(agentPrefab).GetComponent<Agent>();
-        obj.Initialize(MoveStrategy.Create(obj.transform), home, spot);
-        obj.body.inventory = CreateInventory(obj.body);
+        var agent = Instantiate(agentPrefab).GetComponent<Agent>();
+        agent.Initialize(MoveStrategy.Create(agent.transform), home, spot);
+        agent.body.inventory = CreateInventory(agent.body);
         if (home.MainHouseExist)
         {
-            obj.gameObject.SetActive(false);
+            agent.gameObject.SetActive(false);
         }
         else
         {
-            obj.body.PlayIdleWithOffset();
+            agent.body.PlayIdleWithOffset();
         }
-        return obj;
+        return agent;
     }
 
     private Inventory CreateInventory(Body body)
