@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class GetComp : MonoBehaviour
 {
     public List<MeshRenderer> rendList = new List<MeshRenderer>();
-    List<MeshRenderer> tmp = new List<MeshRenderer>();
+    List<MeshRenderer> renderers = new List<MeshRenderer>();
 
     private void Start()
     {
@@ -14,8 +14,8 @@ public class GetComp : MonoBehaviour
     void GrabRenderers (Transform t)
     {
         Debug.Log("Grab " + t.name);
-        t.gameObject.GetComponents<MeshRenderer>(tmp);
-        rendList.AddRange(tmp);
+        t.gameObject.GetComponents<MeshRenderer>(renderers);
+        rendList.AddRange(renderers);
 
         int c = t.childCount;
         if (c == 0)
