@@ -19,7 +19,7 @@ public class PathHighlighter : MonoBehaviour {
     private float liveTimer;
     private float passed;
     private bool showed;
-    private float t;
+    private float timer;
     private int p;
     private const float delay = 0.03f;
 
@@ -54,7 +54,7 @@ public class PathHighlighter : MonoBehaviour {
         var start = Instantiate(walkablePrefab, points[0], walkablePrefab.rotation);
         list.Add(start);
         this.showed = true;
-        this.t = delay;
+        this.timer = delay;
         this.p = 0;
 
         SetupPrefabs(points, walkablePrefab);
@@ -95,9 +95,9 @@ public class PathHighlighter : MonoBehaviour {
 
     void Update() {
         if(this.showed) {
-            this.t -= Time.deltaTime;
-            if(this.t <= 0.0f) {
-                this.t = delay;
+            this.timer -= Time.deltaTime;
+            if(this.timer <= 0.0f) {
+                this.timer = delay;
                 this.p++;
                 if(this.p == list.Count) {
                     this.showed = false;
