@@ -20,7 +20,7 @@ public class PathHighlighter : MonoBehaviour {
     private float passed;
     private bool showed;
     private float timer;
-    private int p;
+    private int cur;
     private const float delay = 0.03f;
 
     public void HighLight(int to) {
@@ -55,7 +55,7 @@ public class PathHighlighter : MonoBehaviour {
         list.Add(start);
         this.showed = true;
         this.timer = delay;
-        this.p = 0;
+        this.cur = 0;
 
         SetupPrefabs(points, walkablePrefab);
         if(point != -1) {
@@ -98,12 +98,12 @@ public class PathHighlighter : MonoBehaviour {
             this.timer -= Time.deltaTime;
             if(this.timer <= 0.0f) {
                 this.timer = delay;
-                this.p++;
-                if(this.p == list.Count) {
+                this.cur++;
+                if(this.cur == list.Count) {
                     this.showed = false;
                     return;
                 }
-                list[this.p].gameObject.SetActive(true);
+                list[this.cur].gameObject.SetActive(true);
             }
         }
         else if(this.liveTimer > 0) {
