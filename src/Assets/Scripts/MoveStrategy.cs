@@ -104,12 +104,12 @@ public class MoveStrategy
 
             curSpeed = Mathf.Clamp(curSpeed + A * dt, 0, maxSpeed);
 
-            Quaternion nr = LookRotation(next);
+            Quaternion newRotation = LookRotation(next);
 
             rotT += rotSpeed * dt;
 
 
-            transform.rotation = Quaternion.Lerp(currentRotation, nr, rotT);
+            transform.rotation = Quaternion.Lerp(currentRotation, newRotation, rotT);
 
             Vector3 direction = (next - transform.position).normalized;
             transform.position += direction * distance;
