@@ -19,8 +19,8 @@ public class PathHighlighter : MonoBehaviour {
     private float liveTimer;
     private float passed;
     private bool showed;
-    private float t;
-    private int p;
+    private float timer;
+    private int cur;
     private const float delay = 0.03f;
 
     public void HighLight(int to) {
@@ -54,8 +54,8 @@ public class PathHighlighter : MonoBehaviour {
         var start = Instantiate(walkablePrefab, points[0], walkablePrefab.rotation);
         list.Add(start);
         this.showed = true;
-        this.t = delay;
-        this.p = 0;
+        this.timer = delay;
+        this.cur = 0;
 
         SetupPrefabs(points, walkablePrefab);
         if(point != -1) {
@@ -95,15 +95,15 @@ public class PathHighlighter : MonoBehaviour {
 
     void Update() {
         if(this.showed) {
-            this.t -= Time.deltaTime;
-            if(this.t <= 0.0f) {
-                this.t = delay;
-                this.p++;
-                if(this.p == list.Count) {
+            this.timer -= Time.deltaTime;
+            if(this.timer <= 0.0f) {
+                this.timer = delay;
+                this.cur++;
+                if(this.cur == list.Count) {
                     this.showed = false;
                     return;
                 }
-                list[this.p].gameObject.SetActive(true);
+                list[this.cur].gameObject.SetActive(true);
             }
         }
         else if(this.liveTimer > 0) {
