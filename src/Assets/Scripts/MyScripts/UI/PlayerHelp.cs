@@ -204,7 +204,7 @@ public class PlayerHelp : AnimatedWindow
     {
         if (!blockedButtons)
         {
-            Res.instance.AddCredits(0, curCount);
+            Res.instance.AddCredits(Res.credits, curCount);
             ShowHelp(false);
             StartCoroutine(ShowHelpButtonMove(false));
         }
